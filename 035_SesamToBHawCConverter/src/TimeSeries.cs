@@ -1,0 +1,12 @@
+namespace SesamToBHawCConverter
+{
+    /// <summary>
+    /// Has no members beyond an empty constructor.
+    /// </summary>
+    class TimeSeries
+    {
+        public TimeSeries()
+        {
+        }
+    }
+}

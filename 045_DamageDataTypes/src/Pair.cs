@@ -1,0 +1,15 @@
+using System;
+
+namespace DamageDataTypes {
+    [Serializable]
+    public class Pair<T1, T2> {
+        public Pair(T1 first, T2 second) {
+            First = first;
+            Second = second;
+        }
+
+        public T1 First { get; set; }
+
+        public T2 Second { get; set; }
+    }
+}

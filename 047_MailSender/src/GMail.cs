@@ -1,0 +1,45 @@
+using System;
+using System.Net;
+using System.Net.Mail;
+
+namespace MailSender {
+    public class GMail
+    {
+        /// <summary>
+        /// Never throws: every failure, including a null or malformed receiver, comes back as a
+        /// message string, so callers must inspect the text to tell success from error.
+        /// </summary>
+        public static string Send(string receiver, string message)
+        {
+            try
+            {
+                MailMessage mail = new MailMessage()
+                {
+                    From = new MailAddress("notifications@sender.example"),
+                };
+                mail.To.Add(receiver);
+                mail.Subject = "FatigueManager";
+                mail.Body = message;
+                mail.IsBodyHtml = false;
+
+                // Port 587 with EnableSsl uses STARTTLS; the connection begins in plain text and
+                // upgrades before credentials are sent.
+                SmtpClient client = new SmtpClient()
+                {
+                    Credentials = new NetworkCredential("notifications@sender.example", "YOUR_PASSWORD"),
+                    Port = 587,
+                    Host = "smtp.gmail.com",
+                    EnableSsl = true,
+                    DeliveryMethod = SmtpDeliveryMethod.Network
+                };
+                client.Send(mail);
+                return string.Format("Mail sent to: {0}", receiver);
+            }
+            catch (Exception ex)
+            {
+                // Formats the whole exception, stack trace included, into the returned text.
+                return string.Format("Exception in mail sending: {0}", ex);
+            }
+        }
+    }
+}
