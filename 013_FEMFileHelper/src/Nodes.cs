@@ -68,11 +68,11 @@ namespace FEMFileHelper
         }
 
         /// <summary>
-        /// Parses a fixed-format card: the first 8 characters hold the card name and are skipped,
+        /// Parses a fixed-format card: the first skip characters (8, the card name, unless given) are skipped,
         /// and the rest is split on spaces into doubles. Returns null on any parse error, so
         /// callers that index the result then throw into their own catch.
         /// </summary>
-        public static double[] ConvertCardToArray(string card)
+        public static double[] ConvertCardToArray(string card, int skip = 8)
         {
             double[] returnArray;
             try
@@ -80,7 +80,7 @@ namespace FEMFileHelper
                 // Sets the whole calling thread to invariant culture, not only this parse, so "."
                 // is read as the decimal separator on any machine.
                 Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-                var npArrStr = card.Substring(8).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                var npArrStr = card.Substring(skip).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             
                 returnArray = Array.ConvertAll(npArrStr, double.Parse);
             

@@ -255,6 +255,62 @@ namespace SesamWindModel {
             }
         }
 
+        private string nameField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string Name {
+            get {
+                return this.nameField;
+            }
+            set {
+                this.nameField = value;
+                this.RaisePropertyChanged("Name");
+            }
+        }
+
+        private string seaStateDescriptionField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string SeaStateDescription {
+            get {
+                return this.seaStateDescriptionField;
+            }
+            set {
+                this.seaStateDescriptionField = value;
+                this.RaisePropertyChanged("SeaStateDescription");
+            }
+        }
+
+        private double yawErrorField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public double YawError {
+            get {
+                return this.yawErrorField;
+            }
+            set {
+                this.yawErrorField = value;
+                this.RaisePropertyChanged("YawError");
+            }
+        }
+
+        private double waterDepthDifferenceField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public double WaterDepthDifference {
+            get {
+                return this.waterDepthDifferenceField;
+            }
+            set {
+                this.waterDepthDifferenceField = value;
+                this.RaisePropertyChanged("WaterDepthDifference");
+            }
+        }
+
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName) {
@@ -612,6 +668,104 @@ namespace SesamWindModel {
             set {
                 this.probabilityModeField = value;
                 this.RaisePropertyChanged("ProbabilityMode");
+            }
+        }
+
+        private string projectNameAnnotationField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string ProjectNameAnnotation {
+            get {
+                return this.projectNameAnnotationField;
+            }
+            set {
+                this.projectNameAnnotationField = value;
+                this.RaisePropertyChanged("ProjectNameAnnotation");
+            }
+        }
+
+        private string projectPositionAnnotationField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string ProjectPositionAnnotation {
+            get {
+                return this.projectPositionAnnotationField;
+            }
+            set {
+                this.projectPositionAnnotationField = value;
+                this.RaisePropertyChanged("ProjectPositionAnnotation");
+            }
+        }
+
+        private string projectAdditionalAnnotationField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string ProjectAdditionalAnnotation {
+            get {
+                return this.projectAdditionalAnnotationField;
+            }
+            set {
+                this.projectAdditionalAnnotationField = value;
+                this.RaisePropertyChanged("ProjectAdditionalAnnotation");
+            }
+        }
+
+        private bool eMailNotificationField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public bool EMailNotification {
+            get {
+                return this.eMailNotificationField;
+            }
+            set {
+                this.eMailNotificationField = value;
+                this.RaisePropertyChanged("EMailNotification");
+            }
+        }
+
+        private string eMailAddressField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string EMailAddress {
+            get {
+                return this.eMailAddressField;
+            }
+            set {
+                this.eMailAddressField = value;
+                this.RaisePropertyChanged("EMailAddress");
+            }
+        }
+
+        private bool sumProbabilitiesForSelectedOnlyField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public bool SumProbabilitiesForSelectedOnly {
+            get {
+                return this.sumProbabilitiesForSelectedOnlyField;
+            }
+            set {
+                this.sumProbabilitiesForSelectedOnlyField = value;
+                this.RaisePropertyChanged("SumProbabilitiesForSelectedOnly");
+            }
+        }
+
+        private int numberOfAdditionalSeaStateFilesField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public int NumberOfAdditionalSeaStateFiles {
+            get {
+                return this.numberOfAdditionalSeaStateFilesField;
+            }
+            set {
+                this.numberOfAdditionalSeaStateFilesField = value;
+                this.RaisePropertyChanged("NumberOfAdditionalSeaStateFiles");
             }
         }
 

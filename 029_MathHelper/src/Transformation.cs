@@ -182,4 +182,10 @@ namespace MathHelper {
 		}
 
 	}
+	public static class Vector3DExtensions {
+
+		public static Vector3D MultiplyMatrixWithVector(this Vector3D v, Matrix3D m) {
+			return Transformation.MultiplyMatrixWithVector(m, v);
+		}
+	}
 }
