@@ -75,7 +75,7 @@ namespace GALDALOR.Sesam.Commons.SifTool {
                                     }
                                     break;
                                 default:
-                                    throw new System.ArgumentException(Methods.SIFMethods.Methods("GetResultCaseName::GTXT73", IERR));
+                                    throw new System.ArgumentException(SIFMethods.Methods("GetResultCaseName::GTXT73", IERR));
                             }
                         }
                         // Entries without TDRESREF text are still added, with a null name.

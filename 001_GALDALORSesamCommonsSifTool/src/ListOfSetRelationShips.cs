@@ -137,7 +137,7 @@ namespace GALDALOR.Sesam.Commons.SifTool {
                             case 7304:continue;
                             case 7305:continue;
                             default:
-                                throw new System.ArgumentException(Methods.SIFMethods.Methods("GetResultCaseName::GTXT73", IERR));
+                                throw new System.ArgumentException(SIFMethods.Methods("GetResultCaseName::GTXT73", IERR));
                         }
 
                         if (htxt!=null || txt!=null) {

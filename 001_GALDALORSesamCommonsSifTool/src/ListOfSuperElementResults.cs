@@ -44,7 +44,7 @@ namespace GALDALOR.Sesam.Commons.SifTool {
                                 theList.Add(SuperElementRecordReader.SetSuperElementResults(recordAdministrator, ihref, Key, IREC));
                                 break;
                             }
-                        default: throw new System.ArgumentException(Methods.SIFMethods.Methods("Results::GREC73", IERR));
+                        default: throw new System.ArgumentException(SIFMethods.Methods("Results::GREC73", IERR));
                     }
                 }
             }

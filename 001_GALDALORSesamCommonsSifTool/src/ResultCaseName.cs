@@ -48,7 +48,7 @@ namespace GALDALOR.Sesam.Commons.SifTool {
                     }
                     break;
                 default:
-                    throw new System.ArgumentException(Methods.SIFMethods.Methods("GetResultCaseName::GTXT73", IERR));
+                    throw new System.ArgumentException(SIFMethods.Methods("GetResultCaseName::GTXT73", IERR));
             }
             return resultCaseName;
         }

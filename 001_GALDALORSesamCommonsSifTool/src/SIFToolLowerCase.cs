@@ -79,5 +79,52 @@ namespace GALDALOR.Sesam.Commons.SifTool {
         }
 
         #endregion Methods
+
+        /// <summary>
+        /// Parameter and status values passed to and returned by the SIFTOOL routines. The status
+        /// values are the warning codes of SIFWarning.
+        /// </summary>
+        internal static class SIFToolParameters {
+            /// <summary>
+            /// ILOP of SFIR73.
+            /// </summary>
+            internal enum ImdParamICALL {
+                Read = 1
+            }
+
+            /// <summary>
+            /// ISTAT of GREC73.
+            /// </summary>
+            internal enum ImdParamISTAT {
+                Ok = 0,
+                AllPrimaryRecordsOnFileHaveBeenRead = 7301,
+                AllRecordsRead = 7302,
+                AllSecondaryRecordsRead = 7303,
+                NoRecordFound = 7309,
+                OkOnlyOnePrimaryRecordRead = 7351,
+                OkSecondaryRecordAvailable = 7352
+            }
+
+            /// <summary>
+            /// IPOS of GREC73.
+            /// </summary>
+            internal enum ImdParamIPOS {
+                NotUsed = 0
+            }
+
+            /// <summary>
+            /// IPRSW of SRES73.
+            /// </summary>
+            internal enum ImdParamISSC {
+                SingleScalar = 0
+            }
+
+            /// <summary>
+            /// OFIL of SRES73: 0 writes to the database that is read.
+            /// </summary>
+            internal enum ImdParamLGD {
+                InputFromOneImd = 0
+            }
+        }
     }
 }
