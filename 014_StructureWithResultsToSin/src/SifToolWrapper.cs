@@ -479,7 +479,7 @@ namespace StructureWithResultsToSin
             Vector3D startNodeAsVector3D = new Vector3D(beam.DirectionalCosine.X, beam.DirectionalCosine.Y, beam.DirectionalCosine.Z);
 
             // "Tzornt" here i interpiterate tzOrnt as y_orient
-            Matrix3D rotationMatrix = Transformation.CreateRotationMatrixFromStartAndEndNodeAndTzornt(NodeToPoint3D(FindNodeCoordinates(beam.StartNode, nodes)), NodeToPoint3D(FindNodeCoordinates(beam.EndNode, nodes)), startNodeAsVector3D, ref StartNode, ref EndNode, ref TzOrnt);
+            Matrix3D rotationMatrix = Transformation.CreateRotationMatrixFromStartAndEndNodeAndTzornt(NodeToPoint3D(FindNodeCoordinates(beam.StartNode, nodes)), NodeToPoint3D(FindNodeCoordinates(beam.EndNode, nodes)), startNodeAsVector3D, out StartNode, out EndNode, out TzOrnt);
 
             // The matrix is written column by column (M11, M21, M31, then M12, and so on). NaN
             // terms, for example from coincident end nodes, become 0 with a console warning.

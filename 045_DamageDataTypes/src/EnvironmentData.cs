@@ -22,5 +22,9 @@ namespace DamageDataTypes {
         public double WaveDirection { get; private set; }
         public double WaveHeight { get; private set; }
         public double WavePeriod { get; private set; }
+        /// <summary>
+        /// The name of the load case the environment belongs to.
+        /// </summary>
+        public string Name { get; set; }
     }
 }

@@ -229,6 +229,7 @@ namespace SesamWindDamageResults
                                                                         JointName = jointName,
                                                                         Position = NewPosition(positionNr, sideDescription, NewHotspot(hotspot.HotSpot, hotspot.DamageSum,hotspot.DamageData[0].WaveDirection, hotspot.DamageData[0].WindDirection, hotspot.DamageData[0].WaveHeight, hotspot.DamageData[0].WindSpeed,hotspot.DamageData[0].WavePeriod, hotspot.DamageSum))
                                                                     };
+                            beam.Joint[beam.Joint.Length - 1].Position[0].Hotspot[0].DamageData[0].LoadCaseName = hotspot.DamageData[0].LoadCaseName;
                         }
 
                         elementNameAlreadyExist = true;
@@ -254,6 +255,19 @@ namespace SesamWindDamageResults
                                                                                           }});
             }
             
+        }
+
+        /// <summary>
+        /// Appends a message of the given kind to the result tree; a null tree is created first.
+        /// </summary>
+        public static void AddMessageToDamageXml(ref SesamWindDamageResults damageXml, string kind, string text)
+        {
+            if (damageXml == null)
+            { damageXml = new SesamWindDamageResults(); }
+            var messages = damageXml.Messages ?? new SesamWindDamageResultsMessages[0];
+            Array.Resize(ref messages, messages.Length + 1);
+            messages[messages.Length - 1] = new SesamWindDamageResultsMessages { Kind = kind, Text = text };
+            damageXml.Messages = messages;
         }
     }
 }

@@ -23,6 +23,20 @@ namespace SesamWindDamageResults {
                 this.RaisePropertyChanged("Beam");
             }
         }
+        
+        private SesamWindDamageResultsMessages[] messagesField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute("Messages")]
+        public SesamWindDamageResultsMessages[] Messages {
+            get {
+                return this.messagesField;
+            }
+            set {
+                this.messagesField = value;
+                this.RaisePropertyChanged("Messages");
+            }
+        }
 
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 

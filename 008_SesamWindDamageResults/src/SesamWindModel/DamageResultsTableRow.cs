@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using DamageDataTypes;
 using Logger;
@@ -17,6 +18,7 @@ namespace SesamWindModel
         public static readonly ILog Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         public double WindSpeedData { get; set; }
+        public string LoadCaseName { get; set; }
         public string ElementName { get; set; }
         public int PositionNr { get; set; }
         public string SideDescription { get; set; }
@@ -78,7 +80,7 @@ namespace SesamWindModel
                 List<Pair<EnvironmentData, double>> environmentData = new List<Pair<EnvironmentData, double>>();
                 foreach (SesamWindDamageResultsBeamJointPositionHotspotDamageData data in hotspot.DamageData)
                 {
-                    EnvironmentData environment = new EnvironmentData(data.WindSpeed, data.WindDirection, data.WaveDirection, data.WaveHeight, data.WavePeriod);
+                    EnvironmentData environment = new EnvironmentData(data.WindSpeed, data.WindDirection, data.WaveDirection, data.WaveHeight, data.WavePeriod) { Name = data.LoadCaseName };
 
                     Pair<EnvironmentData, double> pair = new Pair<EnvironmentData, double>(environment, data.Damage);
                     environmentData.Add(pair);
@@ -90,6 +92,8 @@ namespace SesamWindModel
                 return new DamageResultsTableRow
                            {
                                WindSpeedData = GetMostDangerousWindSpeed(hotspot.DamageData),
+                               // The load case of the state with the most damage, like the wind speed.
+                               LoadCaseName = hotspot.DamageData.OrderByDescending(d => d.Damage).Select(d => d.LoadCaseName).FirstOrDefault(),
                                ElementName = beam.ElementName,
                                PositionNr = position.PositionNr,
                                SideDescription = position.SideDescription,

@@ -29,8 +29,8 @@ namespace SesamWindModel
         /// <summary>
         /// safetyFactorIsInUse reflects only the last record processed, because it is reset before
         /// each record. If a record has no joint-name entry, processing stops at that record and
-        /// any later records are skipped. If the read failed, rvfatdam is null and the foreach
-        /// throws.
+        /// any later records are skipped. A failed read, or a file without damage records, adds a
+        /// message to the result tree.
         /// </summary>
         public static void ReadResults(string folder, string fileName, double occurenceFactor, EnvironmentData environmentData, out bool safetyFactorIsInUse,
                                             ref SesamWindDamageResults.SesamWindDamageResults damageResultXml)
@@ -42,6 +42,12 @@ namespace SesamWindModel
             GetRvfatdamAndTdfatdam(fileName, folder, out rvfatdam, out tdfatdam);
             
             safetyFactorIsInUse = false;
+            if (rvfatdam == null || rvfatdam.Count == 0)
+            {
+                AddResultsToSchema.AddMessageToDamageXml(ref damageResultXml, "File",
+                    string.Format(rvfatdam == null ? "Warning: Problem reading file {0}" : "Warning: No fatigue damage results in file {0}", Path.Combine(folder, fileName)));
+                return;
+            }
             foreach (var record in rvfatdam)
             {
                 safetyFactorIsInUse = false;
@@ -103,6 +109,27 @@ namespace SesamWindModel
             CalculateOccurrenceFactor(simulationLength, numberOfOccurrences, sumOfOccurrences, propertyProbabilityMode, accumulateResultsYears, out occurenceFactor);
 
             EnvironmentData environmentData = new EnvironmentData(windSpeed, windDirection, waveDirection, waveHeight, zeroCrossingPeriod);
+            ReadResults(actualWaveWindCombinationFolder, sinFileName, occurenceFactor, environmentData, out safetyFactorIsOn, ref damageResultXml);
+            return true;
+        }
+
+        /// <summary>
+        /// As above, for a named load case: the name goes with each damage value into the result tree.
+        /// </summary>
+        public static bool ReadResults(string actualWaveWindCombinationFolder, string sinFileName, double numberOfOccurrences, double sumOfOccurrences,
+                                       double simulationLength, double accumulateResultsYears, string propertyProbabilityMode, string loadCaseName,
+                                       double windSpeed, double windDirection, double waveDirection, double waveHeight, double zeroCrossingPeriod,
+                                       ref bool safetyFactorIsOn, ref SesamWindDamageResults.SesamWindDamageResults damageResultXml)
+        {
+            if (IsFileLocked(Path.Combine(actualWaveWindCombinationFolder, sinFileName)))
+            {
+                return false;
+            }
+
+            double occurenceFactor = 0.0;
+            CalculateOccurrenceFactor(simulationLength, numberOfOccurrences, sumOfOccurrences, propertyProbabilityMode, accumulateResultsYears, out occurenceFactor);
+
+            EnvironmentData environmentData = new EnvironmentData(windSpeed, windDirection, waveDirection, waveHeight, zeroCrossingPeriod) { Name = loadCaseName };
             ReadResults(actualWaveWindCombinationFolder, sinFileName, occurenceFactor, environmentData, out safetyFactorIsOn, ref damageResultXml);
             return true;
         }
@@ -325,6 +352,7 @@ namespace SesamWindModel
                                                                       pair.First.WavePeriod,
                                                                       damage
                                                                       )[0]);
+                        hotspotList[hotspotList.Count - 1].DamageData[0].LoadCaseName = pair.First.Name;
                     }
                     // When the hotspot count is zero or less, newPosition keeps the caller's empty
                     // object, with null PositionNr data and a null Hotspot.
