@@ -93,6 +93,20 @@ namespace SesamWind.Tests
             Assert.Contains("BEAM-11", lines[3]);
         }
 
+        // The occurrence weight per probability mode: simulated seconds, or a share of the accumulated years.
+        [Theory]
+        [InlineData("AbsoluteOccurrence", 4, 0, 2400)]
+        [InlineData("Probability", 0.5, 0, 0.5 * 2 * 3.1536E+07)]
+        [InlineData("RelativeOccurrence", 4, 8, 0.5 * 2 * 3.1536E+07)]
+        [InlineData("RelativeOccurrence", 4, 0, 0)]
+        [InlineData("Unknown", 4, 8, 0)]
+        public void OccurrenceFactorFollowsTheProbabilityMode(string mode, double occurrences, double sum, double expected)
+        {
+            double factor;
+            DamageRusultsManager.CalculateOccurrenceFactor(600, occurrences, sum, mode, 2, out factor);
+            Assert.Equal(expected, factor, 6);
+        }
+
         // A result file that is not there is not read (the caller retries), one that cannot be
         // opened as results, or that holds no damage records, leaves a message.
         [Fact]
