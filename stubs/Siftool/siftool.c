@@ -60,13 +60,12 @@ typedef struct {
 
 typedef struct {
     int open, writable, changed;
-    char path[2048];
+    char path[4096];
     cards_t cards;
 } db_t;
 
 static db_t dbs[MAXDB];
 static FILE *units[MAXUNIT];
-static char unitpath[MAXUNIT][2048];
 static int in_kind, in_no, out_kind, out_no; /* kind: 0 none, 1 database, 2 sequential unit */
 static char outname[2048];
 
@@ -258,7 +257,7 @@ static int save_db(db_t *d)
 {
     FILE *f;
     int i, st = 0;
-    if (!d->writable)
+    if (!d->writable || !d->changed)
         return 0;
     f = fopen(d->path, "w");
     if (f == NULL)
@@ -630,7 +629,7 @@ void GTXT73(const char *idgr, int *iref, int *niref, char *btname, int *nlname, 
 void OPENSQ(int *iunit, const char *filpre, const char *filnam, const char *filtyp, const char *status,
             const char *form, int *istat, int l_filpre, int l_filnam, int l_filtyp, int l_status, int l_form)
 {
-    char p[1024], n[1024], t[64], st[16];
+    char p[1024], n[1024], t[64], st[16], path[4096];
     fstr(p, sizeof p, filpre, l_filpre);
     fstr(n, sizeof n, filnam, l_filnam);
     fstr(t, sizeof t, filtyp, l_filtyp);
@@ -640,8 +639,8 @@ void OPENSQ(int *iunit, const char *filpre, const char *filnam, const char *filt
     } else {
         if (units[*iunit] != NULL)
             fclose(units[*iunit]);
-        snprintf(unitpath[*iunit], sizeof unitpath[0], "%s%s%s", p, n, t);
-        units[*iunit] = fopen(unitpath[*iunit], strcmp(st, "NEW") == 0 ? "w" : "r");
+        snprintf(path, sizeof path, "%s%s%s", p, n, t);
+        units[*iunit] = fopen(path, strcmp(st, "NEW") == 0 ? "w" : "r");
         *istat = units[*iunit] != NULL ? 0 : strcmp(st, "NEW") == 0 ? -7316 : -7326;
     }
     message("OPENSQ", *istat);
