@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Net;
 using System.Net.Mail;
 
@@ -23,12 +24,13 @@ namespace MailSender {
                 mail.IsBodyHtml = false;
 
                 // Port 587 with EnableSsl uses STARTTLS; the connection begins in plain text and
-                // upgrades before credentials are sent.
+                // upgrades before credentials are sent. The settings SmtpHost and SmtpPort of the
+                // program's configuration point the mail at another server.
                 SmtpClient client = new SmtpClient()
                 {
                     Credentials = new NetworkCredential("notifications@sender.example", "YOUR_PASSWORD"),
-                    Port = 587,
-                    Host = "smtp.gmail.com",
+                    Port = int.Parse(ConfigurationManager.AppSettings["SmtpPort"] ?? "587"),
+                    Host = ConfigurationManager.AppSettings["SmtpHost"] ?? "smtp.gmail.com",
                     EnableSsl = true,
                     DeliveryMethod = SmtpDeliveryMethod.Network
                 };
