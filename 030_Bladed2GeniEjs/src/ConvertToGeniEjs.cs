@@ -138,6 +138,18 @@ namespace Bladed2GeniEjs
 
 
         /// <summary>
+        ///     As below, and also gives the support points: the node numbers the project file lists on its
+        ///     FOUNDS line (null when it has none).
+        /// </summary>
+        public static bool GetListOfBeams(string bladedProjectFile, List<string> uniqueDiameterThicknesList,
+                                          List<Beam> listOfBeams, out List<string[]> materials,
+                                          out List<Double[]> nodes, out List<double> supportPoints)
+        {
+            supportPoints = ReadInputFile.GetMembersOfSingleLineNumberList(bladedProjectFile, "FOUNDS");
+            return GetListOfBeams(bladedProjectFile, uniqueDiameterThicknesList, listOfBeams, out materials, out nodes);
+        }
+
+        /// <summary>
         ///     This will extract the needed informaiton from the bladed file.
         /// </summary>
         /// <param name="bladedProjectFile">Path to the bladed structure.dat file</param>

@@ -94,6 +94,34 @@ namespace Bladed2GeniEjs
             return null;
         }
 
+        public static List<double> GetMembersOfSingleLineNumberList(string bladedFile, string startingKeyword)
+        {
+            try
+            {
+                using (StreamReader sr = new StreamReader(bladedFile))
+                {
+                    string line;
+                    do
+                    {
+                        line = sr.ReadLine();
+                        // The keyword must be the whole first word, so FOUNDS does not match
+                        // FOUNDSTIFF; the numbers follow it, separated by spaces or tabs.
+                        var split = line == null ? new string[0] : line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                        if (split.Length > 0 && split[0] == startingKeyword)
+                        {
+                            return split.Skip(1).Select(number => System.Convert.ToDouble(number, CultureInfo.InvariantCulture)).ToList();
+                        }
+                    } while (!sr.EndOfStream);
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+            }
+            // Null when the keyword is absent or the file could not be read.
+            return null;
+        }
+
         public static List<string[]> GetMaterials(string bladedFile)
         {
             var materials = new List<string[]>();

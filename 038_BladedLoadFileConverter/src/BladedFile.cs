@@ -70,7 +70,17 @@ namespace BladedLoadFileConverter
         }
 
         /// <summary>
-        /// Writes one line per time step for load position loadPos: time, Mx My Mz, then Fx Fy Fz,
+        /// Writes the loads of one member end: member m, end 1 is load position 2m-1 and end 2 is
+        /// load position 2m.
+        /// </summary>
+        public bool ConvertLoads(Tuple<int, int> memberAndEnd, string outFileName, string bladedProjectFile, Boolean rotate)
+        {
+            var loadPos = memberAndEnd.Item2 == 2 ? memberAndEnd.Item1 * 2 : memberAndEnd.Item1 * 2 - 1;
+            return ConvertLoads(loadPos, outFileName, bladedProjectFile, rotate);
+        }
+
+        /// <summary>
+        /// Writes one line per time step for load position loadPos: time, Fx Fy Fz, then Mx My Mz,
         /// all in invariant scientific notation. The rotation matrix is built even when rotate is
         /// false, so the project file is always read.
         /// </summary>
@@ -92,19 +102,18 @@ namespace BladedLoadFileConverter
                         while (pos < len)
                         {
                             j++;
-                            // Each record reads eight values in this order: three forces, one
-                            // skipped value, three moments, one skipped value. The order must
-                            // match the record layout, or the components shift.
-                            Vector3D loads = new Vector3D(ReadVariable(binaryReader), ReadVariable(binaryReader), ReadVariable(binaryReader));
+                            // Each record reads eight values in the header's VARIAB order: three
+                            // moments, one skipped value, three forces, one skipped value.
+                            Vector3D moments = new Vector3D(ReadVariable(binaryReader), ReadVariable(binaryReader), ReadVariable(binaryReader));
                             if (rotate)
-                                loads = loads.MultiplyMatrixWithVector(rotationMatrix);
+                                moments = moments.MultiplyMatrixWithVector(rotationMatrix);
 
                             var wind = ReadVariable(binaryReader);
 
-                            Vector3D moments = new Vector3D(ReadVariable(binaryReader), ReadVariable(binaryReader), ReadVariable(binaryReader));
+                            Vector3D loads = new Vector3D(ReadVariable(binaryReader), ReadVariable(binaryReader), ReadVariable(binaryReader));
 
                             if (rotate)
-                                moments = moments.MultiplyMatrixWithVector(rotationMatrix);
+                                loads = loads.MultiplyMatrixWithVector(rotationMatrix);
 
                             var dwind = ReadVariable(binaryReader);
                             // j counts the load positions within one time step and is 1-based.
@@ -112,12 +121,12 @@ namespace BladedLoadFileConverter
                             if (j == loadPos)
                             {
                                 tf.WriteLine(timestep.ToString("0.00000E+00", CultureInfo.InvariantCulture)+" "
-                                    + moments.X.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
-                                    + moments.Y.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
-                                    + moments.Z.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
                                     + loads.X.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
                                     + loads.Y.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
-                                    + loads.Z.ToString("0.00000E+00", CultureInfo.InvariantCulture)
+                                    + loads.Z.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
+                                    + moments.X.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
+                                    + moments.Y.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
+                                    + moments.Z.ToString("0.00000E+00", CultureInfo.InvariantCulture)
                                     );
                                 // The time is rounded to two decimals each step so it does not
                                 // drift. For example, 0.05 added twenty times gives exactly 1.00.
@@ -322,8 +331,7 @@ namespace BladedLoadFileConverter
             try
             {
 
-                // This layout differs from ConvertLoads: here moments come first, then a skipped
-                // value, then forces, then a skipped value.
+                // The header's VARIAB order: moments, a skipped value, forces, a skipped value.
                 Vector3D moments = new Vector3D(ReadVariable(binaryReader), ReadVariable(binaryReader), ReadVariable(binaryReader));
                 var temp = ReadVariable(binaryReader);
                 Vector3D forces = new Vector3D(ReadVariable(binaryReader), ReadVariable(binaryReader), ReadVariable(binaryReader));
