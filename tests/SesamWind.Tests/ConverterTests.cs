@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Bladed2GeniEjs;
+using BladedLoadFileConverter;
+using BladedReader;
+using Xunit;
+
+namespace SesamWind.Tests
+{
+    /// <summary>
+    /// The converter jobs through the library calls the converter windows make: Bladed project and
+    /// load files (P15), Sesam FEM to Bladed (P16), BHawC to wind (P17).
+    /// </summary>
+    public class ConverterTests
+    {
+        // Two members up a vertical line; keywords are followed by a tab, values by single spaces.
+        private const string TwoMemberProject =
+            "MSTART TGEOM\n" +
+            "TCLOCAL\t0 0 -20\n0 0 0\n0 0 20\n" +
+            "ELSTNS\t1 2\n2 3\n" +
+            "TDIAM\t6 6\n6 6\n" +
+            "WALLTHICK\t0.05 0.05\n0.05 0.05\n" +
+            "TZORNT\t1 0 0\n1 0 0\n" +
+            "TOWMGT\t0 0\n0 0\n" +
+            "FLOODED\t0 0\n0 0\n" +
+            "FOUNDS\t1\n" +
+            "MATERIAL\t'Steel' 'Steel' 'Steel' 'Steel'\n" +
+            "NOMATS\t1\n'Steel'\t7850\t2.1E+11\t8.0769E+10\n" +
+            "MEND\n";
+
+        // Load position p (1-based: member m end e is 2m-2+e) at step t holds, in the VARIAB order,
+        // Mx My Mz Mxy Fx Fy Fz Fxy = 1000t+100p + 1..8.
+        private const string Header =
+            "FILE run1.$25\nRECL 4\nDIMENS 8 4 3\nSTEP 0.05\n" +
+            "VARIAB 'Mx' 'My' 'Mz' 'Mxy' 'Fx' 'Fy' 'Fz' 'Fxy'\nVARUNIT FL FL FL FL F F F F\nULOADS\n";
+
+        private static float LoadValue(int step, int position, int variable)
+        {
+            return 1000 * step + 100 * position + variable;
+        }
+
+        private static string WriteBladedRun(string dir, int steps)
+        {
+            var loadFile = Path.Combine(dir, "run1.$25");
+            File.WriteAllText(Path.Combine(dir, "run1.%25"), Header);
+            using (var writer = new BinaryWriter(File.Create(loadFile)))
+            {
+                for (var t = 0; t < steps; t++)
+                    for (var p = 1; p <= 4; p++)
+                        for (var v = 1; v <= 8; v++)
+                            writer.Write(LoadValue(t, p, v));
+            }
+            return loadFile;
+        }
+
+        private static string E(double value)
+        {
+            return value.ToString("0.00000E+00", CultureInfo.InvariantCulture);
+        }
+
+        // P15: the project gives two beams, its nodes and support points; the GeniE script holds
+        // the material, both beams and their local z; one member end becomes a .wind, turned into
+        // global axes, its columns time Fx Fy Fz Mx My Mz.
+        [Fact]
+        public void BladedProjectToGenieScriptAndOneMemberEndToWind()
+        {
+            var dir = TestFolder.Create();
+            var project = Path.Combine(dir, "test.prj");
+            File.WriteAllText(project, TwoMemberProject);
+            var loadFile = WriteBladedRun(dir, 3);
+
+            var beams = new List<Beam>();
+            Assert.True(ConvertToGeniEjs.GetListOfBeams(project, new List<string>(), beams, out var materials, out var nodes, out var supportPoints));
+            Assert.Equal(2, beams.Count);
+            Assert.Equal(3, nodes.Count);
+            Assert.Equal(new double[] { 1 }, supportPoints);
+
+            var script = Path.Combine(dir, "BladedToGenie.js");
+            var beamMaterials = materials.Select(BladedProjectFileToStructureWithResults.GetMaterialIntoStructureWithResultsBeamMaterial).ToList();
+            Assert.True(ConvertToGeniEjs.ConvertFile(project, beamMaterials, script));
+            var js = File.ReadAllLines(script);
+            Assert.Contains(js, l => l.StartsWith("Steel = MaterialLinear(0, 7850, 210000000000, 0.3"));
+            Assert.Contains("bladed1 = Beam(bladedPoint1, bladedPoint2);", js);
+            Assert.Contains("bladed2 = Beam(bladedPoint2, bladedPoint3);", js);
+            Assert.Contains("bladed2.setLocalZ(Vector3d(1 m, 0 m, 0 m));", js);
+            Assert.Contains("bladedPipe1 = PipeSection(6m, 0.05m);", js);
+
+            var bladedFile = new BladedFile(loadFile);
+            Assert.True(bladedFile.CheckIfResultFileHasCorrectLength(bladedFile.HeaderFile, loadFile));
+            Assert.True(bladedFile.CheckIfProjectFileContainsCorrectAmountOfBeams(project, bladedFile.HeaderFile));
+            var wind = Path.Combine(dir, "Member2End1-run1.wind");
+            Assert.True(bladedFile.ConvertLoads(new Tuple<int, int>(2, 1), wind, project, true));
+
+            // Member 2 runs along global z with local z along global x: local (a, b, c) is global
+            // (c, -b, a). Member 2 end 1 is load position 3.
+            var lines = File.ReadAllLines(wind);
+            Assert.Equal(3, lines.Length);
+            Func<int, int, float> v = (t, variable) => LoadValue(t, 3, variable);
+            Assert.Equal(string.Join(" ", E(0.05), E(v(1, 7)), E(-v(1, 6)), E(v(1, 5)), E(v(1, 3)), E(-v(1, 2)), E(v(1, 1))), lines[1]);
+        }
+
+        // P15: the window refuses a project with fewer than two members and a load file whose
+        // length does not match its header.
+        [Fact]
+        public void OneMemberProjectAndShortLoadFileAreRefused()
+        {
+            var dir = TestFolder.Create();
+            var project = Path.Combine(dir, "one.prj");
+            File.WriteAllText(project, TwoMemberProject.Replace("ELSTNS\t1 2\n2 3\n", "ELSTNS\t1 2\n"));
+            var loadFile = WriteBladedRun(dir, 2);
+
+            var beams = new List<Beam>();
+            Assert.True(ConvertToGeniEjs.GetListOfBeams(project, new List<string>(), beams, out _, out _, out _));
+            Assert.Single(beams);
+
+            var bladedFile = new BladedFile(loadFile);
+            Assert.False(bladedFile.CheckIfResultFileHasCorrectLength(bladedFile.HeaderFile, loadFile));
+            Assert.False(bladedFile.CheckIfProjectFileContainsCorrectAmountOfBeams(project, bladedFile.HeaderFile));
+        }
+
+        private const string Sel =
+            "  Scans    Channels    Time [sec]      Format\n" +
+            "      3        8          0.2          ASCII\n\n" +
+            "  Channel   Variable   Unit   Description\n" +
+            "     1      Time       s      time\n" +
+            "     2      Mz         kNm    tower top\n" +
+            "     3      Fx         kN     tower top\n" +
+            "     4      Fy         kN     tower top\n" +
+            "     5      Fz         kN     tower top\n" +
+            "     6      Mx         kNm    tower top\n" +
+            "     7      My         kNm    tower top\n" +
+            "     8      Wsp        m/s    hub wind\n";
+
+        private const string Dat =
+            "0.0  6 1 2 3 4 5 11\n" +
+            "0.1  16 11 12 13 14 15 12\n" +
+            "0.2\t26\t21\t22\t23\t24\t25\t13\n";
+
+        // P17: the .sel names the load channels; each .dat row becomes time Fx Fy Fz Mx My Mz.
+        [Fact]
+        public void BHawCDatWithSelBecomesWind()
+        {
+            var dir = TestFolder.Create();
+            var dat = Path.Combine(dir, "bhr_case.dat");
+            File.WriteAllText(dat, Dat);
+            File.WriteAllText(Path.Combine(dir, "bhr_case.sel"), Sel);
+
+            Assert.Equal(Tuple.Create(3, 4, 5, 6, 7, 2), BHawCToWind.Converter.GetChannels(Path.Combine(dir, "bhr_case.sel")));
+            var wind = Path.Combine(dir, BHawCToWind.Converter.GenerateWindFileName(dat));
+            Assert.Equal("bhr_case.wind", Path.GetFileName(wind));
+            Assert.StartsWith("Converted", BHawCToWind.Converter.Convert(dat, wind));
+
+            var lines = File.ReadAllLines(wind);
+            Assert.Equal(3, lines.Length);
+            Assert.Equal(string.Join(" ", new double[] { 0.1, 11, 12, 13, 14, 15, 16 }.Select(E)), lines[1]);
+        }
+
+        // P17: with channel numbers given by hand no .sel is needed; without them a .dat that has
+        // no .sel (or a .sel without the load channels) is reported, and no .wind is written.
+        [Fact]
+        public void BHawCManualChannelsAndMissingSel()
+        {
+            var dir = TestFolder.Create();
+            var dat = Path.Combine(dir, "case.dat");
+            File.WriteAllText(dat, Dat);
+            var wind = Path.Combine(dir, "case.wind");
+
+            Assert.StartsWith("Could not convert", BHawCToWind.Converter.Convert(dat, wind));
+            Assert.False(File.Exists(wind));
+            Assert.Null(BHawCToWind.Converter.GetChannels(Path.Combine(dir, "case.sel")));
+            File.WriteAllText(Path.Combine(dir, "case.sel"), Sel.Replace(" My ", " Xy "));
+            Assert.Null(BHawCToWind.Converter.GetChannels(Path.Combine(dir, "case.sel")));
+            Assert.StartsWith("Could not convert", BHawCToWind.Converter.Convert(dat, wind));
+
+            Assert.StartsWith("Converted", BHawCToWind.Converter.Convert(dat, wind, Tuple.Create(8, 7, 6, 5, 4, 3)));
+            Assert.Equal(string.Join(" ", new double[] { 0.2, 13, 25, 24, 23, 22, 21 }.Select(E)), File.ReadAllLines(wind)[2]);
+        }
+
+        // The wind files of BHawC runs are matched to load cases by the values at the end of their
+        // names: ..._windspeed_seed_winddir_wavedir_yaw.
+        [Fact]
+        public void BHawCFileNameGivesLoadCaseValues()
+        {
+            const string name = "bhr_Alpha___xxxx_xxx_0012_xxx_DLC1__30_11_03_090_000_-005.wind";
+            Assert.Equal(11, BHawCToWind.FileNameHelpers.GetMeanWindSpeedFromBHawCFileName(name));
+            Assert.Equal(3, BHawCToWind.FileNameHelpers.GetWaveSeedFromBHawCFileName(name));
+            Assert.Equal(90, BHawCToWind.FileNameHelpers.GetWindDirectionFromBHawCFileName(name));
+            Assert.Equal(0, BHawCToWind.FileNameHelpers.GetWaveDirectionFromBHawCFileName(name));
+            Assert.Equal(-5, BHawCToWind.FileNameHelpers.GetYawErrorFromBHawCFileName(name));
+            Assert.Null(BHawCToWind.FileNameHelpers.GetYawErrorFromBHawCFileName("HT__brh_case_a.wind"));
+        }
+    }
+}
