@@ -121,6 +121,92 @@ namespace SesamWind.Tests
             Assert.False(bladedFile.CheckIfProjectFileContainsCorrectAmountOfBeams(project, bladedFile.HeaderFile));
         }
 
+        private static string Card(string name, params double[] values)
+        {
+            var lines = new List<string>();
+            for (var i = 0; i < values.Length; i += 4)
+                lines.Add((i == 0 ? name : "").PadRight(8) + string.Concat(values.Skip(i).Take(4).Select(v => v.ToString("0.00000000E+00", CultureInfo.InvariantCulture).PadLeft(16))));
+            return string.Join("\n", lines) + "\n";
+        }
+
+        // A 40 m tube tower in two elements from z = -20 (node 1, fixed) to z = 20, outer diameter
+        // 6 m, wall 0.05 m, local z along x; element 2 is flooded with Cd 0.7 and Cm 2; node 3
+        // carries 300 t.
+        private static readonly string TowerFem =
+            Card("GCOORD", 1, 0, 0, -20) + Card("GCOORD", 2, 0, 0, 0) + Card("GCOORD", 3, 0, 0, 20) +
+            Card("GELMNT1", 1, 1, 15, 0, 1, 2) + Card("GELMNT1", 2, 2, 15, 0, 2, 3) +
+            Card("GELREF1", 1, 1, 0, 0, 0, 0, 0, 0, 1, 0, 0, 1) + Card("GELREF1", 2, 1, 0, 0, 0, 0, 0, 0, 1, 0, 0, 1) +
+            Card("GPIPE", 1, 5.9, 6, 0.05) + Card("GUNIVEC", 1, 1, 0, 0) +
+            Card("MISOSEL", 1, 2.1E11, 0.3, 7850, 0, 0, 0, 3.55E8) + Card("TDMATER", 4, 1, 104, 0) + "        S355\n" +
+            Card("BNBCD", 1, 6, 1, 1, 1, 1, 1, 1) + Card("BNMASS", 3, 6, 3E5, 3E5, 3E5, 0, 0, 0) +
+            Card("HYDCONC", 2, 1, 0.7, 0.7, 2, 2) + Card("IEND", 0, 0, 0, 0);
+
+        private static List<string> Block(string[] lines, string keyword, int rows)
+        {
+            var start = Array.FindIndex(lines, l => l.StartsWith(keyword + "\t"));
+            Assert.True(start >= 0, keyword);
+            return new[] { lines[start].Substring(keyword.Length + 1) }.Concat(lines.Skip(start + 1).Take(rows - 1)).ToList();
+        }
+
+        // P16: the tower's FEM file becomes a Bladed project that holds its geometry and that the
+        // Bladed reader (030) reads back; without a WAJAC.INP beside it there is no sea.
+        [Fact]
+        public void FemTowerBecomesBladedProject()
+        {
+            var dir = TestFolder.Create();
+            var fem = Path.Combine(dir, "TowerT1.FEM");
+            File.WriteAllText(fem, TowerFem);
+            var prj = Path.Combine(dir, "TowerT1.prj");
+
+            FEMToBladed.ConvertAll.ConvertFromFemToBladed(fem, prj);
+
+            var lines = File.ReadAllLines(prj);
+            Assert.Contains("NTE\t2", lines);
+            Assert.Equal(new[] { "0 0 -20", "0 0 0", "0 0 20" }, Block(lines, "TCLOCAL", 3));
+            Assert.Equal(new[] { "1 2", "2 3" }, Block(lines, "ELSTNS", 2));
+            Assert.Equal(new[] { "6.00000 6.00000", "6.00000 6.00000" }, Block(lines, "TDIAM", 2));
+            Assert.Equal(new[] { "0.05000 0.05000", "0.05000 0.05000" }, Block(lines, "WALLTHICK", 2));
+            Assert.Equal(new[] { "1 0 0", "1 0 0" }, Block(lines, "TZORNT", 2));
+            Assert.Equal(new[] { "0 0", "-1 -1" }, Block(lines, "FLOODED", 2));
+            Assert.Equal(new[] { "0 0", "0.7 0.7" }, Block(lines, "CDTOWST", 2));
+            Assert.Contains("MATERIAL\t'S355' 'S355' 'S355' 'S355' ", lines);
+            Assert.Equal(new[] { "'S355'\t7.85000E+03\t2.10000E+11\t8.07692E+10" }, Block(lines, "NOMATS", 2).Skip(1));
+            Assert.Contains("STPM\t 3", lines);
+            Assert.Contains("SEADEPTH\t0", lines);
+            Assert.Equal(new[] { "0 0", "0 0" }, Block(lines, "TOWMGT", 2));
+
+            var beams = new List<Beam>();
+            Assert.True(ConvertToGeniEjs.GetListOfBeams(prj, new List<string>(), beams, out var materials, out var nodes, out var supportPoints));
+            Assert.Equal(2, beams.Count);
+            Assert.Equal(new double[] { 1 }, supportPoints);
+            Assert.Equal("S355", materials.Single()[0]);
+        }
+
+        // P16: a WAJAC.INP beside the FEM file gives the sea depth, the density and the marine
+        // growth (set 1 on both elements: 0.1 m at the mudline thinning to none 40 m above it).
+        [Fact]
+        public void FemTowerWithWajacInpGetsSeaAndMarineGrowth()
+        {
+            var dir = TestFolder.Create();
+            var fem = Path.Combine(dir, "TowerT1.FEM");
+            File.WriteAllText(fem, TowerFem);
+            File.WriteAllText(Path.Combine(dir, "WAJAC.INP"),
+                "C         WATERDEPTH  BELOWMUD\n" +
+                "DEPTH        20.00       5.00\n" +
+                "RHO        1025.00\n" +
+                "MGRW          0.00      40.00       0.10       0.00       0.00          1       0.30\n" +
+                "MEMGRW           1          1          2\n");
+            var prj = Path.Combine(dir, "TowerT1.prj");
+
+            FEMToBladed.ConvertAll.ConvertFromFemToBladed(fem, prj);
+
+            var lines = File.ReadAllLines(prj);
+            Assert.Contains("SEADEPTH\t20", lines);
+            Assert.Contains("SEABEDHEIGHT\t0", lines);
+            Assert.Contains("TOWMGD\t1332.5", lines);
+            Assert.Equal(new[] { "0.10000 0.05000", "0.05000 0.00000" }, Block(lines, "TOWMGT", 2));
+        }
+
         private const string Sel =
             "  Scans    Channels    Time [sec]      Format\n" +
             "      3        8          0.2          ASCII\n\n" +
