@@ -17,7 +17,7 @@ namespace SesamWind.Tests
     public class ConverterTests
     {
         // Two members up a vertical line; keywords are followed by a tab, values by single spaces.
-        private const string TwoMemberProject =
+        internal const string TwoMemberProject =
             "MSTART TGEOM\n" +
             "TCLOCAL\t0 0 -20\n0 0 0\n0 0 20\n" +
             "ELSTNS\t1 2\n2 3\n" +
@@ -37,12 +37,12 @@ namespace SesamWind.Tests
             "FILE run1.$25\nRECL 4\nDIMENS 8 4 3\nSTEP 0.05\n" +
             "VARIAB 'Mx' 'My' 'Mz' 'Mxy' 'Fx' 'Fy' 'Fz' 'Fxy'\nVARUNIT FL FL FL FL F F F F\nULOADS\n";
 
-        private static float LoadValue(int step, int position, int variable)
+        internal static float LoadValue(int step, int position, int variable)
         {
             return 1000 * step + 100 * position + variable;
         }
 
-        private static string WriteBladedRun(string dir, int steps)
+        internal static string WriteBladedRun(string dir, int steps)
         {
             var loadFile = Path.Combine(dir, "run1.$25");
             File.WriteAllText(Path.Combine(dir, "run1.%25"), Header);
@@ -277,6 +277,55 @@ namespace SesamWind.Tests
             Assert.Equal(0, BHawCToWind.FileNameHelpers.GetWaveDirectionFromBHawCFileName(name));
             Assert.Equal(-5, BHawCToWind.FileNameHelpers.GetYawErrorFromBHawCFileName(name));
             Assert.Null(BHawCToWind.FileNameHelpers.GetYawErrorFromBHawCFileName("HT__brh_case_a.wind"));
+        }
+    }
+
+    /// <summary>The SIN conversion goes through the SIFTOOL, which holds one state per process.</summary>
+    [Collection("Siftool")]
+    public class BladedToSinTests
+    {
+        private static double[] Record(string card, params int[] keys)
+        {
+            var rec = new double[100];
+            int nwg = 0, nref = keys.Length, istat = 0, nrec = rec.Length;
+            GALDALOR.Sesam.Commons.SifTool.SIFTool.GRES73(card, ref nwg, keys, ref nref, rec, ref nrec, ref istat);
+            Assert.Equal(0, istat);
+            return rec.Take(nwg).ToArray();
+        }
+
+        // P15: all members of a Bladed run go through 025 and 014 into a SIN; 001 reads back the
+        // geometry and the member forces of each time step (Fy and My negated, as 014 writes them).
+        [Fact]
+        public void BladedRunBecomesASinWithTheMemberForces()
+        {
+            var dir = TestFolder.Create();
+            var project = Path.Combine(dir, "test.prj");
+            File.WriteAllText(project, ConverterTests.TwoMemberProject);
+            var loadFile = ConverterTests.WriteBladedRun(dir, 3);
+            var sin = Path.Combine(dir, "run1_R1.SIN");
+
+            var materials = ReadInputFile.GetMaterials(project).Select(BladedProjectFileToStructureWithResults.GetMaterialIntoStructureWithResultsBeamMaterial).ToList();
+            var model = BladedProjectFileToStructureWithResults.ConvertToXml(project, materials, loadFile);
+            Assert.True(StructureWithResultsToSin.Converter.Convert(model, sin));
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+
+            GALDALOR.Sesam.Commons.SifTool.SifToolStartUp.OpenExistingSifToolDataBase(sin);
+            try
+            {
+                Assert.Equal(new double[] { 0, 0, 20 }, Record("GCOORD", 3).Skip(2));
+                Assert.Equal(new double[] { 2, 15, 0, 2, 3 }, Record("GELMNT1", 2).Skip(2).Take(5));
+                Assert.Equal(new[] { 6, 0.05 }, Record("GPIPE", 1).Skip(3).Take(2).Select(x => Math.Round(x, 6)));
+
+                // Time step 2 (result case 3), member 2 end 1 is load position 3.
+                Func<int, float> v = variable => ConverterTests.LoadValue(2, 3, variable);
+                Assert.Equal(new double[] { v(5), -v(6), v(7), v(1), -v(2), v(3) }, Record("RVFORCES", 3, 2).Skip(5).Take(6));
+                Assert.Equal(0.1, Record("RDRESREF", 3)[12], 6);
+            }
+            finally
+            {
+                GALDALOR.Sesam.Commons.SifTool.SifToolStartUp.CloseExistingSifToolDataBase();
+            }
         }
     }
 }
