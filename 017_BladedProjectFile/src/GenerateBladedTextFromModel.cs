@@ -326,7 +326,7 @@ namespace BladedProjectFile
                 }
                 else
                 {
-                    result.Add(string.Format("TOWMGD\t{0}", GetTOWMGD(environmentData.Environment.RHO,mgrw)));
+                    result.Add(string.Format(CultureInfo.InvariantCulture, "TOWMGD\t{0}", GetTOWMGD(environmentData.Environment.RHO,mgrw)));
                 }
 
 
@@ -579,9 +579,9 @@ namespace BladedProjectFile
                 int i = 1;
                 foreach (string deltaZ in tclocal.Select(point => point.Split(' ')[2]))
                 {
-                    if (Convert.ToDouble(deltaZ) > maxZ)
+                    if (Convert.ToDouble(deltaZ, CultureInfo.InvariantCulture) > maxZ)
                     {
-                        maxZ = Convert.ToDouble(deltaZ);
+                        maxZ = Convert.ToDouble(deltaZ, CultureInfo.InvariantCulture);
                         nacelleNode = i;
                     }
                     i++;

@@ -365,19 +365,18 @@ namespace BladedLoadFileConverter
 
         /// <summary>
         /// The expected length is LoadPositions × NumOfVariables × TimeSeries × Recl bytes. For
-        /// example, 10 × 8 × 1000 × 4 = 320000. The reader is not disposed here, so the file stays
-        /// open.
+        /// example, 10 × 8 × 1000 × 4 = 320000.
         /// </summary>
         public bool CheckIfResultFileHasCorrectLength()
         {
-            var binaryReader = new BinaryReader(File.OpenRead(BladedResultFile)); 
-            return binaryReader.BaseStream.Length == (HeaderFile.LoadPositions * HeaderFile.NumOfVariables * HeaderFile.TimeSeries * HeaderFile.Recl);
+            using (var binaryReader = new BinaryReader(File.OpenRead(BladedResultFile)))
+                return binaryReader.BaseStream.Length == (HeaderFile.LoadPositions * HeaderFile.NumOfVariables * HeaderFile.TimeSeries * HeaderFile.Recl);
         }
 
         public bool CheckIfResultFileHasCorrectLength(HeaderFile headerFile, String bladedResultFile)
         {
-            var binaryReader = new BinaryReader(File.OpenRead(bladedResultFile));
-            return binaryReader.BaseStream.Length == (headerFile.LoadPositions * headerFile.NumOfVariables * headerFile.TimeSeries * headerFile.Recl);
+            using (var binaryReader = new BinaryReader(File.OpenRead(bladedResultFile)))
+                return binaryReader.BaseStream.Length == (headerFile.LoadPositions * headerFile.NumOfVariables * headerFile.TimeSeries * headerFile.Recl);
         }
     }
 }
