@@ -4,7 +4,7 @@ namespace GALDALOR.Sesam.ExecutionModel
     using BRIX.TaskExecution.ExecutionModel;
     using GALDALOR.Sesam.Wind.ExecutionModel;
     using GALDALOR.Sesam.Wind.Helpers;
-    using FileHelper;
+    using FileHelper = FileHelper.FileHelper;
     using log4net;
     using Logger;
     using System;

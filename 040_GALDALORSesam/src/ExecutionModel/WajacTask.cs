@@ -9,6 +9,7 @@ using System.Reflection;
 
 namespace GALDALOR.Sesam.ExecutionModel
 {
+    using FileHelper = GALDALOR.Sesam.Wind.Helpers.FileHelper;
     /// <summary>
     /// Writes the Wajac wave input for a load case and, after the run, fails when WAJAC.LIS reports
     /// an error.

@@ -12,6 +12,7 @@ using Logger;
 
 namespace GALDALOR.Sesam.Wind.ExecutionModel
 {
+    using FileHelper = GALDALOR.Sesam.Wind.Helpers.FileHelper;
     public partial class FrameworkTask : GALDALOR.Sesam.ExecutionModel.SesamExecutableTask<SesamWindLoadcase>
     {
         private static readonly ILog Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);

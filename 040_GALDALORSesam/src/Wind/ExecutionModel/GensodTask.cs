@@ -8,6 +8,7 @@ using System.Reflection;
 
 namespace GALDALOR.Sesam.Wind.ExecutionModel
 {
+    using FileHelper = GALDALOR.Sesam.Wind.Helpers.FileHelper;
     /// <summary>
     /// Runs gensod in a load case's working folder after copying the structure file and gensod.inp
     /// there and removing the previous soil.10.

@@ -10,6 +10,7 @@ using System.Diagnostics;
 
 namespace GALDALOR.Sesam.Wind.ExecutionModel
 {
+    using FileHelper = GALDALOR.Sesam.Wind.Helpers.FileHelper;
     public class SesamWindLoadcase : SesamWindExecutableContext
     {
         public SesamWindExtensionSetUp Model { get; set; }

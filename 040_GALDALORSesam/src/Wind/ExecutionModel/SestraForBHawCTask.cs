@@ -17,7 +17,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
     using GALDALOR.Sesam.ExecutionModel;
     using GALDALOR.Sesam.Wind.ExecutionModel;
     using GALDALOR.Sesam.Wind.Helpers;
-    using FileHelper;
+    using FileHelper = FileHelper.FileHelper;
     using log4net;
     using Logger;
     using System;

@@ -11,6 +11,7 @@ using System.Globalization;
 
 namespace GALDALOR.Sesam.Wind.ExecutionModel
 {
+    using FileHelper = GALDALOR.Sesam.Wind.Helpers.FileHelper;
     /// <summary>
     /// Runs Sestra in one of three modes: splice reduction, retracking or a normal run. Splice
     /// reduction wins if both flags are set.
@@ -171,7 +172,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
                     // Example: prefix "abc_new_" with FemFileNumber 3 gives "abc_new_L3";
                     // replacing "_L" with "_S" gives the S-file "abc_new_S3".
                     var femFileBasename = loadFilePrefix + "L" + lc.WindMergeData.FemFileNumber.ToString();
-                    var sfile = new DiscretizationReader().
+                    var sfile = DiscretizationReader.
                         Read(System.IO.Path.Combine(lc.WorkingDirectory, new Regex("_L").Replace(femFileBasename, "_S")));
                     // Gravity cards always go to the L1 file, whatever FemFileNumber is, while the
                     // node range comes from the S-file that number selects.
@@ -288,7 +289,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
                 // Reading the S21 copy instead of the original leaves the original S-file
                 // untouched.
                 string sfile = CreateDuplicateSfileWithS21Suffix(lc);
-                Discretization discretization = new DiscretizationReader().Read(sfile);
+                Discretization discretization = DiscretizationReader.Read(sfile);
                 int nodeIndexStart = discretization.Index.Start;
                 int nodeIndexEnd = discretization.Index.End;
 

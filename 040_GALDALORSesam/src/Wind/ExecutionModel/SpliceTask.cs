@@ -8,6 +8,7 @@ using System.Reflection;
 
 namespace GALDALOR.Sesam.Wind.ExecutionModel
 {
+    using FileHelper = GALDALOR.Sesam.Wind.Helpers.FileHelper;
     /// <summary>
     /// Runs Splice in the load case's working folder after copying the structure file and
     /// splice.inp there.

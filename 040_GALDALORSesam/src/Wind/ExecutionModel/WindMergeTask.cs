@@ -11,6 +11,7 @@ using System.Reflection;
 
 namespace GALDALOR.Sesam.Wind.ExecutionModel 
 {
+    using FileHelper = GALDALOR.Sesam.Wind.Helpers.FileHelper;
     /// <summary>
     /// Merges the wind load file into the wave load FEM file made by Wajac and sets the Sestra
     /// input name to the merged file.
@@ -60,7 +61,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
             }
 
             double increment = lc.WindMergeData.TimeIncrement;
-            string windDirection = lc.WindLoadDirection;
+            double windDirection = lc.WindLoadDirection;
             string windFilePrefix = lc.WindMergeData.FilePrefix;
             string structureFilePrefix = FileHelper.GetStructureFilePrefix(Path.GetFileName(lc.StructureFilePath));
             // An empty prefix falls back to the name Wajac writes, for example structure prefix
@@ -80,7 +81,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
             Log.DebugFormat("__Setting SestraInputfile to: {0}", lc.SestraInputFile);
 
             string workingDirectory = lc.WorkingDirectory;
-            string windLoadNode = lc.WindMergeData.IdOfNodeWhereWindForcesShallBeApplied;
+            int windLoadNode = lc.WindMergeData.IdOfNodeWhereWindForcesShallBeApplied;
             
             string prefix2 = windFilePrefix;
 

@@ -231,7 +231,7 @@ namespace GALDALOR.Sesam.Wind.Helpers
                 string destinationFileWithFolder = Path.Combine(lc.WorkingDirectory, originFileWithoutFolder);
                 // Writes a modified copy of the structure file instead of a plain copy. The node
                 // id selects where the wind forces are applied.
-                ModelFile.AddBnbcdAndBndofCards(originFileWithoutFolder, lc.WindMergeData.IdOfNodeWhereWindForcesShallBeApplied, gravity, destinationFileWithFolder);
+                ModelFile.AddBnbcdAndBndofCards(lc.StructureFilePath, lc.WindMergeData.IdOfNodeWhereWindForcesShallBeApplied, gravity, destinationFileWithFolder);
                 SetFileAttributeToNormal(destinationFileWithFolder);
                 return originFileWithoutFolder;
             }
@@ -246,7 +246,7 @@ namespace GALDALOR.Sesam.Wind.Helpers
         {
             var coords = GetCoordinatesFromString(lc.Model.ProjectSettings.WindForceNodeCoordinates);
             // A calm-sea gravity case is written with a single time step.
-            SuperElementFile.GenerateIt.NewFile(modelFile.Replace("T1.FEM","T11.FEM"), 1, coords.Item1, coords.Item2, coords.Item3, 0.0, 0.0, -1);
+            SuperElementFile.GenerateIt.NewFile(modelFile.Replace("T1.FEM","T11.FEM"), 1, coords.Item1, coords.Item2, coords.Item3, 0, 0, -1);
         }
 
         public static void CreateBHawCsT11File(SesamWindLoadcase lc, string modelFile)
@@ -255,7 +255,7 @@ namespace GALDALOR.Sesam.Wind.Helpers
             // The sample count is the number of time steps plus one for the starting step. For
             // example, a 600 s simulation with a 0.05 s step gives 12000 + 1 = 12001. The int cast
             // drops any fractional step.
-            SuperElementFile.GenerateIt.NewFile(modelFile.Replace("T1.FEM", "T11.FEM"), (int)(lc.Model.ProjectSettings.SeastatsSimulationLength / lc.Model.ProjectSettings.TimeStep)+1, coords.Item1, coords.Item2, coords.Item3, 0.0, 0.0, -1);
+            SuperElementFile.GenerateIt.NewFile(modelFile.Replace("T1.FEM", "T11.FEM"), (int)(lc.Model.ProjectSettings.SeastatsSimulationLength / lc.Model.ProjectSettings.TimeStep)+1, coords.Item1, coords.Item2, coords.Item3, 0, 0, -1);
         }
 
         public static Tuple<double, double, double> GetCoordinatesFromString(string windForceNodeCoordinates)
@@ -355,7 +355,7 @@ namespace GALDALOR.Sesam.Wind.Helpers
         /// raised here, is rethrown as an ArgumentException whose message holds the full inner
         /// text.
         /// </summary>
-        public static SesamWindLoadcase GetLc(object context)
+        public static SesamWindLoadcase GetLc(this object context)
         {
             try
             {
@@ -482,19 +482,19 @@ namespace GALDALOR.Sesam.Wind.Helpers
         private static string GetSinResultFileWithNewSuffix(string prefix, int femFileNumber, string newSuffix)
         {
             prefix = prefix + newSuffix;
-            return FileHelper.FileHelper.SinFileName(prefix, femFileNumber, "R");
+            return global::FileHelper.FileHelper.SinFileName(prefix, femFileNumber, "R");
         }
 
         private static string GetSinFrameworkResultFileWithNewSuffix(string prefix, int femFileNumber, string newSuffix)
         {
             prefix = prefix + newSuffix;
-            return FileHelper.FileHelper.SinFileName(prefix, femFileNumber, "F");
+            return global::FileHelper.FileHelper.SinFileName(prefix, femFileNumber, "F");
         }
 
         private static string GetSifFrameworkResultFileWithNewSuffix(string prefix, int femFileNumber, string newSuffix)
         {
             prefix = prefix + newSuffix;
-            return FileHelper.FileHelper.SifFileName(prefix, femFileNumber, "F");
+            return global::FileHelper.FileHelper.SifFileName(prefix, femFileNumber, "F");
         }
 
         /// <summary>
