@@ -94,6 +94,17 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
 
         public bool RunPileSoil { get; set; }
 
+        public bool CreateWaveHeightFileLoadCase { get; set; }
+
+        public bool RunConversionToBHawC { get; set; }
+
+        public bool RunCalmSeaGravityBHawCLoadCase { get; set; }
+
+        public bool RunBHawCEigenvalueLoadCase { get; set; }
+
+        /// <summary>Row of the combination in the grid; part of the BHawC file name.</summary>
+        public int RowNumber { get; set; }
+
         public bool DoStressStiffening { get; set; }
 
         public bool DoDynamicAnalysis { get; set; }
