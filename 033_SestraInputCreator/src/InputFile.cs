@@ -110,6 +110,12 @@ namespace SestraInputCreator
                     case "Retracking":
                         WriteInputFilePilesoilRetracking(modelFilePrefix, waveLoadsOutputFilePrefix);
                         break;
+                    case "BHawC":
+                        WriteInputFileBHawCSuperElement(modelFilePrefix, waveLoadsOutputFilePrefix);
+                        break;
+                    case "BHawCEigenvalue":
+                        WriteInputFileBHawCEigenvalue(modelFilePrefix, waveLoadsOutputFilePrefix, numberOfEigenvalues);
+                        break;
                 }
 
                 Log.InfoFormat("{0} Created file: {1}", MethodBase.GetCurrentMethod(), InputFileName);
@@ -209,6 +215,47 @@ namespace SestraInputCreator
                     templateFileContent = templateFileContent
                         .Replace("#....................................................PREFIX#", modelFilePrefix)
                         .Replace("#................................................LOADPREFIX#", loadsFilePrefix);
+
+                    WriteContentToFileInWorkspaceFolder(templateFileContent);
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.ErrorFormat("{0} | {1}", MethodBase.GetCurrentMethod(), ex);
+            }
+        }
+
+        public void WriteInputFileBHawCSuperElement(string modelFilePrefix, string loadsFilePrefix)
+        {
+            try
+            {
+                var templateFileContent = GetTemplateFileContentFromEitherProjectFolderOrResourceDll("SESTRA_BHAWC.INP");
+                if (!string.IsNullOrEmpty(templateFileContent))
+                {
+                    templateFileContent = templateFileContent
+                        .Replace("#....................................................PREFIX#", modelFilePrefix)
+                        .Replace("#................................................LOADPREFIX#", loadsFilePrefix);
+
+                    WriteContentToFileInWorkspaceFolder(templateFileContent);
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.ErrorFormat("{0} | {1}", MethodBase.GetCurrentMethod(), ex);
+            }
+        }
+
+        public void WriteInputFileBHawCEigenvalue(string modelFilePrefix, string loadsFilePrefix, int numberOfEigenvalues)
+        {
+            try
+            {
+                var templateFileContent = GetTemplateFileContentFromEitherProjectFolderOrResourceDll("SESTRA_BHAWCEIGENVALUE.INP");
+                if (!string.IsNullOrEmpty(templateFileContent))
+                {
+                    templateFileContent = templateFileContent
+                        .Replace("#....................................................PREFIX#", modelFilePrefix)
+                        .Replace("#................................................LOADPREFIX#", loadsFilePrefix)
+                        .Replace("#EIG#", DoubleToStringFiveLong(numberOfEigenvalues));
 
                     WriteContentToFileInWorkspaceFolder(templateFileContent);
                 }

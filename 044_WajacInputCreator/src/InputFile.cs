@@ -156,6 +156,45 @@ namespace WajacInputCreator
             }
         }
 
+        /// <summary>
+        /// Method creates an input file for Wajac for the BHawC load cases: a calm sea is one time
+        /// step without waves, and a wave height run also asks Wajac for the surface elevation
+        /// series (.SER file).
+        /// </summary>
+        public bool CreateInputFile(string templateFile, string modelFilePrefix, string waveLoadsOutputFilePrefix, int loadCaseNumber,
+                                        double typeOfWaveEnergySpectrum, double simulationLength, double smallestWavePeriod, double seasimTimeStep, double mainWindDirection,
+                                        double depthFromMudlineToStillWaterLevel, double heightOfStructureBelowMudLine, double spectrHs, double spectrTz, double spectrSigmaA,
+                                        double spectrSigmaB, double spectrGamma, double seed, bool calmSea, bool waveHeightFile)
+        {
+            if (calmSea)
+            {
+                spectrHs = 0.0;
+                simulationLength = 0.0;
+            }
+
+            if (!CreateInputFile(templateFile, modelFilePrefix, waveLoadsOutputFilePrefix, loadCaseNumber, typeOfWaveEnergySpectrum, simulationLength,
+                                 smallestWavePeriod, seasimTimeStep, mainWindDirection, depthFromMudlineToStillWaterLevel, heightOfStructureBelowMudLine,
+                                 spectrHs, spectrTz, spectrSigmaA, spectrSigmaB, spectrGamma, "C   ", seed))
+            {
+                return false;
+            }
+
+            if (waveHeightFile)
+            {
+                try
+                {
+                    File.AppendAllText(ProjectDirectory + InputFileName, "SERIES  ELEVATION" + Environment.NewLine);
+                }
+                catch (Exception ex)
+                {
+                    Log.ErrorFormat("{0} | {1}", MethodBase.GetCurrentMethod(), ex);
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
         public static void CopyFileAndSetNormalAttributes(string sourceFileName, string destFileName)
         {
             File.Copy(sourceFileName, destFileName, true);

@@ -146,13 +146,12 @@ namespace GALDALOR.Sesam.ExecutionModel
                     }
 
                     // If the located file is named after Application rather than
-                    // DefaultExecutableName, the file name is swapped. Comparison is
-                    // case-insensitive and the whole path comes back upper-cased. For example,
-                    // with Application "Framework", "...\Framework.exe" becomes
-                    // "...\FRAMEWORK.EXE" and then ends in DefaultExecutableName.
+                    // DefaultExecutableName, the file name is swapped (compared without case)
+                    // and the folder is kept as it is. For example, with Application "Splice"
+                    // and DefaultExecutableName "gensod", "...\Splice.exe" becomes "...\gensod".
                     if (!String.IsNullOrEmpty(DefaultExecutableName) && !executableName.EndsWith(DefaultExecutableName) && executableName.ToUpperInvariant().EndsWith((Application + ".exe").ToUpperInvariant()))
                     {
-                        executableName = executableName.ToUpperInvariant().Replace((Application + ".exe").ToUpperInvariant(), DefaultExecutableName);
+                        executableName = Path.Combine(Path.GetDirectoryName(executableName), DefaultExecutableName);
                     }
                 }
                 catch (Exception ex)
