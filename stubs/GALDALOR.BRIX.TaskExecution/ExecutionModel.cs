@@ -167,7 +167,7 @@ namespace GALDALOR.BRIX.TaskExecution.TaskProcessing.TaskProcessExecution
     }
 
     /// <summary>The scope of one task in a job: its share [offset, offset+weight] of the job's progress.</summary>
-    public class JobScope : IScope, IControlEventCoordination
+    internal class JobScope : IScope, IControlEventCoordination
     {
         private readonly TaskExecutionJob job;
         private readonly double offset;
@@ -218,7 +218,7 @@ namespace GALDALOR.BRIX.TaskExecution.TaskProcessing.TaskProcessExecution
 
 namespace GALDALOR.BRIX.TaskExecution.TaskProcessing.TaskProcessExecution.TaskExceptions
 {
-    public class TaskAbortedException : Exception
+    internal class TaskAbortedException : Exception
     {
         public TaskAbortedException(string message) : base(message)
         {

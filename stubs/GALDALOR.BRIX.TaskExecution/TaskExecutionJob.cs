@@ -17,6 +17,7 @@ namespace GALDALOR.BRIX.TaskExecution
         private readonly List<Action<TaskExecutionEvent>> callbacks = new List<Action<TaskExecutionEvent>>();
         private volatile bool abortRequested;
         private int finished;
+        private double lastProgress;
 
         public TaskExecutionJob(IExecutableTask task, object jobData)
         {
@@ -35,7 +36,7 @@ namespace GALDALOR.BRIX.TaskExecution
         /// <summary>When true, the status text of each task is published as a TaskStatusChanged event.</summary>
         public bool PublishTaskStatus { get; set; }
 
-        public TaskExecutionJobState State { get; private set; }
+        internal TaskExecutionJobState State { get; private set; }
 
         public void AddCallback(Action<TaskExecutionEvent> callback)
         {
@@ -96,8 +97,6 @@ namespace GALDALOR.BRIX.TaskExecution
             Raise(TaskExecutionEventType.StateChange, state, state == TaskExecutionJobState.Completed ? 1.0 : lastProgress, message,
                 ex == null ? null : new ErrorInformation { Message = ex.Message, Exception = ex });
         }
-
-        private double lastProgress;
 
         internal void Raise(TaskExecutionEventType type, TaskExecutionJobState state, double progress, string message, ErrorInformation error)
         {
