@@ -13,9 +13,10 @@
 //             always SESTRA.LIS ("*** ERROR" lines for faults in the input).
 //   gensod    soil.10: the lateral spring of each soil layer of gensod.inp (modulus times layer thickness).
 //   Splice    <MODEL>U21.SIF: pile head displacements (pile head load / soil spring) for NUMVEC load vectors.
-//   Framework <PREFIX>F<n>.SIN: per node a fatigue damage per second (rainflow count of the bending stress from the
-//             R SIN displacements, Miner sum on the SN curve of the journal) as RVFATDAM/TDFATDAM cards; FRAMEWORK.MOD
-//             and Framework.mlg. With /status=old it reopens FRAMEWORK.MOD.
+//   Framework <PREFIX>F<n>.SIN: per node (or beam) a fatigue damage per second (rainflow count of the bending stress
+//             from the R SIN displacements, or from the beam end forces of a converted result file; Miner sum on the
+//             SN curve of the journal) as RVFATDAM/TDFATDAM cards; FRAMEWORK.MOD and Framework.mlg. With /status=old it
+//             reopens FRAMEWORK.MOD.
 //   Xtract    <archive>.XTR: the cards of the archive given as argument, counted by name.
 // SIN/SIF/FEM files are formatted Sesam interface files (stubs/GALDALOR.Sesam.Commons SifReader reads them; the SIN
 // layout is the one of the native SIFTOOL stand-in).
@@ -560,13 +561,24 @@ namespace SesamPrograms
 
             var cards = Sif.Read(sinFile);
             var nodes = cards.Where(c => c.Ident == "GCOORD").ToDictionary(c => (int)c.Data[0], c => c.Data[3]);
-            double baseZ = nodes.Values.Min();
+            double baseZ = nodes.Count > 0 ? nodes.Values.Min() : 0;
+            // Bending stress [MPa] per hot spot (two directions) and result case: from the displacements of a Sestra
+            // result (node by node), or from the beam end forces of a converted result file (element by element).
             var series = new SortedDictionary<int, List<double[]>>();
             foreach (var card in cards.Where(c => c.Ident == "RVNODDIS" && c.Data[3] >= start && c.Data[3] <= end))
             {
-                List<double[]> s;
-                if (!series.TryGetValue((int)card.Data[2], out s)) series[(int)card.Data[2]] = s = new List<double[]>();
-                s.Add(new[] { card.Data[4], card.Data[5] });
+                // sigma = 3 E r u / h^2 for a tube of outer radius r = 0.5 m bent as a cantilever.
+                double h = Math.Max(1.0, nodes[(int)card.Data[2]] - baseZ), factor = 3 * Steel * 0.5 / (h * h) / 1e6;
+                Add(series, (int)card.Data[2], new[] { factor * card.Data[4], factor * card.Data[5] });
+            }
+            var pipe = cards.FirstOrDefault(c => c.Ident == "GPIPE");
+            foreach (var card in cards.Where(c => c.Ident == "RVFORCES"))
+            {
+                // sigma = N / A + M / W at the element's first end, for its pipe section (or a 1 m tube of 20 mm wall).
+                double outer = pipe != null ? pipe.Data[2] : 1.0, inner = pipe != null ? pipe.Data[1] : 0.96;
+                double area = Math.PI / 4 * (outer * outer - inner * inner), modulus = Math.PI / 32 * (Math.Pow(outer, 4) - Math.Pow(inner, 4)) / outer;
+                double normal = card.Data[5] / area;
+                Add(series, (int)card.Data[2], new[] { (normal + card.Data[9] / modulus) / 1e6, (normal + card.Data[10] / modulus) / 1e6 });
             }
             double duration = Math.Max(end - start, 1e-9);
             var log = new List<string> { "FRAMEWORK (stand-in) " + sinFile + " -> " + results + ".SIN", "FATIGUE " + Wajac.Num(start) + " - " + Wajac.Num(end) + " s  SN LOG-A " + logA + " M " + m };
@@ -575,19 +587,16 @@ namespace SesamPrograms
                 Sif.Card(f, "IDENT", new double[] { 1, 1, 3 });
                 foreach (var node in series)
                 {
-                    // Bending stress at the node from its lateral displacement: sigma = 3 E r u / h^2 for a tube of
-                    // outer radius r = 0.5 m (cantilever curvature), in MPa, one hot spot per direction.
-                    double h = Math.Max(1.0, nodes[node.Key] - baseZ);
                     var damage = new double[2];
                     for (int direction = 0; direction < 2; direction++)
                     {
-                        var stress = node.Value.Select(u => 3 * Steel * 0.5 * u[direction] / (h * h) / 1e6).ToList();
+                        var stress = node.Value.Select(sigma => sigma[direction]).ToList();
                         damage[direction] = Rainflow(stress).Sum(range => range.Item2 * Math.Pow(range.Item1, m) / Math.Pow(10, logA)) / duration;
                     }
                     var rec = new List<double> { 0, 1, node.Key, 0, 0, 0, 0, 1, 0, 1, 1, 0, 2, 1, damage[0], 0, 2, damage[1], 0 };
                     rec[0] = rec.Count;
                     Sif.Card(f, "RVFATDAM", rec);
-                    string name = "NODE-" + node.Key, joint = "JOINT-" + node.Key;
+                    string name = (pipe != null || cards.Any(c => c.Ident == "RVFORCES") ? "BEAM-" : "NODE-") + node.Key, joint = "JOINT-" + node.Key;
                     Sif.Card(f, "TDFATDAM", new double[] { 4, node.Key, 100 + name.Length, 100 + joint.Length }, name, joint);
                     log.Add(string.Format(CultureInfo.InvariantCulture, "{0} DAMAGE PER SECOND {1:0.000E+00} {2:0.000E+00}", name, damage[0], damage[1]));
                 }
@@ -596,6 +605,13 @@ namespace SesamPrograms
             File.WriteAllLines("FRAMEWORK.MOD", new[] { results + " " + sinFile });
             File.WriteAllLines("Framework.mlg", log);
             return 0;
+        }
+
+        private static void Add(SortedDictionary<int, List<double[]>> series, int key, double[] stress)
+        {
+            List<double[]> list;
+            if (!series.TryGetValue(key, out list)) series[key] = list = new List<double[]>();
+            list.Add(stress);
         }
 
         /// <summary>Rainflow count (three-point method) of the turning points: (range, cycles), half cycles for the

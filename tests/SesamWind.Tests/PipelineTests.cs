@@ -179,6 +179,55 @@ namespace SesamWind.Tests
             Assert.True(File.Exists(Path.Combine(wd, "Jacket_withWave_new_F21.SIN")));
         }
 
+        // P8 with a result input file: a StructureWithResults XML is converted to SIN in the combination folder and
+        // Framework alone computes the damage of its beams from the beam end forces (no Sestra file: Framework
+        // first waits its 9 s for one).
+        [Fact]
+        public void ResultInputXmlIsConvertedAndAssessedByFramework()
+        {
+            string dir = Workspace();
+            var material = new StructureWithResults.StructureWithResultsBeamMaterial { Name = "S355", Young = 2.1e11, PoissonsRatio = 0.3, Density = 7850, Yield = 3.55e8 };
+            var model = new StructureWithResults.StructureWithResults
+            {
+                Node = new[] { 1, 2, 3 }.Select(n => new StructureWithResults.StructureWithResultsNode { NodeNumber = n, Z = -20 + 20 * (n - 1) }).ToArray(),
+                Beam = new[] { 1, 2 }.Select(b => new StructureWithResults.StructureWithResultsBeam
+                {
+                    BeamNumber = b, StartNode = b, EndNode = b + 1, Material = material,
+                    Pipe = new StructureWithResults.StructureWithResultsBeamPipe { OuterDiameter = 6, InnerDiameter = 5.9 },
+                    DirectionalCosine = new StructureWithResults.StructureWithResultsBeamDirectionalCosine { X = 1 }
+                }).ToArray(),
+                Results = new StructureWithResults.StructureWithResultsResults
+                {
+                    // Beam 1 swings with moments growing to 1.6e7 N m, beam 2 with a tenth of them.
+                    TimeSteps = Enumerable.Range(0, 5).Select(t => new StructureWithResults.StructureWithResultsResultsTimeSteps
+                    {
+                        TimeStepNumber = t, Time = 0.5 * t,
+                        Beam = new[] { 1, 2 }.Select(b => new StructureWithResults.StructureWithResultsResultsTimeStepsBeam
+                        {
+                            BeamNumber = b,
+                            StartResult = new StructureWithResults.ResultType { My = (t % 2 == 0 ? 1e7 : -1e7) * t / 2.5 * (b == 1 ? 1 : 0.1) },
+                            EndResult = new StructureWithResults.ResultType()
+                        }).ToArray()
+                    }).ToArray()
+                }
+            };
+            Assert.True(StructureWithResults.Serializer.SerializeStructure(model, Path.Combine(dir, "Tower_R1.xml")));
+            var lc = Loadcase(dir, 2);
+            lc.Combination.ResultInputFile = "Tower_R1.xml";
+            lc.RunWajac = lc.RunMerger = lc.RunSestra = false;
+
+            Assert.Equal(TaskExecutionJobState.Completed, Run(lc).JobState);
+            Assert.True(File.Exists(Path.Combine(lc.WorkingDirectory, "Tower_R1.SIN")));
+            var xml = new SesamWindDamageResults.SesamWindDamageResults();
+            bool safetyFactor = false;
+            Assert.True(DamageRusultsManager.ReadResults(lc.WorkingDirectory, "Tower_F1.SIN", 1, 1, 2, 0, "AbsoluteOccurrence", "LC", 10, 0, 0, 2, 4, ref safetyFactor, ref xml));
+            var damage = xml.Beam.ToDictionary(b => b.ElementName, b => b.Joint.SelectMany(j => j.Position).SelectMany(p => p.Hotspot).Sum(h => h.DamageSum));
+            Assert.Equal(new[] { "BEAM-1", "BEAM-2" }, damage.Keys.OrderBy(k => k));
+            Assert.True(damage["BEAM-1"] > 0);
+            // Damage goes with the stress range cubed: a tenth of the moment gives a thousandth.
+            Assert.Equal(1e-3, damage["BEAM-2"] / damage["BEAM-1"], 6);
+        }
+
         // P8: a Sestra listing with an error fails the job with that message, and Framework does not run.
         [Fact]
         public void ErrorInSestraListingFailsTheJob()
