@@ -124,8 +124,8 @@ namespace GALDALOR.Sesam.ExecutionModel
 
             if (Application == null)
             {
-                Log.ErrorFormat("{0}: {1}", MethodBase.GetCurrentMethod(), "Scope not specified.");
-                throw new ApplicationException("Scope not specified.");
+                Log.ErrorFormat("{0}: {1}", MethodBase.GetCurrentMethod(), "Application not specified.");
+                throw new ApplicationException("Application not specified.");
             }
 
             // Find location of application
@@ -146,13 +146,12 @@ namespace GALDALOR.Sesam.ExecutionModel
                     }
 
                     // If the located file is named after Application rather than
-                    // DefaultExecutableName, the file name is swapped. Comparison is
-                    // case-insensitive and the whole path comes back upper-cased. For example,
-                    // with Application "Framework", "...\Framework.exe" becomes
-                    // "...\FRAMEWORK.EXE" and then ends in DefaultExecutableName.
+                    // DefaultExecutableName, the file name is swapped (compared without case)
+                    // and the folder is kept as it is. For example, with Application "Splice"
+                    // and DefaultExecutableName "gensod", "...\Splice.exe" becomes "...\gensod".
                     if (!String.IsNullOrEmpty(DefaultExecutableName) && !executableName.EndsWith(DefaultExecutableName) && executableName.ToUpperInvariant().EndsWith((Application + ".exe").ToUpperInvariant()))
                     {
-                        executableName = executableName.ToUpperInvariant().Replace((Application + ".exe").ToUpperInvariant(), DefaultExecutableName);
+                        executableName = Path.Combine(Path.GetDirectoryName(executableName), DefaultExecutableName);
                     }
                 }
                 catch (Exception ex)

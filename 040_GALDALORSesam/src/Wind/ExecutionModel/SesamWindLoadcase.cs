@@ -10,6 +10,7 @@ using System.Diagnostics;
 
 namespace GALDALOR.Sesam.Wind.ExecutionModel
 {
+    using FileHelper = GALDALOR.Sesam.Wind.Helpers.FileHelper;
     public class SesamWindLoadcase : SesamWindExecutableContext
     {
         public SesamWindExtensionSetUp Model { get; set; }
@@ -92,6 +93,17 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
         public bool RunFramework { get; set; }
 
         public bool RunPileSoil { get; set; }
+
+        public bool CreateWaveHeightFileLoadCase { get; set; }
+
+        public bool RunConversionToBHawC { get; set; }
+
+        public bool RunCalmSeaGravityBHawCLoadCase { get; set; }
+
+        public bool RunBHawCEigenvalueLoadCase { get; set; }
+
+        /// <summary>Row of the combination in the grid; part of the BHawC file name.</summary>
+        public int RowNumber { get; set; }
 
         public bool DoStressStiffening { get; set; }
 
