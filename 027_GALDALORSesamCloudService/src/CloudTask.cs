@@ -19,7 +19,20 @@ namespace GALDALOR.Sesam.Cloud.Service
         Faulting,
         Faulted,
         Aborting,
-        Aborted
+        Aborted,
+        WorkerAssigned,
+        Running,
+        Warning,
+        Error,
+        Cancelling,
+        Cancelled,
+        Unknown,
+        Finished,
+        ScheduleFailed,
+        Failed,
+        ServiceUnavailable,
+        // The service reports a task whose result is stored as Done; the clients map it as Completed.
+        Done = Completed
     }
 
     /// <summary>

@@ -222,12 +222,11 @@ namespace GALDALOR.Sesam.Cloud.Client
             }
         }
 
-        public void CancelJob(Guid jobId)
+        public bool CancelJob(Guid jobId)
         {
             try
             {
-                // The boolean result of the service call is discarded.
-                _service.CancelJob(jobId);
+                return _service.CancelJob(jobId);
             }
             catch (EndpointNotFoundException ex)
             {

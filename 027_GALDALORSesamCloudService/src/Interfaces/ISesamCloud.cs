@@ -36,6 +36,6 @@ namespace GALDALOR.Sesam.Cloud.Service.Interfaces
         bool ClearTempData(Guid jobId);
 
         [OperationContract]
-        void CancelJob(Guid jobId);
+        bool CancelJob(Guid jobId);
     }
 }

@@ -16,7 +16,11 @@ namespace GALDALOR.Sesam.Cloud.Application
         Progress,
         TaskStatus,
         DebugEvent,
-        Other
+        Other,
+        Log,
+        Standard,
+        // The poller raises task states as Information, and the wind client applies them as Standard.
+        Information = Standard
     }
 
     public class ApplicationEvent
