@@ -150,7 +150,7 @@ namespace GALDALOR.Sesam.Cloud.Core.Azure
       {
         try
         {
-          CloudBlockBlob blob = this._blobContainer.GetBlockBlobReference(blobItem.ToString());
+          CloudBlockBlob blob = new CloudBlockBlob(blobItem, this._blobClient.Credentials);
           blob.DeleteIfExists();
         }
         catch (Exception)
@@ -292,7 +292,7 @@ namespace GALDALOR.Sesam.Cloud.Core.Azure
     public DateTimeOffset? GetLastModifiedUtc(string path)
     {
       // Returns null if the service provides no modification time.
-      CloudBlockBlob cloudBlockBlob = this._blobContainer.GetBlobReference(path);
+      CloudBlockBlob cloudBlockBlob = this._blobContainer.GetBlockBlobReference(path);
       cloudBlockBlob.FetchAttributes();
       return cloudBlockBlob.Properties.LastModified;
     }
@@ -312,7 +312,7 @@ namespace GALDALOR.Sesam.Cloud.Core.Azure
       {
         // The list entry's absolute URI is used as the blob reference so FetchAttributes can fill
         // in properties and metadata.
-        var cloudBlob = this._blobContainer.GetBlockBlobReference(blob.Uri.ToString());
+        var cloudBlob = new CloudBlockBlob(blob.Uri, this._blobClient.Credentials);
         cloudBlob.FetchAttributes(); // to get information about the blob
         blobItems.Add(cloudBlob);
       }
@@ -498,7 +498,7 @@ namespace GALDALOR.Sesam.Cloud.Core.Azure
 
       foreach (Uri blobUri in blobs)
       {
-        CloudBlockBlob blob = this._blobContainer.GetBlockBlobReference(blobUri.AbsoluteUri);
+        CloudBlockBlob blob = new CloudBlockBlob(blobUri, this._blobClient.Credentials);
         // Blobs listed earlier may have been deleted since; missing ones are skipped rather than
         // failing the whole download.
         if (!this.DoBlobExists(blob))

@@ -48,7 +48,7 @@ namespace GALDALOR.Sesam.Cloud.Core.Azure
             servicePoint.ConnectionLimit = connectionLimit;
             // Each failed call is retried up to 20 times, starting from a 500 ms delay that grows
             // on each attempt, so one call can block for a long time before it throws.
-            _queueStorageClient = new CloudQueueClient(storageAccount.QueueEndpoint, storageAccount.Credentials) { RetryPolicy = new ExponentialRetry(TimeSpan.FromMilliseconds(500), 20) };
+            _queueStorageClient = new CloudQueueClient(storageAccount.QueueEndpoint, storageAccount.Credentials) { DefaultRequestOptions = { RetryPolicy = new ExponentialRetry(TimeSpan.FromMilliseconds(500), 20) } };
             _queue = _queueStorageClient.GetQueueReference(queueName);
             if(createIfNotExists)
             {
@@ -77,14 +77,14 @@ namespace GALDALOR.Sesam.Cloud.Core.Azure
         {
             // Always uses HTTP here, whatever the instance constructors were given.
             var storageAccount = account.GetStorageAccount(false);
-            var client = new CloudQueueClient(storageAccount.QueueEndpoint, storageAccount.Credentials) { RetryPolicy = new ExponentialRetry(TimeSpan.FromMilliseconds(500), 20) };
+            var client = new CloudQueueClient(storageAccount.QueueEndpoint, storageAccount.Credentials) { DefaultRequestOptions = { RetryPolicy = new ExponentialRetry(TimeSpan.FromMilliseconds(500), 20) } };
             return client.GetQueueReference(queueName).Exists();
         }
 
         public static IEnumerable<QueueHelper> ListQueues(string queueNamePrefix, AccountInfo account)
         {
             var storageAccount = account.GetStorageAccount(false);
-            var client = new CloudQueueClient(storageAccount.QueueEndpoint, storageAccount.Credentials) { RetryPolicy = new ExponentialRetry(TimeSpan.FromMilliseconds(500), 20) };
+            var client = new CloudQueueClient(storageAccount.QueueEndpoint, storageAccount.Credentials) { DefaultRequestOptions = { RetryPolicy = new ExponentialRetry(TimeSpan.FromMilliseconds(500), 20) } };
             // The returned helpers wrap the listed queues directly: no create call is made and
             // AccountInfo stays null on them.
             return client.ListQueues(queueNamePrefix, QueueListingDetails.None).Select(q => new QueueHelper(q));
