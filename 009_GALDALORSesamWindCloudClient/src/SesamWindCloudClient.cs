@@ -215,9 +215,9 @@ namespace GALDALOR.Sesam.Wind.CloudClient
                 {
                     if (obj.EventType == Cloud.Application.ApplicationEventType.Error && obj.TaskState == ExecutionState.Unknown)
                     {
-                        foreach (var job in _jobLookup)
+                        foreach (var trackedJob in _jobLookup)
                         {
-                            job.Value.StatusMessage = obj.Message;
+                            trackedJob.Value.StatusMessage = obj.Message;
                         }
                     }
                     return;

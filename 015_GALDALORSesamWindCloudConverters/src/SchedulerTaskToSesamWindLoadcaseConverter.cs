@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using GALDALOR.Sesam.Cloud.Service;
 using GALDALOR.Sesam.Wind.ExecutionModel;
-using GALDALOR.Sesam.Wind.ExecutionModel.Extensions.Wind;
 using SesamWindModel;
 
 namespace GALDALOR.Sesam.Wind.CloudConverters
