@@ -17,6 +17,7 @@ using GALDALOR.Sesam.Wind.Helpers;
 
 namespace GALDALOR.Sesam.Wind.CloudClient
 {
+    using FileHelper = GALDALOR.Sesam.Wind.Helpers.FileHelper;
     public class SesamWindCloudClient
     {
         private readonly ISesamCloudClient _client;

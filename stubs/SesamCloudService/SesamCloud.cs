@@ -17,12 +17,13 @@ using GALDALOR.Sesam.Cloud.Service.Interfaces;
 using GALDALOR.Sesam.Wind.CloudConverters;
 using GALDALOR.Sesam.Wind.CloudExtensionMethods;
 using GALDALOR.Sesam.Wind.ExecutionModel;
-using GALDALOR.Sesam.Wind.Helpers;
 using Microsoft.WindowsAzure.Storage;
 using Microsoft.WindowsAzure.Storage.Blob;
 
 namespace SesamCloudService
 {
+    using FileHelper = GALDALOR.Sesam.Wind.Helpers.FileHelper;
+
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public class SesamCloud : ISesamCloud
     {
@@ -92,7 +93,7 @@ namespace SesamCloudService
                     ServiceName = run.Job.ServiceName,
                     JobState = run.State,
                     Message = run.Message,
-                    Progress = run.Tasks.Count == 0 ? 100 : run.Tasks.Average(t => t.Progress)
+                    Progress = run.Tasks.Count == 0 ? 1 : run.Tasks.Average(t => t.Progress)
                 };
                 if (getTaskStatus)
                 {
@@ -256,7 +257,7 @@ namespace SesamCloudService
             {
                 t.Ended = true;
                 t.State = end;
-                t.Progress = 100;
+                t.Progress = 1;
                 t.Message = message;
             }
         }

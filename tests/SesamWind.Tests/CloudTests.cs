@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using GALDALOR.BRIX.TaskExecution;
+using GALDALOR.Sesam.Cloud.Client;
+using GALDALOR.Sesam.Cloud.Core.Azure;
+using GALDALOR.Sesam.Cloud.Service;
+using GALDALOR.Sesam.ExecutionModel;
+using GALDALOR.Sesam.Wind.CloudClient;
+using GALDALOR.Sesam.Wind.CloudData;
+using GALDALOR.Sesam.Wind.ExecutionModel;
+using Microsoft.WindowsAzure.Storage;
+using SesamWindModel;
+using Xunit;
+
+namespace SesamWind.Tests
+{
+    [Collection("Cloud")]
+    public class CloudTests
+    {
+        // P12: log in through the app.config endpoints, get the container's signature, and mirror a workspace
+        // file under SesamWind/<workspace>/: upload, list (with its size), download and delete.
+        [Fact]
+        public void LogInAndWorkspaceFileUploadListDownloadDelete()
+        {
+            var client = new SesamWindCloudClient(false);
+            client.SpecifyUserCredentials("user", "password");
+            Assert.True(client.IsAuthenticated());
+            Assert.True(new SesamWindCloudClient(true).IsAuthenticated());
+
+            string ws = TestFolder.Create();
+            string local = Path.Combine(ws, "Jacket_T1.FEM");
+            File.WriteAllText(local, "IDENT     1.00000000E+00  1.00000000E+00  3.00000000E+00  0.00000000E+00\n");
+            string blob = "SesamWind/" + Path.GetFileName(ws) + "/Jacket_T1.FEM";
+            var helper = Container(client);
+
+            helper.UploadFileByName(local, blob);
+            var listed = helper.ListCloudBlobs().Single(b => b.Name == blob);
+            Assert.Equal(new FileInfo(local).Length, listed.Properties.Length);
+            Assert.Equal(File.ReadAllBytes(local), helper.ReadFile(blob));
+            string copy = Path.Combine(ws, "copy", "Jacket_T1.FEM");
+            Assert.True(helper.DownloadFileToDirectory(copy, blob));
+            Assert.Equal(File.ReadAllText(local), File.ReadAllText(copy));
+
+            helper.DeleteFile(blob);
+            Assert.False(helper.DoBlobExists(blob));
+            Assert.DoesNotContain(helper.ListCloudBlobs(), b => b.Name == blob);
+        }
+
+        // P12: the signature opens only the user's own container; listing another one is refused.
+        [Fact]
+        public void SignatureGivesNothingInAnotherContainer()
+        {
+            var signature = new SesamWindCloudClient(false).GetConnectionToContainer(false);
+            var other = new BlobHelper(signature.Endpoint, "another-user", signature.SharedSignature);
+
+            var refused = Assert.Throws<StorageException>(() => other.ListCloudBlobs());
+            Assert.Equal(403, refused.RequestInformation.HttpStatusCode);
+        }
+
+        // P13: cancelling a submitted job marks every combination Cancelled and the service ends the job
+        // Cancelled.
+        [Fact]
+        public void CancelJobEndsTheSubmittedJobCancelled()
+        {
+            string ws = TestFolder.Create();
+            var loadcases = new List<SesamWindLoadcase> { Combination(ws, 1), Combination(ws, 2) };
+            var jobs = Placeholders(loadcases);
+            var client = new SesamWindCloudClient(new CloudClient(1, false));
+            client.SubmitJob(loadcases, jobs, Context());
+
+            client.CancelJob();
+
+            Assert.All(jobs, j => Assert.Equal(TaskExecutionJobState.Cancelled, j.JobState));
+            Assert.Equal(ExecutionState.Cancelled, client.GetJobStatus().JobState);
+        }
+
+        private static BlobHelper Container(SesamWindCloudClient client)
+        {
+            var signature = client.GetConnectionToContainer(false);
+            return new BlobHelper(signature.Endpoint, signature.ContainerName, signature.SharedSignature);
+        }
+
+        /// <summary>
+        /// A combination whose result input (Jacket_R<n>.SIN) is in the workspace, so only Framework runs, as
+        /// the program's CreateExecutionModelCombination sets it up.
+        /// </summary>
+        private static SesamWindLoadcase Combination(string ws, int n)
+        {
+            var settings = new SesamWindExtensionSetUpProjectSettings { StructureFile = "Jacket_T1.FEM" };
+            var combination = new SesamWindExtensionSetUpWaveWindCombination
+            {
+                UniqueId = Guid.NewGuid().ToString(),
+                ResultInputFile = "Jacket_R" + n + ".SIN",
+                OffsetTime = 10,
+                FatigueStopTime = 600
+            };
+            return new SesamWindLoadcase
+            {
+                Model = new SesamWindExtensionSetUp { ProjectSettings = settings },
+                Combination = combination,
+                RunFramework = true,
+                UniqueId = combination.UniqueId,
+                ProjectDirectory = ws,
+                WorkingDirectory = Path.Combine(ws, combination.UniqueId),
+                RelativeStructureFilePath = settings.StructureFile,
+                WajacContext = new WajacExecutionContext { SeastateSimlength = 600 },
+                WindMergeData = new WindMergeContext { FemFileNumber = n }
+            };
+        }
+
+        private static List<WindAnalysisJob> Placeholders(IEnumerable<SesamWindLoadcase> loadcases)
+        {
+            return loadcases.Select(lc => new WindAnalysisJob(WindAnalysisJob.TaskDefinitions[0], lc.UniqueId, lc) { SupressEvents = true }).ToList();
+        }
+
+        private static Context Context()
+        {
+            return new Context { PropertyProbabilityMode = "Probability", AccumulateResultsYears = 20, SumOfOccurrences = 2 };
+        }
+    }
+}
