@@ -163,12 +163,7 @@ namespace SesamCloudService
                 }
                 catch (Exception ex)
                 {
-                    lock (run)
-                    {
-                        t.Ended = true;
-                        t.State = ExecutionState.Error;
-                        t.Message = ex.Message;
-                    }
+                    End(run, t, ExecutionState.Error, ex.Message);
                 }
             }
 
@@ -179,13 +174,25 @@ namespace SesamCloudService
                     Follow(run, t);
                 Thread.Sleep(200);
             }
+        }
 
+        /// <summary>
+        /// Ends a task; the job is Finished in the same step as its last task, so no status shows every task
+        /// ended while the job still runs.
+        /// </summary>
+        private static void End(JobRun run, TaskRun t, ExecutionState state, string message)
+        {
             lock (run)
             {
-                if (!run.Cancelled)
+                t.Ended = true;
+                t.State = state;
+                t.Message = message;
+                if (state == ExecutionState.Done)
+                    t.Progress = 1;
+                if (!run.Cancelled && run.Tasks.All(r => r.Ended))
                 {
                     run.State = ExecutionState.Finished;
-                    run.Message = string.Format("{0} of {1} tasks done", run.Tasks.Count(t => t.State == ExecutionState.Done), run.Tasks.Count);
+                    run.Message = string.Format("{0} of {1} tasks done", run.Tasks.Count(r => r.State == ExecutionState.Done), run.Tasks.Count);
                 }
             }
         }
@@ -215,8 +222,7 @@ namespace SesamCloudService
             {
                 if (run.Cancelled)
                 {
-                    t.Ended = true;
-                    t.State = ExecutionState.Cancelled;
+                    End(run, t, ExecutionState.Cancelled, null);
                     return;
                 }
                 t.WindJob = windJob;
@@ -231,35 +237,26 @@ namespace SesamCloudService
             {
                 t.Progress = t.WindJob.Progress;
                 t.Message = t.WindJob.StatusMessage;
-                if (state != TaskExecutionJobState.Completed)
+                if (state != TaskExecutionJobState.Completed && state != TaskExecutionJobState.Failed && state != TaskExecutionJobState.Cancelled)
                 {
                     t.State = state.ToExecutionState();
-                    t.Ended = state == TaskExecutionJobState.Failed || state == TaskExecutionJobState.Cancelled;
                     return;
                 }
             }
 
+            if (state != TaskExecutionJobState.Completed)
+            {
+                End(run, t, state.ToExecutionState(), t.WindJob.StatusMessage);
+                return;
+            }
             var sin = FileHelper.GetFrameworkOutPutFileSin(t.WindJob.WorkingDirectory);
-            string message;
-            ExecutionState end;
             if (string.IsNullOrEmpty(sin))
             {
-                end = ExecutionState.Error;
-                message = "The analysis wrote no result SIN file";
+                End(run, t, ExecutionState.Error, "The analysis wrote no result SIN file");
+                return;
             }
-            else
-            {
-                _container.GetBlockBlobReference(t.BlobFolder + sin).UploadFromFile(Path.Combine(t.WindJob.WorkingDirectory, sin));
-                end = ExecutionState.Done;
-                message = "Result " + sin + " stored";
-            }
-            lock (run)
-            {
-                t.Ended = true;
-                t.State = end;
-                t.Progress = 1;
-                t.Message = message;
-            }
+            _container.GetBlockBlobReference(t.BlobFolder + sin).UploadFromFile(Path.Combine(t.WindJob.WorkingDirectory, sin));
+            End(run, t, ExecutionState.Done, "Result " + sin + " stored");
         }
 
         private class JobRun

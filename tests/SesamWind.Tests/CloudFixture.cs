@@ -48,8 +48,28 @@ namespace SesamWind.Tests
                 }
             }
 
-            _service = SesamCloudService.Program.Start(new Uri(SesamCloudService.Program.DefaultAddress),
-                new Uri(string.Format("http://127.0.0.1:{0}/devstoreaccount1", port)), TestFolder.Create());
+            try
+            {
+                for (int i = 0; ; i++)
+                {
+                    try
+                    {
+                        _service = SesamCloudService.Program.Start(new Uri(SesamCloudService.Program.DefaultAddress),
+                            new Uri(string.Format("http://127.0.0.1:{0}/devstoreaccount1", port)), TestFolder.Create());
+                        break;
+                    }
+                    catch (Exception) when (i < 120)
+                    {
+                        // Another test run on this machine may hold the service's address for a while.
+                        Thread.Sleep(1000);
+                    }
+                }
+            }
+            catch
+            {
+                _azurite.Kill();
+                throw;
+            }
         }
 
         public void Dispose()

@@ -7,6 +7,7 @@ using GALDALOR.BRIX.TaskExecution;
 using GALDALOR.Sesam.Cloud.Client;
 using GALDALOR.Sesam.Cloud.Core.Azure;
 using GALDALOR.Sesam.Cloud.Service;
+using GALDALOR.Sesam.Commons.IO;
 using GALDALOR.Sesam.ExecutionModel;
 using GALDALOR.Sesam.Wind.CloudClient;
 using GALDALOR.Sesam.Wind.CloudData;
@@ -60,6 +61,35 @@ namespace SesamWind.Tests
             Assert.Equal(403, refused.RequestInformation.HttpStatusCode);
         }
 
+        // P13: two combinations submitted through the cloud client run on the service with the project's own
+        // job on the uploaded workspace; the poller reports each task's progress and message, each result SIN
+        // lands in its combination's folder and the jobs end Complete.
+        [Fact]
+        public void SubmittedCombinationsRunAndTheirResultSinsLand()
+        {
+            string ws = TestFolder.Create();
+            var loadcases = new List<SesamWindLoadcase> { Combination(ws, 1), Combination(ws, 2) };
+            var jobs = Placeholders(loadcases);
+            var client = new SesamWindCloudClient(new CloudClient(1, false));
+            var helper = Container(client);
+            foreach (string file in Directory.GetFiles(ws))
+                helper.UploadFileByName(file, "SesamWind/" + Path.GetFileName(ws) + "/" + Path.GetFileName(file));
+
+            client.SubmitJob(loadcases, jobs, Context());
+            for (int i = 0; i < 600 && jobs.Any(j => j.JobState != TaskExecutionJobState.Complete && j.JobState != TaskExecutionJobState.Faulted); i++)
+                Thread.Sleep(100);
+
+            foreach (var job in jobs)
+            {
+                Assert.True(TaskExecutionJobState.Complete == job.JobState, job.StatusMessage);
+                Assert.Equal(1.0, job.Progress);
+                string sin = client.SinFilesNames[Guid.Parse(job.JobId)];
+                Assert.Equal("Result " + Path.GetFileName(sin) + " stored", job.StatusMessage);
+                Assert.Contains("RVFATDAM", File.ReadAllText(sin));
+            }
+            Assert.Equal(ExecutionState.Finished, client.GetJobStatus().JobState);
+        }
+
         // P13: cancelling a submitted job marks every combination Cancelled and the service ends the job
         // Cancelled.
         [Fact]
@@ -89,13 +119,22 @@ namespace SesamWind.Tests
         /// </summary>
         private static SesamWindLoadcase Combination(string ws, int n)
         {
+            // The result input: two nodes and the top node's displacements over 3 s, larger for the second.
+            using (var sin = new SifWriter(File.Create(Path.Combine(ws, "Jacket_R" + n + ".SIN"))))
+            {
+                sin.WriteCard(new SifCard("GCOORD", new double[] { 1, 0, 0, -20 }));
+                sin.WriteCard(new SifCard("GCOORD", new double[] { 2, 0, 0, 20 }));
+                for (int t = 0; t <= 3; t++)
+                    sin.WriteCard(new SifCard("RVNODDIS", new double[] { 10, 1, 2, t, 0.01 * n * (t % 2), 0, 0, 0, 0, 0 }));
+                sin.WriteCard(new SifCard("IEND", new double[] { 0, 0, 0, 0 }));
+            }
             var settings = new SesamWindExtensionSetUpProjectSettings { StructureFile = "Jacket_T1.FEM" };
             var combination = new SesamWindExtensionSetUpWaveWindCombination
             {
                 UniqueId = Guid.NewGuid().ToString(),
                 ResultInputFile = "Jacket_R" + n + ".SIN",
-                OffsetTime = 10,
-                FatigueStopTime = 600
+                OffsetTime = 0,
+                FatigueStopTime = 3
             };
             return new SesamWindLoadcase
             {
@@ -106,7 +145,7 @@ namespace SesamWind.Tests
                 ProjectDirectory = ws,
                 WorkingDirectory = Path.Combine(ws, combination.UniqueId),
                 RelativeStructureFilePath = settings.StructureFile,
-                WajacContext = new WajacExecutionContext { SeastateSimlength = 600 },
+                WajacContext = new WajacExecutionContext { SeastateSimlength = 3 },
                 WindMergeData = new WindMergeContext { FemFileNumber = n }
             };
         }
