@@ -17,6 +17,7 @@ using GALDALOR.Sesam.Wind.Helpers;
 
 namespace GALDALOR.Sesam.Wind.CloudClient
 {
+    using FileHelper = GALDALOR.Sesam.Wind.Helpers.FileHelper;
     public class SesamWindCloudClient
     {
         private readonly ISesamCloudClient _client;
@@ -215,9 +216,9 @@ namespace GALDALOR.Sesam.Wind.CloudClient
                 {
                     if (obj.EventType == Cloud.Application.ApplicationEventType.Error && obj.TaskState == ExecutionState.Unknown)
                     {
-                        foreach (var job in _jobLookup)
+                        foreach (var trackedJob in _jobLookup)
                         {
-                            job.Value.StatusMessage = obj.Message;
+                            trackedJob.Value.StatusMessage = obj.Message;
                         }
                     }
                     return;
