@@ -54,15 +54,4 @@ namespace SesamWind.Tests
             Assert.Equal($"Invalid or corrupt file: {corrupt}.", status);
         }
     }
-
-    internal static class TestFolder
-    {
-        /// <summary>A new empty folder under the temp folder for one test.</summary>
-        public static string Create()
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "SesamWindTests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
-    }
 }
