@@ -20,9 +20,8 @@ namespace SesamWindGUI
     /// <summary>
     /// Interaction logic for App.xaml
     /// </summary>
-    public class App : Application
+    public partial class App : Application
     {
-        private bool _contentLoaded;
         private static readonly log4net.ILog Log = LoggerFactory.GetLogger(
                        System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
@@ -38,7 +37,7 @@ namespace SesamWindGUI
                 {
                     var messageText =
                         $"No valid license for Fatigue Manager. Contact support@vendor.example \n\n\n Error Message: \n {errMessage}";
-                    Log.InfoFormat(messageText);
+                    Log.Info(messageText);
                     Console.WriteLine(messageText);
                     if (CmdArguments.Parse.IsGuiMode(e.Args))
                     {
@@ -52,7 +51,7 @@ namespace SesamWindGUI
             catch (Exception ex)
             {
                 var messageText = $"Could not find license service. Contact support@vendor.example Exception: {ex}";
-                Log.ErrorFormat(messageText);
+                Log.Error(messageText);
                 Console.WriteLine(messageText);
                 if (CmdArguments.Parse.IsGuiMode(e.Args))
                 {
@@ -73,10 +72,10 @@ namespace SesamWindGUI
                     if (e.Args.Length > 5)
                     {
                         var usageWindow = new UsageWindow();
-                        usageWindow.Show();
                         Console.WriteLine("\nPlease input:");
                         Console.WriteLine("SesamWindGUI.exe \"workspace path\" <Number of parallel Tasks> " +
                                           "<1 for RunOnlySelected> <ResultFileName>");
+                        usageWindow.ShowDialog();
                     }
                     else
                     {
@@ -125,7 +124,7 @@ namespace SesamWindGUI
                             }
                             else
                             {
-                                Log.ErrorFormat(messageString);
+                                Log.Error(messageString);
                             }
                         });
                         thread.Start();
@@ -151,11 +150,7 @@ namespace SesamWindGUI
                             mainWindow.Show();
                             break;
                         case 1:
-                            if (CmdArguments.Parse.GetWorkspaceFile(e.Args) == null)
-                            {
-                                break;
-                            }
-                            var mainWindow2 = new MainWindow(CmdArguments.Parse.GetWorkspaceFile(e.Args));
+                            var mainWindow2 = new MainWindow(e.Args[0]);
                             mainWindow2.Show();
                             break;
                         case 2:
@@ -288,34 +283,6 @@ namespace SesamWindGUI
             
             if (sender is TextBox tb)
                 tb.SelectAll();
-        }
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-                return;
-            _contentLoaded = true;
-            Startup += App_Startup;
-            Exit += App_Exit;
-            var resourceLocater = new Uri("/FatigueManager;component/app.xaml", UriKind.Relative);
-            LoadComponent(this, resourceLocater);
-        }
-
-        /// <summary>
-        /// Application Entry Point.
-        /// </summary>
-        [STAThread]
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public static void Main()
-        {
-            var app = new App();
-            app.InitializeComponent();
-            app.Run();
         }
     }
 }

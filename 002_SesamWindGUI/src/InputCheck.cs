@@ -6,7 +6,7 @@ namespace SesamWindGUI
     /// <summary>
     ///     Judge whether the input satisfies requirement.
     /// </summary>
-    public static class InputCheck
+    public static partial class InputCheck
     {
         /// <summary>
         ///     if the magnitude of a float/double is less than the tolerance (default 1e-5), it will be considered to be zero.

@@ -375,7 +375,7 @@ namespace SesamWindGUI
             {
                 if (!(e.AddedItems[0] is SesamWindExtensionSetUpWaveWindCombination))
                 {
-                    var waveWindCombination = ViewModel.GetNewWaveWindCombination();
+                    var waveWindCombination = MainWindowViewModel.GetNewWaveWindCombination();
                     ViewModel.AddNewRowToDataGrid(waveWindCombination);
                     ViewModel.SelectedWaveWindCombination = waveWindCombination;
                 }
@@ -484,7 +484,7 @@ namespace SesamWindGUI
             // exist, nothing is opened, but the save has already happened.
             ViewModel.SaveSetUpFile();
             var path = menuItem.Header as string;
-            if (!path.Contains(Path.PathSeparator))
+            if (!path.Contains(Path.DirectorySeparatorChar))
                 path = Path.Combine(ViewModel.ProjectFolderPath, path);
             if(File.Exists(path))
                 ViewModel.OpenProject(path);

@@ -85,5 +85,15 @@ namespace FolderHelper
             // Null here, unlike the empty string from the search, marks a failure that was logged.
             return null;
         }
+
+        /// <summary>
+        /// Find folder whose path contains this "text" starting from parent folder, with no alternative text.
+        /// </summary>
+        /// <param name="parentFolder">Parent folder.</param>
+        /// <param name="text">Text.</param>
+        public static string ThatContainsThisText(string parentFolder, string text)
+        {
+            return ThatContainsThisText(parentFolder, text, string.Empty);
+        }
     }
 }

@@ -124,5 +124,36 @@ namespace FEMFileHelper
 
             return 0;
         }
+
+        /// <summary>
+        /// The lowest and highest z of the GCOORD cards of a FEM file. Gives (0, 0) when the file has no
+        /// GCOORD cards or can't be read.
+        /// </summary>
+        public static Tuple<double, double> GetMinAndMaxZ(string femfile)
+        {
+            try
+            {
+                var minZ = double.MaxValue;
+                var maxZ = double.MinValue;
+                using (var reader = new StreamReader(femfile))
+                {
+                    while (!reader.EndOfStream)
+                    {
+                        var line = reader.ReadLine();
+                        if (line == null || !line.StartsWith("GCOORD")) continue;
+                        var coordinates = ConvertCardToArray(line);
+                        minZ = Math.Min(minZ, coordinates[3]);
+                        maxZ = Math.Max(maxZ, coordinates[3]);
+                    }
+                }
+
+                return minZ <= maxZ ? Tuple.Create(minZ, maxZ) : Tuple.Create(0.0, 0.0);
+            }
+            catch (Exception e)
+            {
+                Log.ErrorFormat("Exception in:{0} => {1}", MethodBase.GetCurrentMethod(), e);
+                return Tuple.Create(0.0, 0.0);
+            }
+        }
     }
 }

@@ -258,5 +258,13 @@ namespace WajacInputCreator
 
 
 
+        /// <summary>
+        /// The name of an additional sea-state input file: the number goes before the extension, so
+        /// WAJAC.INP and 2 give WAJAC_2.INP.
+        /// </summary>
+        public static string GenerateInputFileNameWithNumber(string inputFileName, int number)
+        {
+            return string.Format("{0}_{1}{2}", Path.GetFileNameWithoutExtension(inputFileName), number, Path.GetExtension(inputFileName));
+        }
     }
 }

@@ -73,5 +73,41 @@ namespace SesamWindGUI.Properties {
                 return ResourceManager.GetString("WindfileFileFilterPattern", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AbsoluteOccurrence.
+        /// </summary>
+        public static string Probability_AbsoluteOccurrence {
+            get {
+                return ResourceManager.GetString("Probability_AbsoluteOccurrence", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Probability.
+        /// </summary>
+        public static string Probability_Probability {
+            get {
+                return ResourceManager.GetString("Probability_Probability", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to RelativeOccurrence.
+        /// </summary>
+        public static string Probability_RelativeOccurrence {
+            get {
+                return ResourceManager.GetString("Probability_RelativeOccurrence", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Scheduled....
+        /// </summary>
+        public static string Scheduled {
+            get {
+                return ResourceManager.GetString("Scheduled", resourceCulture);
+            }
+        }
     }
 }

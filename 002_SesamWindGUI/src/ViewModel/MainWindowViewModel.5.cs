@@ -846,9 +846,9 @@ namespace SesamWindGUI.ViewModel
         {
             Log.DebugFormat("{0}", MethodBase.GetCurrentMethod());
             var warningMessage = string.Empty;
-            // Model is an out argument, so it is replaced by whatever the deserializer returns
+            // Model is passed by ref, so it is replaced by whatever the deserializer returns
             // even when reading fails.
-            if (ModelFileAccess.DeserializeSetupFile(projectFile, out Model, out warningMessage))
+            if (ModelFileAccess.DeserializeSetupFile(projectFile, ref Model, ref warningMessage))
             {
                 UpdateGuiProperties();
                 UpdatePileSoilGuiTextAndColor();

@@ -278,7 +278,7 @@ namespace SesamWindGUI.ViewModel
 						WindForceNode = 0,
 						WindForceNodeCoordinates = "0,0,0",
 						RunSplice = false,
-						ProbabilityMode = "AbsoluteOccurence",
+						ProbabilityMode = "AbsoluteOccurrence",
 						AccumulationTime = 0,
 						Gravity = DefaultGravity
 					},

@@ -11,7 +11,6 @@ using GALDALOR.BRIX.Explorer;
 using GALDALOR.Sesam.Wind.ExecutionModel;
 using log4net;
 using SesamWindGUI.Properties;
-using SesamWindModel = SesamWindModel;
 using Vector3D = System.Windows.Media.Media3D.Vector3D;
 
 namespace SesamWindGUI.ViewModel
@@ -122,10 +121,10 @@ namespace SesamWindGUI.ViewModel
             CommonConstructor(projectFolderPath, setupFileName, isDosMode, false);
         }
 
-        public MainWindowViewModel(string projectFolder, string projectFile, bool isDosMode, bool createNew)
+        public MainWindowViewModel(string projectFolder, string projectFile, bool isCreateAndTestOfNewWorkspace, bool doNotSaveSetup)
         {
-            IsDosMode = isDosMode;
-            CommonConstructor(projectFolder, projectFile, isDosMode, createNew);
+            IsDosMode = isCreateAndTestOfNewWorkspace;
+            CommonConstructor(projectFolder, projectFile, isCreateAndTestOfNewWorkspace, doNotSaveSetup);
         }
 
         /// <summary>
@@ -259,8 +258,8 @@ namespace SesamWindGUI.ViewModel
             CanRunSpliceCommand = new DelegateCommand(RunSpliceCommand, CanRunCanRunSpliceCommand);
             ViewLogCommand = new DelegateCommand(ViewLog, CanRunViewLogCommand);
             ShowUserManualCommand = new DelegateCommand(() => ShowPdfFile(UserManualFile), CanRunShowUserManualCommand);
-            ShowTutorial1Command = new DelegateCommand(() => ShowPdfFile(TutorialFatigueFile), CanRunShowTutorial2Command);
-            ShowTutorial2Command = new DelegateCommand(() => ShowPdfFile(TutorialPileSoilFile), CanRunShowTutorial1Command);
+            ShowTutorial1Command = new DelegateCommand(() => ShowPdfFile(TutorialFatigueFile), CanRunShowTutorial1Command);
+            ShowTutorial2Command = new DelegateCommand(() => ShowPdfFile(TutorialPileSoilFile), CanRunShowTutorial2Command);
 
             SetDefaultWorkspaceFolderCommand = new DelegateCommand(SetDefaultWorkspaceFolder, CanRunSetDefaultWorkspaceFolderCommand);
             ExploreCurrentWorkspaceCommand = new DelegateCommand(ExploreCurrentWorkspace, CanRunExploreCurrentWorkspaceCommand);
@@ -382,7 +381,7 @@ namespace SesamWindGUI.ViewModel
                 return;
             try
             {
-                var minMax = FEMFileHelper.Nodes.GetMinAndMaxZ(StructureFile);
+                var minMax = FEMFileHelper.Nodes.GetMinAndMaxZ(Path.Combine(ProjectFolderPath, StructureFile));
                 StructureFileMinZ = minMax.Item1;
                 StructureFileMaxZ = minMax.Item2;
                 
