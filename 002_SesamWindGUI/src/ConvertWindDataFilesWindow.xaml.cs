@@ -21,7 +21,7 @@ namespace SesamWindGUI
 
             // The project folder is passed straight to the view model; this window does no
             // checking of it.
-            _viewModel = new ConvertWindDataFilesWindowViewModel(new MessageBox(), ProjectFolderPath);
+            _viewModel = new ConvertWindDataFilesWindowViewModel(new GALDALOR.BRIX.Explorer.MessageBox.MessageBox(), ProjectFolderPath);
 
             DataContext = _viewModel;
         }

@@ -74,7 +74,7 @@ namespace SesamWindGUI
         {
             // The helper's name says it returns a comment entry when no .dat file exists, in which
             // case the count below would include that entry.
-            List<string> fileNames = FileHelper.GetListOfFilesWithCertainFileTypeOrCommentIfNoSuchileExists(SourceFolderPath, "*.dat");
+            List<string> fileNames = FileHelper.FileHelper.GetListOfFilesWithCertainFileTypeOrCommentIfNoSuchileExists(SourceFolderPath, "*.dat");
             WindDateFilesInSourceFolder = fileNames;
             numberOfFilesToConvert = fileNames.Count;
         }

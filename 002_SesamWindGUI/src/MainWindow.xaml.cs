@@ -382,7 +382,7 @@ namespace SesamWindGUI
             }
             else
             {
-                var waveWindCombination = ViewModel.GetNewWaveWindCombination();
+                var waveWindCombination = MainWindowViewModel.GetNewWaveWindCombination();
                 ViewModel.SelectedWaveWindCombination = waveWindCombination;
             }
         }

@@ -13,7 +13,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 using GALDALOR.BRIX.Explorer;
-using GALDALOR.Sesam.Cloud.Core.Azure.ConnectionStringHelpers;
 using GALDALOR.Sesam.Wind.CloudClient;
 using Path = System.IO.Path;
 using Cursor = System.Windows.Forms.Cursor;

@@ -19,10 +19,7 @@ namespace SesamWindGUI.ViewModel {
     using GALDALOR.Sesam.Wind.CloudData;
     using GALDALOR.Sesam.Wind.ExecutionModel;
     using GALDALOR.Sesam.Wind.Helpers;
-    using HelpersForWindowsForms;
     using Microsoft.Win32;
-    using SesamProgressWindow.Helpers;
-    using SesamProgressWindow.ViewModel;
     using SesamWindDamageResults;
     using SesamWindGUI.Properties;
     using SesamWindGUI.View;
@@ -232,7 +229,7 @@ namespace SesamWindGUI.ViewModel {
         public void ShowAzureWindow(string workspace, bool runInDevelopment) {
             Log.DebugFormat("{0}", System.Reflection.MethodBase.GetCurrentMethod());
             // If the project cannot be claimed, nothing is saved or sent.
-            if (!FileHelper.FileHelper.ClaimProject(ProjectFolderPath, IsDosMode)) {
+            if (!global::FileHelper.FileHelper.ClaimProject(ProjectFolderPath, IsDosMode)) {
                 return;
             }
 

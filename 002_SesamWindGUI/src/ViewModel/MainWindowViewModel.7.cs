@@ -568,7 +568,7 @@ namespace SesamWindGUI.ViewModel
 		/// <param name="combination"></param>
 		/// <returns></returns>
 		public SesamWindLoadcase CreateExecutionModelCombination(SesamWindExtensionSetUpProjectSettings projectSettings,
-			SesamWindExtensionSetUpWaveWindCombination combination)
+			SesamWindExtensionSetUpWaveWindCombination combination, int rowNumber = 0)
 		{
 			if (combination == null)
 			{
@@ -607,6 +607,7 @@ namespace SesamWindGUI.ViewModel
 				WindSpeed = combination.WindSpeed,
 				OffsetTime = combination.OffsetTime,
 				NumberOfOccurrences = combination.NumberofOccurrences,
+				RowNumber = rowNumber,
 				Progress = 0.0,
 				WajacContext = new WajacExecutionContext()
 				{
