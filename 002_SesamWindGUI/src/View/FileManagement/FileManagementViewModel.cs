@@ -120,7 +120,7 @@ namespace SesamWindGUI.View.FileManagement
 
                 if (file.WorkspaceStatus == FileStatus.RemoveFromWorkspace)
                 {
-                    if (worker != null) worker.ReportProgress((int)(((double)_projectFiles.IndexOf(file) / totalFiles) * 100), "Removing file to workspace: " + file.FileName);                    
+                    if (worker != null) worker.ReportProgress((int)(((double)_projectFiles.IndexOf(file) / totalFiles) * 100), "Removing file from workspace: " + file.FileName);                    
                     RemoveFromWorkspace(file);
                 }
 
