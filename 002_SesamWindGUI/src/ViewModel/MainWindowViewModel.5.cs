@@ -7,13 +7,9 @@ using System.Windows.Input;
 using System.Xml.Serialization;
 using GALDALOR.BRIX.Explorer;
 using GALDALOR.Sesam.Wind.CloudData;
-using DataTypes;
 using GALDALOR.BRIX.TaskExecution.TaskProcessing;
-using GALDALOR.Sesam.Wind.CloudData.ProjectFilesAndSettings;
-using GALDALOR.Sesam.Wind.ExecutionModel.Application;
 using FolderHelper;
 using log4net;
-using SesamWindGUI.CloudComplex.ViewModel;
 using SesamWindGUI.Properties;
 using SesamWindModel;
 using StringHelper;
@@ -846,9 +842,9 @@ namespace SesamWindGUI.ViewModel
         {
             Log.DebugFormat("{0}", MethodBase.GetCurrentMethod());
             var warningMessage = string.Empty;
-            // Model is an out argument, so it is replaced by whatever the deserializer returns
+            // Model is passed by ref, so it is replaced by whatever the deserializer returns
             // even when reading fails.
-            if (ModelFileAccess.DeserializeSetupFile(projectFile, out Model, out warningMessage))
+            if (ModelFileAccess.DeserializeSetupFile(projectFile, ref Model, ref warningMessage))
             {
                 UpdateGuiProperties();
                 UpdatePileSoilGuiTextAndColor();
