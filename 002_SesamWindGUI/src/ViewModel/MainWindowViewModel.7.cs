@@ -516,6 +516,13 @@ namespace SesamWindGUI.ViewModel
 							changedWaveWindCombination.Progress = ((JobEvent) e).ExecutionEvent.Progress*100;
 							OnPropertyChanged(() => ReadyToStartNewProcessEnabled);
 						}
+						// The run has ended when its last job has left TasksInExecution: the e-mail
+						// notice sends each selected combination's status.
+						if (TasksInExecution.Count == 0 && CompletedExecutions > 0 && CompletedExecutions == StartedExcecutions && EMailNotification)
+						{
+							ActualStatus = MailSender.GMail.Send(EMailAddress, string.Join(Environment.NewLine,
+								Model.WaveWindCombination.Where(x => x.Selected).Select(x => string.Format("{0} {1}: {2}", x.Name, x.UniqueId, x.JobStatus))));
+						}
 						break;
 					case TaskExecutionEventType.TaskStatusChanged:
 						changedWaveWindCombination.JobStatus = ((JobEvent) e).ExecutionEvent.Message;
