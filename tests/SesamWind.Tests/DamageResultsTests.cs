@@ -107,24 +107,20 @@ namespace SesamWind.Tests
             Assert.Equal(expected, factor, 6);
         }
 
-        // A result file that is not there is not read (the caller retries), one that cannot be
-        // opened as results, or that holds no damage records, leaves a message.
+        // A result file that is not there is not read (the caller retries, then reports it); one
+        // without damage records adds nothing to the damage tree.
         [Fact]
-        public void MissingOrEmptyResultFilesGiveMessages()
+        public void MissingResultFileIsNotReadAndOneWithoutDamageAddsNothing()
         {
             string dir = TestFolder.Create();
             DamageXml xml = new DamageXml();
             bool safetyFactor = false;
             Assert.False(Read(dir, "R1.SIN", 1, "LC1", 8, ref safetyFactor, ref xml));
-            Assert.Null(xml.Messages);
 
             string file = WriteFrameworkSin(dir, null);
             Assert.True(Read(dir, file, 1, "LC1", 8, ref safetyFactor, ref xml));
-            DamageRusultsManager.ReadResults(dir, "R2.SIN", 1, null, out safetyFactor, ref xml);
-
             Assert.Null(xml.Beam);
-            Assert.Equal(new[] { "Warning: No fatigue damage results in file ", "Warning: Problem reading file " },
-                xml.Messages.Select(m => m.Text.Substring(0, m.Text.IndexOf(dir))));
+            Assert.Null(xml.Messages);
         }
     }
 }

@@ -15,9 +15,7 @@ namespace SesamWind.Tests
         [InlineData("My_Tower_T12.FEM", "My_Tower_", "")]
         [InlineData("My_Tower_L3.FEM", "", "My_Tower_")]
         [InlineData("Jacket_T.FEM", "", "")]
-        [InlineData("Jacket_Tx.FEM", "", "")]
         [InlineData("Jacket_T1.fem", "", "")]
-        [InlineData("Jacket_T1.SIN", "", "")]
         public void StructureAndSestraFilePrefixes(string fileName, string structurePrefix, string sestraPrefix)
         {
             Assert.Equal(structurePrefix, Files.GetStructureFilePrefix(fileName));

@@ -858,18 +858,20 @@ namespace SesamWindGUI.ViewModel
                 List<ProjectFile> exsitingFiles = new List<ProjectFile>();
                 foreach (CloudBlockBlob blob in blobs)
                 {
-                    /// The blob's Name is its path inside the container, whatever account or container
-                    /// segments the Uri path carries before it (the storage emulator puts the account there too).
-                    var parts = blob.Name.Split(new[] { Path.AltDirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries);
-                    // For a name like SesamWind/ws/file.inp the parts are SesamWind, ws, file.inp.
-                    var serviceName = parts[0]; // parts[0] is service name
+                    /// Got into problem when blob.Name (above) has a structure different from blob.Uri.AbsolutePath ->  Name is url encoded (">" -> "%3E"), so "better" to parse Uri.AbsolutePath
+                    // The parts start at the container: the storage emulator puts the account name before it.
+                    var parts = blob.Uri.AbsolutePath.Split(new[] { Path.AltDirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries).SkipWhile(part => part != blob.Container.Name).ToArray();
+                    // For a path like /container/SesamWind/ws/file.inp the parts are container,
+                    // SesamWind, ws, file.inp; a blob path with fewer than two parts throws here
+                    // and the whole listing fails.
+                    var serviceName = parts[1]; // parts[0] is container name, part[1] is service name
                     if (serviceName.Equals(SesamWindServiceName))
                     {
                         var selectedWorkspaceName = Path.GetFileName(workspace);
-                        /// parts[1] is workspace folder name
-                        if (parts.Length == 3 && parts[1].Equals(selectedWorkspaceName))
+                        /// parts[2] is workspace folder name
+                        if (parts.Length == 4 && parts[2].Equals(selectedWorkspaceName))
                         {
-                            var filename = parts[2];  // parts[2] is always the filename
+                            var filename = parts[3];  // parts[3] is always the filename
                             var file = new ProjectFile
                                 {
                                     FilePathInCloud = blob.Name,

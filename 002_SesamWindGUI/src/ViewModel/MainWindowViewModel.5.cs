@@ -842,8 +842,7 @@ namespace SesamWindGUI.ViewModel
         {
             Log.DebugFormat("{0}", MethodBase.GetCurrentMethod());
             var warningMessage = string.Empty;
-            // Model is passed by ref, so it is replaced by whatever the deserializer returns
-            // even when reading fails.
+            // Model is passed by ref: a file that parses replaces it, and a failed read keeps it.
             if (ModelFileAccess.DeserializeSetupFile(projectFile, ref Model, ref warningMessage))
             {
                 UpdateGuiProperties();

@@ -29,8 +29,8 @@ namespace SesamWindModel
         /// <summary>
         /// safetyFactorIsInUse reflects only the last record processed, because it is reset before
         /// each record. If a record has no joint-name entry, processing stops at that record and
-        /// any later records are skipped. A failed read, or a file without damage records, adds a
-        /// message to the result tree.
+        /// any later records are skipped. If the read failed, rvfatdam is null and the foreach
+        /// throws.
         /// </summary>
         public static void ReadResults(string folder, string fileName, double occurenceFactor, EnvironmentData environmentData, out bool safetyFactorIsInUse,
                                             ref SesamWindDamageResults.SesamWindDamageResults damageResultXml)
@@ -42,12 +42,6 @@ namespace SesamWindModel
             GetRvfatdamAndTdfatdam(fileName, folder, out rvfatdam, out tdfatdam);
             
             safetyFactorIsInUse = false;
-            if (rvfatdam == null || rvfatdam.Count == 0)
-            {
-                AddResultsToSchema.AddMessageToDamageXml(ref damageResultXml, "File",
-                    string.Format(rvfatdam == null ? "Warning: Problem reading file {0}" : "Warning: No fatigue damage results in file {0}", Path.Combine(folder, fileName)));
-                return;
-            }
             foreach (var record in rvfatdam)
             {
                 safetyFactorIsInUse = false;
