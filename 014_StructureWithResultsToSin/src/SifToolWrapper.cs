@@ -20,7 +20,8 @@ namespace StructureWithResultsToSin
     {
         /// <summary>
         /// Each instance initializes the tool on construction. The finalizer closes the tool
-        /// database, so its timing depends on garbage collection and not on CloseSifFile.
+        /// database of a wrapper whose file CloseSifFile has not closed; its timing depends on
+        /// garbage collection.
         /// </summary>
         public SifToolWrapper()
         {
@@ -106,6 +107,7 @@ namespace StructureWithResultsToSin
             int inputIoStatus = 1;
             int errorCode = 0;
             SIFTool.CLOS73(ref inputIoStatus, ref errorCode);
+            GC.SuppressFinalize(this);
 
             LogResults(errorCode, "CLOS73");
             return errorCode >= 0;

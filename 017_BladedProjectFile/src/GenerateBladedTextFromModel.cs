@@ -400,7 +400,8 @@ namespace BladedProjectFile
 
         /// <summary>
         /// Density is rho * (1 + mean of Item7). For example, rho 1025 with Item7 values 0.2 and
-        /// 0.4 gives 1025 * 1.3 = 1332.5. A rho of zero or below is replaced by 1025 first.
+        /// 0.4 gives 1025 * 1.3 = 1332.5. A rho of zero or below is replaced by 1025 first. Without
+        /// rows the density is rho.
         /// </summary>
         private static double GetTOWMGD(double rho,List<Tuple<double, double, double, double, double, int, double>> mgrw)
         {
@@ -408,7 +409,7 @@ namespace BladedProjectFile
             {
                 if (rho <= 0)
                     rho = 1025;
-                return rho * (1+mgrw.Select(x => x.Item7).Sum() / mgrw.Count); 
+                return rho * (1+mgrw.Select(x => x.Item7).Average()); 
             }
             catch
             {

@@ -24,14 +24,14 @@ namespace MailSender {
                 mail.IsBodyHtml = false;
 
                 // Port 587 with EnableSsl uses STARTTLS; the connection begins in plain text and
-                // upgrades before credentials are sent. The settings SmtpHost and SmtpPort of the
-                // program's configuration point the mail at another server.
+                // upgrades before credentials are sent. The settings SmtpHost, SmtpPort and
+                // SmtpEnableSsl of the program's configuration point the mail at another server.
                 SmtpClient client = new SmtpClient()
                 {
                     Credentials = new NetworkCredential("notifications@sender.example", "YOUR_PASSWORD"),
                     Port = int.Parse(ConfigurationManager.AppSettings["SmtpPort"] ?? "587"),
                     Host = ConfigurationManager.AppSettings["SmtpHost"] ?? "smtp.gmail.com",
-                    EnableSsl = true,
+                    EnableSsl = bool.Parse(ConfigurationManager.AppSettings["SmtpEnableSsl"] ?? "true"),
                     DeliveryMethod = SmtpDeliveryMethod.Network
                 };
                 client.Send(mail);

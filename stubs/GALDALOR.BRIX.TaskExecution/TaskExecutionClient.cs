@@ -9,6 +9,7 @@ namespace GALDALOR.BRIX.TaskExecution
         /// <summary>Queues the job; with startProcessing the processor is started if it is not running yet.</summary>
         public void QueueJob(TaskExecutionJob job, bool startProcessing)
         {
+            job.CaptureContext();
             TaskProcessor.Enqueue(job, startProcessing);
         }
 

@@ -1,7 +1,9 @@
 // Stand-in for the maker's task execution library (GALDALOR.BRIX.TaskExecution): one job, a task tree run in order on a
 // worker thread of TaskProcessor with its job data as context. The job raises a StateChange event when it starts
 // (Processing), status and progress events while its tasks run, and exactly one StateChange event with its final state
-// (Completed, Failed with the exception text, or Cancelled) at the end.
+// (Completed, Failed with the exception text, or Cancelled) at the end. A job queued where a SynchronizationContext is
+// current (a window's thread) posts its events to that context, in the order they are raised; with none the events are
+// raised on the worker thread.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -18,6 +20,7 @@ namespace GALDALOR.BRIX.TaskExecution
         private volatile bool abortRequested;
         private int finished;
         private double lastProgress;
+        private SynchronizationContext context;
 
         public TaskExecutionJob(IExecutableTask task, object jobData)
         {
@@ -44,6 +47,12 @@ namespace GALDALOR.BRIX.TaskExecution
             {
                 callbacks.Add(callback);
             }
+        }
+
+        /// <summary>Keeps the context current on the queueing thread: the job's events are raised through it.</summary>
+        internal void CaptureContext()
+        {
+            context = SynchronizationContext.Current;
         }
 
         internal bool AbortRequested
@@ -115,6 +124,14 @@ namespace GALDALOR.BRIX.TaskExecution
                 Time = DateTime.UtcNow,
                 ErrorInfo = error
             };
+            if (context == null)
+                Deliver(e);
+            else
+                context.Post(posted => Deliver((TaskExecutionEvent)posted), e);
+        }
+
+        private void Deliver(TaskExecutionEvent e)
+        {
             Action<TaskExecutionEvent>[] targets;
             lock (callbacks)
             {

@@ -1,14 +1,11 @@
 // Stand-in for the mail server the program's e-mail notice goes to (047 GMail.Send). No mail
 // server can be reached from these machines, so this small SMTP server listens on 127.0.0.1,
-// speaks the commands SmtpClient sends (EHLO, STARTTLS with the self-signed localhost.pfx beside
-// it, AUTH LOGIN, MAIL, RCPT, DATA, QUIT) and stores each message it receives as a .eml file in
-// a folder.
+// speaks the commands SmtpClient sends without TLS (EHLO, AUTH LOGIN, MAIL, RCPT, DATA, QUIT)
+// and stores each message it receives as a .eml file in a folder.
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Security;
 using System.Net.Sockets;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 
@@ -19,16 +16,12 @@ namespace SmtpServer
         private readonly TcpListener _listener;
         private readonly string _mailFolder;
 
-        /// <summary>The certificate the server shows after STARTTLS.</summary>
-        public X509Certificate2 Certificate { get; private set; }
-
         public int Port { get { return ((IPEndPoint)_listener.LocalEndpoint).Port; } }
 
         public SmtpServer(int port, string mailFolder)
         {
             _mailFolder = mailFolder;
             Directory.CreateDirectory(mailFolder);
-            Certificate = new X509Certificate2(Path.Combine(Path.GetDirectoryName(typeof(SmtpServer).Assembly.Location), "localhost.pfx"), "localhost");
             _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
             new Thread(Accept) { IsBackground = true }.Start();
@@ -57,11 +50,10 @@ namespace SmtpServer
         {
             using (client)
             {
-                Stream stream = client.GetStream();
+                var stream = client.GetStream();
                 var reader = new StreamReader(stream, Encoding.ASCII);
                 var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
                 writer.WriteLine("220 localhost SMTP stand-in");
-                var secure = false;
                 string from = null;
                 var to = new StringBuilder();
                 string line;
@@ -70,17 +62,7 @@ namespace SmtpServer
                     var command = line.Length < 4 ? line.ToUpperInvariant() : line.Substring(0, 4).ToUpperInvariant();
                     if (command == "EHLO" || command == "HELO")
                     {
-                        writer.WriteLine(secure ? "250-localhost\r\n250 AUTH LOGIN PLAIN" : "250-localhost\r\n250 STARTTLS");
-                    }
-                    else if (command == "STAR")
-                    {
-                        writer.WriteLine("220 Ready to start TLS");
-                        var ssl = new SslStream(stream, false);
-                        ssl.AuthenticateAsServer(Certificate);
-                        stream = ssl;
-                        reader = new StreamReader(stream, Encoding.ASCII);
-                        writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
-                        secure = true;
+                        writer.WriteLine("250-localhost\r\n250 AUTH LOGIN PLAIN");
                     }
                     else if (command == "AUTH")
                     {

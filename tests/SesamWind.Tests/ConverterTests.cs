@@ -205,6 +205,11 @@ namespace SesamWind.Tests
             Assert.Contains("SEABEDHEIGHT\t0", lines);
             Assert.Contains("TOWMGD\t1332.5", lines);
             Assert.Equal(new[] { "0.10000 0.05000", "0.05000 0.00000" }, Block(lines, "TOWMGT", 2));
+
+            // Without MGRW rows, as in the program's Wajac template, the density is RHO.
+            File.WriteAllText(Path.Combine(dir, "WAJAC.INP"), "DEPTH        20.00       5.00\nRHO        1030.00\n");
+            FEMToBladed.ConvertAll.ConvertFromFemToBladed(fem, prj);
+            Assert.Contains("TOWMGD\t1030", File.ReadAllLines(prj));
         }
 
         private const string Sel =

@@ -71,9 +71,6 @@ namespace SesamWind.Tests
             Assert.True(Serializer.SerializeStructure(model, xml));
 
             Assert.True(Converter.Convert(xml, sin));
-            // The converter's finalizer closes database 1 again: let it run before the next open.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
 
             SifToolStartUp.OpenExistingSifToolDataBase(sin);
             try
@@ -94,6 +91,34 @@ namespace SesamWind.Tests
                 Assert.Equal(new double[] { 23, 2, 2, 1, 15, 1020, -1021, 1022, 1023, -1024, 1025 }, forces.Take(11));
                 Assert.Equal(new double[] { 1070, 1120, 1125 }, new[] { forces[11], forces[17], forces[22] });
                 Assert.Equal(0.05, Record("RDRESREF", 2)[12]);
+            }
+            finally
+            {
+                SifToolStartUp.CloseExistingSifToolDataBase();
+            }
+        }
+
+        // A SIN the converter has closed stays closed: once its wrapper is collected, the next file's
+        // database is still open (the Bladed window converts one load file after another).
+        [Fact]
+        public void ACollectedConverterLeavesTheNextFilesDatabaseOpen()
+        {
+            string dir = TestFolder.Create();
+            var node = new StructureWithResultsNode { NodeNumber = 1, Z = 5 };
+            var model = new StructureWithResults.StructureWithResults { Node = new[] { node }, Beam = new StructureWithResultsBeam[0] };
+            Assert.True(Converter.Convert(model, Path.Combine(dir, "FIRST.SIN")));
+
+            var next = new SifToolWrapper();
+            Assert.True(next.OpenNewSifFile(Path.Combine(dir, "NEXT.SIN")));
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.True(next.AddNodeToSifFile(node));
+            Assert.True(next.CloseSifFile());
+
+            SifToolStartUp.OpenExistingSifToolDataBase(Path.Combine(dir, "NEXT.SIN"));
+            try
+            {
+                Assert.Equal(new double[] { 5, 1, 0, 0, 5 }, Record("GCOORD", 1));
             }
             finally
             {

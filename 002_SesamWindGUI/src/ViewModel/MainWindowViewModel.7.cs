@@ -353,7 +353,7 @@ namespace SesamWindGUI.ViewModel
 					// Stale framework outputs from an earlier run are removed before each job
 					// starts, so the completion check in analysisJob_PropertyChanged cannot pick
 					// up an old result file.
-					RemoveAllFilesExceptSinAndSifFromDirectory(Path.Combine(ProjectFolderPath, combination.UniqueId));
+					RemoveAllFilesExceptSinAndSifFromDirectory(FileHelper.FileHelper.GenerateFolderNameForLoadcaseOrTakeExistingIfExists(ProjectFolderPath, combination));
 					RunThisCombination(combination);
 				}
 			}
@@ -372,7 +372,8 @@ namespace SesamWindGUI.ViewModel
 
 				var taskDefinition = WindAnalysisJob.TaskDefinitions[0];
 
-				var t = new WindAnalysisJob(taskDefinition, combination.UniqueId, execModelCombination)
+				// The job's id names its working folder: the combination's folder in the project.
+				var t = new WindAnalysisJob(taskDefinition, Path.GetFileName(execModelCombination.WorkingDirectory), execModelCombination)
 				{
 					ProjectFolderPath = ProjectFolderPath
 				};
@@ -521,7 +522,7 @@ namespace SesamWindGUI.ViewModel
 						if (TasksInExecution.Count == 0 && CompletedExecutions > 0 && CompletedExecutions == StartedExcecutions && EMailNotification)
 						{
 							ActualStatus = MailSender.GMail.Send(EMailAddress, string.Join(Environment.NewLine,
-								Model.WaveWindCombination.Where(x => x.Selected).Select(x => string.Format("{0} {1}: {2}", x.Name, x.UniqueId, x.JobStatus))));
+								_waveWindCombinationLookup.Values.Where(x => x.Selected).Select(x => string.Format("{0} {1}: {2}", x.Name, x.UniqueId, x.JobStatus))));
 						}
 						break;
 					case TaskExecutionEventType.TaskStatusChanged:
@@ -563,9 +564,9 @@ namespace SesamWindGUI.ViewModel
 		public SesamWindExtensionSetUpWaveWindCombination GetCombinationThatChanged(object sender)
 		{
 			WindAnalysisJob analysisjob = (WindAnalysisJob) sender;
-			// This throws KeyNotFoundException if the job's id is not in the lookup. The lookup is
+			// This throws KeyNotFoundException if the job's UniqueId is not in the lookup. The lookup is
 			// only rebuilt in UpdateModelWithWaveWindCombinationPartToGrid.
-			return _waveWindCombinationLookup[analysisjob.JobId];
+			return _waveWindCombinationLookup[analysisjob.Loadcase.UniqueId];
 		}
 
 		/// <summary>
@@ -606,7 +607,7 @@ namespace SesamWindGUI.ViewModel
 				RunFramework = ShallRunFramework,
 				UniqueId = combination.UniqueId,
 				ProjectDirectory = ProjectFolderPath,
-				WorkingDirectory = Path.Combine(ProjectFolderPath, combination.UniqueId),
+				WorkingDirectory = FileHelper.FileHelper.GenerateFolderNameForLoadcaseOrTakeExistingIfExists(ProjectFolderPath, combination),
 				RelativeStructureFilePath = projectSettings.StructureFile,
 				PeakEnhancement = combination.Gamma,
 				WaveSeed = combination.WaveSeed,
@@ -696,7 +697,7 @@ namespace SesamWindGUI.ViewModel
 		{
 			try
 			{
-				var currentDirectory = Path.Combine(ProjectFolderPath, uniqueId);
+				var currentDirectory = FolderHelper.FindFolder.ThatContainsThisText(ProjectFolderPath, uniqueId);
 				var fileWithoutCompletePath = GetFileNameOfSinFile(currentDirectory);
 
 				// This returns null when there is no framework output file. Otherwise it returns
@@ -859,7 +860,7 @@ namespace SesamWindGUI.ViewModel
 		{
 			foreach (var combination in WaveWindCombinations)
 			{
-				if (FolderContainsResultFile(Path.Combine(ProjectFolderPath, combination.UniqueId)))
+				if (FolderContainsResultFile(FileHelper.FileHelper.GenerateFolderNameForLoadcaseOrTakeExistingIfExists(ProjectFolderPath, combination)))
 				{
 					combination.Selected = selected;
 				}
@@ -877,7 +878,7 @@ namespace SesamWindGUI.ViewModel
 			foreach (var combination in WaveWindCombinations)
 			{
 				if (numberOfSelectionsDone >= 10) break;
-				if (!combination.Selected && !FolderContainsResultFile(Path.Combine(ProjectFolderPath, combination.UniqueId)))
+				if (!combination.Selected && !FolderContainsResultFile(FileHelper.FileHelper.GenerateFolderNameForLoadcaseOrTakeExistingIfExists(ProjectFolderPath, combination)))
 				{
 					combination.Selected = true;
 					numberOfSelectionsDone++;

@@ -139,7 +139,7 @@ namespace GALDALOR.Sesam.ExecutionModel
         {
             try
             {
-                string wajacOutputFile = Path.Combine(loadcase.ProjectDirectory, loadcase.Combination.UniqueId, "WAJAC.LIS");
+                string wajacOutputFile = Path.Combine(loadcase.WorkingDirectory, "WAJAC.LIS");
                 string content = File.ReadAllText(wajacOutputFile).ToUpper(System.Globalization.CultureInfo.InvariantCulture);
                 return content.Contains("ERROR");
             }

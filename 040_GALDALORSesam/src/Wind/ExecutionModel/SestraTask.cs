@@ -78,9 +78,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
         {
             try
             {
-                // The listing is read from ProjectDirectory/UniqueId, not from WorkingDirectory;
-                // the check only finds it if those two resolve to the same folder.
-                string sestraOutputFile = System.IO.Path.Combine(loadcase.ProjectDirectory, loadcase.Combination.UniqueId, "SESTRA.LIS");
+                string sestraOutputFile = System.IO.Path.Combine(loadcase.WorkingDirectory, "SESTRA.LIS");
                 string content = System.IO.File.ReadAllText(sestraOutputFile).ToUpper(CultureInfo.InvariantCulture);
                 // A case-insensitive match on any occurrence of "ERROR" counts as failure,
                 // including text such as "NO ERRORS".
@@ -88,8 +86,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
             }
             catch (Exception)
             {
-                // A missing or unreadable listing, or a null Combination, counts as "no error", so
-                // the task then passes.
+                // A missing or unreadable listing counts as "no error", so the task then passes.
                 return false;
             }
         }
