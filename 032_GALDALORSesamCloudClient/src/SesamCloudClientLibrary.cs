@@ -222,11 +222,12 @@ namespace GALDALOR.Sesam.Cloud.Client
             }
         }
 
-        public bool CancelJob(Guid jobId)
+        public void CancelJob(Guid jobId)
         {
             try
             {
-                return _service.CancelJob(jobId);
+                // The boolean result of the service call is discarded.
+                _service.CancelJob(jobId);
             }
             catch (EndpointNotFoundException ex)
             {

@@ -80,7 +80,7 @@ namespace BladedLoadFileConverter
         }
 
         /// <summary>
-        /// Writes one line per time step for load position loadPos: time, Fx Fy Fz, then Mx My Mz,
+        /// Writes one line per time step for load position loadPos: time, Mx My Mz, then Fx Fy Fz,
         /// all in invariant scientific notation. The rotation matrix is built even when rotate is
         /// false, so the project file is always read.
         /// </summary>
@@ -102,18 +102,19 @@ namespace BladedLoadFileConverter
                         while (pos < len)
                         {
                             j++;
-                            // Each record reads eight values in the header's VARIAB order: three
-                            // moments, one skipped value, three forces, one skipped value.
-                            Vector3D moments = new Vector3D(ReadVariable(binaryReader), ReadVariable(binaryReader), ReadVariable(binaryReader));
+                            // Each record reads eight values in this order: three forces, one
+                            // skipped value, three moments, one skipped value. The order must
+                            // match the record layout, or the components shift.
+                            Vector3D loads = new Vector3D(ReadVariable(binaryReader), ReadVariable(binaryReader), ReadVariable(binaryReader));
                             if (rotate)
-                                moments = moments.MultiplyMatrixWithVector(rotationMatrix);
+                                loads = loads.MultiplyMatrixWithVector(rotationMatrix);
 
                             var wind = ReadVariable(binaryReader);
 
-                            Vector3D loads = new Vector3D(ReadVariable(binaryReader), ReadVariable(binaryReader), ReadVariable(binaryReader));
+                            Vector3D moments = new Vector3D(ReadVariable(binaryReader), ReadVariable(binaryReader), ReadVariable(binaryReader));
 
                             if (rotate)
-                                loads = loads.MultiplyMatrixWithVector(rotationMatrix);
+                                moments = moments.MultiplyMatrixWithVector(rotationMatrix);
 
                             var dwind = ReadVariable(binaryReader);
                             // j counts the load positions within one time step and is 1-based.
@@ -121,12 +122,12 @@ namespace BladedLoadFileConverter
                             if (j == loadPos)
                             {
                                 tf.WriteLine(timestep.ToString("0.00000E+00", CultureInfo.InvariantCulture)+" "
-                                    + loads.X.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
-                                    + loads.Y.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
-                                    + loads.Z.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
                                     + moments.X.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
                                     + moments.Y.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
-                                    + moments.Z.ToString("0.00000E+00", CultureInfo.InvariantCulture)
+                                    + moments.Z.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
+                                    + loads.X.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
+                                    + loads.Y.ToString("0.00000E+00", CultureInfo.InvariantCulture) + " "
+                                    + loads.Z.ToString("0.00000E+00", CultureInfo.InvariantCulture)
                                     );
                                 // The time is rounded to two decimals each step so it does not
                                 // drift. For example, 0.05 added twenty times gives exactly 1.00.
@@ -331,7 +332,8 @@ namespace BladedLoadFileConverter
             try
             {
 
-                // The header's VARIAB order: moments, a skipped value, forces, a skipped value.
+                // This layout differs from ConvertLoads: here moments come first, then a skipped
+                // value, then forces, then a skipped value.
                 Vector3D moments = new Vector3D(ReadVariable(binaryReader), ReadVariable(binaryReader), ReadVariable(binaryReader));
                 var temp = ReadVariable(binaryReader);
                 Vector3D forces = new Vector3D(ReadVariable(binaryReader), ReadVariable(binaryReader), ReadVariable(binaryReader));

@@ -6,7 +6,6 @@ namespace StructureWithResults {
     using System.Xml.Serialization;
 
     /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -81,7 +80,6 @@ namespace StructureWithResults {
     }
     
     /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -155,7 +153,6 @@ namespace StructureWithResults {
     }
     
     /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -257,7 +254,6 @@ namespace StructureWithResults {
     }
     
     /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -317,7 +313,6 @@ namespace StructureWithResults {
     }
     
     /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -363,7 +358,6 @@ namespace StructureWithResults {
     }
     
     /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -451,7 +445,6 @@ namespace StructureWithResults {
     }
     
     /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -483,7 +476,6 @@ namespace StructureWithResults {
     }
     
     /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -543,7 +535,6 @@ namespace StructureWithResults {
     }
     
     /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -603,7 +594,6 @@ namespace StructureWithResults {
     }
     
     /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
@@ -705,7 +695,6 @@ namespace StructureWithResults {
     }
     
     /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     [System.ComponentModel.DesignerCategoryAttribute("code")]

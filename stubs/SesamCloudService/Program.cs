@@ -2,7 +2,7 @@
 using System;
 using System.IO;
 using System.ServiceModel;
-using GALDALOR.Sesam.Cloud.Service.Interfaces;
+using GALDALOR.Sesam.Cloud.Client.SesamCloudServiceReference;
 using Microsoft.WindowsAzure.Storage;
 
 namespace SesamCloudService

@@ -1,8 +1,9 @@
-// Stand-in for the Sesam cloud service, the server behind 027's ISesamCloud contract that runs the analyses on
-// other machines. This one runs them on this machine: it hands out a shared access signature for one blob
-// container of the storage it is given (Azurite on 127.0.0.1), and runs each task of a submitted job with the
-// project's own 040 WindAnalysisJob on the workspace files the client uploaded under
-// <service name>/<workspace>/, then uploads the task's Framework result SIN to <service name>/<workspace>/<task id>/.
+// Stand-in for the Sesam cloud service, the server behind the ISesamCloud contract that the clients' service
+// reference (032) speaks, which runs the analyses on other machines. This one runs them on this machine: it hands
+// out a shared access signature for one blob container of the storage it is given (Azurite on 127.0.0.1), and
+// runs each task of a submitted job with the project's own 040 WindAnalysisJob on the workspace files the client
+// uploaded under <service name>/<workspace>/, then uploads the task's Framework result SIN to
+// <service name>/<workspace>/<task id>/.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,9 +12,9 @@ using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 using GALDALOR.BRIX.TaskExecution;
+using GALDALOR.Sesam.Cloud.Client.SesamCloudServiceReference;
 using GALDALOR.Sesam.Cloud.Service;
 using GALDALOR.Sesam.Cloud.Service.Data_Contracts;
-using GALDALOR.Sesam.Cloud.Service.Interfaces;
 using GALDALOR.Sesam.Wind.CloudConverters;
 using GALDALOR.Sesam.Wind.CloudExtensionMethods;
 using GALDALOR.Sesam.Wind.ExecutionModel;

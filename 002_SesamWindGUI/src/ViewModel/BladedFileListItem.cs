@@ -3,8 +3,7 @@ using System.ComponentModel;
 namespace SesamWindGUI.ViewModel
 {
     /// <summary>
-    /// One Bladed load file in the conversion list. Taken over from BladedLoadFileListItem of the older
-    /// ConvertBladedFileWindowViewModel.2.cs, which stays out of the build, under the name the view model uses.
+    /// One Bladed load file in the conversion list: its selection, file name and conversion status.
     /// </summary>
     public class BladedFileListItem : INotifyPropertyChanged
     {

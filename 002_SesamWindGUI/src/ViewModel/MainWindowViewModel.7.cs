@@ -51,6 +51,9 @@ namespace SesamWindGUI.ViewModel
 {
 	public partial class MainWindowViewModel : NotifyPropertyChangedBase
 	{
+		private DateTime _timeprev = DateTime.Now;
+		private DateTime _time = DateTime.Now;
+
 		public string GetXtractExe()
 		{
 			try

@@ -11,8 +11,8 @@ using SesamWindModel;
 namespace SesamWindGUI.ViewModel
 {
     /// <summary>
-    /// The members the other pieces call that no piece of the first commit holds: the BHawC runs, the folder
-    /// rename after a load-case name change and the selection of the combinations with a wind file.
+    /// The BHawC runs, the folder rename after a load-case name change and the selection of the combinations
+    /// with a wind file.
     /// </summary>
     public partial class MainWindowViewModel : NotifyPropertyChangedBase
     {

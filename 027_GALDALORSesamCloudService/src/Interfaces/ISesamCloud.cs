@@ -36,6 +36,6 @@ namespace GALDALOR.Sesam.Cloud.Service.Interfaces
         bool ClearTempData(Guid jobId);
 
         [OperationContract]
-        bool CancelJob(Guid jobId);
+        void CancelJob(Guid jobId);
     }
 }

@@ -124,8 +124,8 @@ namespace GALDALOR.Sesam.ExecutionModel
 
             if (Application == null)
             {
-                Log.ErrorFormat("{0}: {1}", MethodBase.GetCurrentMethod(), "Application not specified.");
-                throw new ApplicationException("Application not specified.");
+                Log.ErrorFormat("{0}: {1}", MethodBase.GetCurrentMethod(), "Scope not specified.");
+                throw new ApplicationException("Scope not specified.");
             }
 
             // Find location of application
