@@ -1,9 +1,12 @@
 // Stand-in for the maker's task execution library (GALDALOR.BRIX.TaskExecution): one job, a task tree run in order on a
 // worker thread of TaskProcessor with its job data as context. The job raises a StateChange event when it starts
 // (Processing), status and progress events while its tasks run, and exactly one StateChange event with its final state
-// (Completed, Failed with the exception text, or Cancelled) at the end. A job queued where a SynchronizationContext is
-// current (a window's thread) posts its events to that context, in the order they are raised; with none the events are
-// raised on the worker thread.
+// (Completed, Failed with the exception text, or Cancelled) at the end, always as its last event. Every job raises its
+// events under one lock shared by all jobs. A job queued where a SynchronizationContext is current (a window's thread)
+// posts them to that context, in the order raised. With none (batch, the cloud service) they are delivered inside that
+// lock on the raising thread (the worker, or the one that aborts the job), so the events of all jobs are handled one at
+// a time, each job's in order. A handler may cancel a job (the lock is re-entrant); it must not wait for another job's
+// event.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -15,6 +18,7 @@ namespace GALDALOR.BRIX.TaskExecution
 {
     public class TaskExecutionJob
     {
+        private static readonly object RaiseLock = new object();
         private readonly IExecutableTask task;
         private readonly List<Action<TaskExecutionEvent>> callbacks = new List<Action<TaskExecutionEvent>>();
         private volatile bool abortRequested;
@@ -63,9 +67,12 @@ namespace GALDALOR.BRIX.TaskExecution
         /// <summary>Marks the job aborted: the running task's next CheckIfSuspendOrAbort throws.</summary>
         internal void RequestAbort()
         {
-            if (abortRequested || finished != 0) return;
-            abortRequested = true;
-            Raise(TaskExecutionEventType.StateChange, TaskExecutionJobState.Cancelling, lastProgress, "Cancelling", null);
+            lock (RaiseLock)
+            {
+                if (abortRequested || finished != 0) return;
+                abortRequested = true;
+                Raise(TaskExecutionEventType.StateChange, TaskExecutionJobState.Cancelling, lastProgress, "Cancelling", null);
+            }
         }
 
         /// <summary>Runs the task tree on the calling (worker) thread.</summary>
@@ -102,32 +109,38 @@ namespace GALDALOR.BRIX.TaskExecution
 
         private void Finish(TaskExecutionJobState state, string message, Exception ex)
         {
-            if (Interlocked.Exchange(ref finished, 1) != 0) return;
-            Raise(TaskExecutionEventType.StateChange, state, state == TaskExecutionJobState.Completed ? 1.0 : lastProgress, message,
-                ex == null ? null : new ErrorInformation { Message = ex.Message, Exception = ex });
+            lock (RaiseLock)
+            {
+                if (Interlocked.Exchange(ref finished, 1) != 0) return;
+                Raise(TaskExecutionEventType.StateChange, state, state == TaskExecutionJobState.Completed ? 1.0 : lastProgress, message,
+                    ex == null ? null : new ErrorInformation { Message = ex.Message, Exception = ex });
+            }
         }
 
         internal void Raise(TaskExecutionEventType type, TaskExecutionJobState state, double progress, string message, ErrorInformation error)
         {
-            if (type == TaskExecutionEventType.StateChange)
-                State = state;
-            else
-                state = State;
-            lastProgress = progress;
-            var e = new TaskExecutionEvent
+            lock (RaiseLock)
             {
-                EventType = type,
-                JobState = state,
-                Progress = progress,
-                Message = message,
-                JobId = JobId,
-                Time = DateTime.UtcNow,
-                ErrorInfo = error
-            };
-            if (context == null)
-                Deliver(e);
-            else
-                context.Post(posted => Deliver((TaskExecutionEvent)posted), e);
+                if (type == TaskExecutionEventType.StateChange)
+                    State = state;
+                else
+                    state = State;
+                lastProgress = progress;
+                var e = new TaskExecutionEvent
+                {
+                    EventType = type,
+                    JobState = state,
+                    Progress = progress,
+                    Message = message,
+                    JobId = JobId,
+                    Time = DateTime.UtcNow,
+                    ErrorInfo = error
+                };
+                if (context == null)
+                    Deliver(e);
+                else
+                    context.Post(posted => Deliver((TaskExecutionEvent)posted), e);
+            }
         }
 
         private void Deliver(TaskExecutionEvent e)

@@ -54,6 +54,7 @@ namespace GALDALOR.BRIX.TaskExecution
         {
             Thread[] workers;
             var dropped = new List<TaskExecutionJob>();
+            var aborted = new List<TaskExecutionJob>();
             lock (Sync)
             {
                 if (!started) return;
@@ -61,13 +62,15 @@ namespace GALDALOR.BRIX.TaskExecution
                 {
                     dropped.AddRange(Queue);
                     Queue.Clear();
-                    foreach (var job in Jobs.Values.Except(dropped))
-                        job.RequestAbort();
+                    aborted.AddRange(Jobs.Values.Except(dropped));
                 }
                 terminating = true;
                 Monitor.PulseAll(Sync);
                 workers = Workers.ToArray();
             }
+            // The jobs raise their events outside Sync: a handler may queue or abort a job.
+            foreach (var job in aborted)
+                job.RequestAbort();
             foreach (var job in dropped)
                 Finished(job, true);
             foreach (var worker in workers)
