@@ -340,6 +340,7 @@ namespace SesamWindGUI.ViewModel
 			// step would start without its input file.
 			CheckThatInputFilesExists();
 			Log.InfoFormat("RunAllParallel selectedOnly: {0}", selectedOnly);
+			_runSelectedOnly = selectedOnly;
 			Console.WriteLine(Resources.MainWindowViewModel_RunAllParallell_);
 			JobInCloud = false;
 			CompletedExecutions = 0;
@@ -521,11 +522,11 @@ namespace SesamWindGUI.ViewModel
 							OnPropertyChanged(() => ReadyToStartNewProcessEnabled);
 						}
 						// The run has ended when its last job has left TasksInExecution: the e-mail
-						// notice sends each selected combination's status.
+						// notice sends the status of each combination the run started.
 						if (TasksInExecution.Count == 0 && CompletedExecutions > 0 && CompletedExecutions == StartedExcecutions && EMailNotification)
 						{
 							ActualStatus = MailSender.GMail.Send(EMailAddress, string.Join(Environment.NewLine,
-								_waveWindCombinationLookup.Values.Where(x => x.Selected).Select(x => string.Format("{0} {1}: {2}", x.Name, x.UniqueId, x.JobStatus))));
+								_waveWindCombinationLookup.Values.Where(x => !_runSelectedOnly || x.Selected).Select(x => string.Format("{0} {1}: {2}", x.Name, x.UniqueId, x.JobStatus))));
 						}
 						break;
 					case TaskExecutionEventType.TaskStatusChanged:

@@ -20,6 +20,7 @@ namespace SesamWindGUI.ViewModel
         #region Fields
         public SesamWindModel.SesamWindExtensionSetUp Model;
         private Dictionary<string, SesamWindModel.SesamWindExtensionSetUpWaveWindCombination> _waveWindCombinationLookup;
+        private bool _runSelectedOnly;
 
         /// <summary>
         /// Standard gravity with a negative sign.
