@@ -14,6 +14,7 @@ namespace GALDALOR.Sesam.Commons.SifTool
         private readonly string mOriginalCurrentDirectory;
 
         private readonly IBasicSIFTool m_ASifTool;
+        private bool m_isClosed;
         private SortedDictionary<int, SuperElementData> m_contents;
         private List<int> m_superElementReferences;
         private SortedDictionary<int, SortedDictionary<int, LoadComb>> m_allLoadCombinations;
@@ -53,11 +54,20 @@ namespace GALDALOR.Sesam.Commons.SifTool
             // Capture must happen before SetCurrentDirectory, or Dispose would restore the temp
             // path instead of the caller's directory.
             mOriginalCurrentDirectory = Directory.GetCurrentDirectory();
+            prefix = Path.Combine( mOriginalCurrentDirectory, prefix );
             Directory.SetCurrentDirectory( Path.GetTempPath() );
-            m_ASifTool = new BasicSIFTool();
+            try
+            {
+                m_ASifTool = new BasicSIFTool();
 
-            string status = GetOpenStatusForOldSINFiles( prefix, fileName );
-            Initialize( prefix, fileName, status );
+                string status = GetOpenStatusForOldSINFiles( prefix, fileName );
+                Initialize( prefix, fileName, status );
+            }
+            catch
+            {
+                Directory.SetCurrentDirectory( mOriginalCurrentDirectory );
+                throw;
+            }
         }
 
         /// <summary>
@@ -68,11 +78,20 @@ namespace GALDALOR.Sesam.Commons.SifTool
         public ARSSIFTool( string prefix, string fileName, string messageFilePath )
         {
             mOriginalCurrentDirectory = Directory.GetCurrentDirectory();
+            prefix = Path.Combine( mOriginalCurrentDirectory, prefix );
             Directory.SetCurrentDirectory( messageFilePath );
-            m_ASifTool = new BasicSIFTool();
+            try
+            {
+                m_ASifTool = new BasicSIFTool();
 
-            string status = GetOpenStatusForOldSINFiles( prefix, fileName );
-            Initialize( prefix, fileName, status );
+                string status = GetOpenStatusForOldSINFiles( prefix, fileName );
+                Initialize( prefix, fileName, status );
+            }
+            catch
+            {
+                Directory.SetCurrentDirectory( mOriginalCurrentDirectory );
+                throw;
+            }
         }
 
         /// <summary>
@@ -81,11 +100,20 @@ namespace GALDALOR.Sesam.Commons.SifTool
         public ARSSIFTool( string prefix, string fileName, System.IO.StreamWriter anSW )
         {
             mOriginalCurrentDirectory = Directory.GetCurrentDirectory();
+            prefix = Path.Combine( mOriginalCurrentDirectory, prefix );
             Directory.SetCurrentDirectory( Path.GetTempPath() );
-            m_ASifTool = new BasicSIFTool( anSW );
+            try
+            {
+                m_ASifTool = new BasicSIFTool( anSW );
 
-            string status = GetOpenStatusForOldSINFiles( prefix, fileName );
-            Initialize( prefix, fileName, status );
+                string status = GetOpenStatusForOldSINFiles( prefix, fileName );
+                Initialize( prefix, fileName, status );
+            }
+            catch
+            {
+                Directory.SetCurrentDirectory( mOriginalCurrentDirectory );
+                throw;
+            }
         }
 
         /// <summary>
@@ -262,6 +290,7 @@ namespace GALDALOR.Sesam.Commons.SifTool
         void ICheckDeflection.CloseDataBase()
         {
             m_ASifTool.Close();
+            m_isClosed = true;
         }
 
         void ICheckDeflection.InitiateTiming()
@@ -334,7 +363,18 @@ namespace GALDALOR.Sesam.Commons.SifTool
 
         void IDisposable.Dispose()
         {
-            Directory.SetCurrentDirectory( mOriginalCurrentDirectory );
+            try
+            {
+                if ( m_ASifTool != null && !m_isClosed )
+                {
+                    m_isClosed = true;
+                    m_ASifTool.Close();
+                }
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory( mOriginalCurrentDirectory );
+            }
         }
 
         #endregion
