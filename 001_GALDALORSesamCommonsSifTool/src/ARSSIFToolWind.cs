@@ -82,11 +82,11 @@ namespace GALDALOR.Sesam.Commons.SifTool
        
         #region "Public Methodes"
         /// <summary>
-        /// Leaves the InitializeSIFTool helper unset, so IWind.Initialize throws a
-        /// NullReferenceException on an instance built this way.
+        /// Creates the helpers; set the properties before calling IWind.Initialize.
         /// </summary>
         public ARSSIFToolWind()
         {
+            this.anInitializeSIFTool = new InitializeSIFTool();
             this.aSIFToolInputOutput = new SIFToolInputOutput();
 
         }
