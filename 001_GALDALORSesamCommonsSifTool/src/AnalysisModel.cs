@@ -158,7 +158,7 @@ namespace GALDALOR.Sesam.Commons.SifTool
         private int internalElementNumberCounter = 0;
         private int imd;
         /// <summary>
-        /// This sizes the shared internalNodes buffer, so no element may have more than 4 nodes.
+        /// This sets the initial size of the shared internalNodes buffer.
         /// </summary>
         private const int maxNumberOfBasicElementNodes = 4;
 
@@ -318,10 +318,11 @@ namespace GALDALOR.Sesam.Commons.SifTool
 
         private void InternalNodes(int numberOfNodes, int[] nodes)
         {
+            if (internalNodes.Length < numberOfNodes) internalNodes = new int[numberOfNodes];
             for (int i = 0; i < numberOfNodes; i++)
             {
-                // This fills the shared internalNodes buffer in place, so numberOfNodes must not
-                // exceed its length of 4.
+                // This fills the shared internalNodes buffer in place; the buffer is grown above
+                // when an element has more nodes than it holds.
                 external2internalNodeNumber.TryGetValue(nodes[i], out internalNodes[i]);
             }
         }
