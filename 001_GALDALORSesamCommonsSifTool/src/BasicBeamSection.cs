@@ -204,9 +204,9 @@ namespace GALDALOR.Sesam.Commons.SifTool
             this.GeoNo = (int)Data[0];
             this.ShearFactorY = Data[9];
             this.ShearFactorZ = Data[10];
-            // NloBy and NloBz are read from Data[11..13], which need a count of at least 14. A
-            // count of 13 would throw IndexOutOfRangeException here.
-            if (sectionCard.ResultData.Count > 12)
+            // NloBy and NloBz are read from Data[11..13], which need a count of at least 15. A
+            // smaller count leaves them at zero.
+            if (sectionCard.ResultData.Count > 14)
             {
                 this.NumberOfControlData = 15;
                 this.NloBy = (int)(Data[11] + Data[12]) / 2;
@@ -248,9 +248,9 @@ namespace GALDALOR.Sesam.Commons.SifTool
             this.GeoNo = (int)Data[0];
             this.ShearFactorY = Data[9];
             this.ShearFactorZ = Data[10];
-            if (Data.GetUpperBound(0) > 12)
+            if (Data.GetUpperBound(0) > 13)
             {
-                this.NumberOfControlData = 13;
+                this.NumberOfControlData = 15;
                 this.NloBy = (int)(Data[11] + Data[12]) / 2;
                 this.NloBz = (int)Data[13];
             }
