@@ -34,7 +34,7 @@ namespace GALDALOR.Sesam.Commons.SifTool
         {
             this._data = data;
             this.Length = this.NumberOfControlData - 1 +
-                          ((int)data[2] + 1) * (int)data[7];
+                          ((int)data[2] + 1) * (int)data[5];
         }
 
         /// <summary>
