@@ -215,9 +215,9 @@ namespace GALDALOR.Sesam.Commons.SifTool
             this.GeoNo = (int)this.Data[0];
             this.ShearFactorY = this.Data[6];
             this.ShearFactorZ = this.Data[7];
-            // Reading indexes 8 and 9 needs only 10 values, but this branch requires the last
-            // valid index to be above 10, so the card must hold at least 12 values.
-            if (this.Data.GetUpperBound(0) > 10)
+            // This branch runs only when the last valid index is above 9, that is, when the card
+            // holds at least 11 values, which covers indexes 8 and 9.
+            if (this.Data.GetUpperBound(0) > 9)
             {
                 this.NumberOfControlData = 11;
                 this.NloBy = (int)this.Data[8];
