@@ -64,19 +64,27 @@ namespace GALDALOR.Sesam.Commons.SifTool
                 // The working directory is switched to the message folder while the file is open,
                 // and stays so until Dispose or finalization.
                 Directory.SetCurrentDirectory(messageFilePath);
-                this._basicSifTool = new BasicSIFTool();
-                // Close is called on the new tool before Open, so a fresh instance always starts
-                // from a closed state.
-                this._basicSifTool.Close();
-                this._basicSifTool.Open("", sinFullPathAndFileName, ".SIN", "READ");
-                // The first entry of the sorted contents, which is the lowest super element
-                // number, becomes the current super element. An empty file makes First throw.
-                var superElement = this._basicSifTool.Contents().First();
-                this._currentSuperElement = superElement.Value;
-                int superElementReference = this._currentSuperElement.SuperElementReference;
-                // The selected super element reference is passed on to csel73 so later calls of
-                // SIFTool act on it.
-                SIFToolLowerCase.csel73(ref superElementReference);
+                try
+                {
+                    this._basicSifTool = new BasicSIFTool();
+                    // Close is called on the new tool before Open, so a fresh instance always starts
+                    // from a closed state.
+                    this._basicSifTool.Close();
+                    this._basicSifTool.Open("", sinFullPathAndFileName, ".SIN", "READ");
+                    // The first entry of the sorted contents, which is the lowest super element
+                    // number, becomes the current super element. An empty file makes First throw.
+                    var superElement = this._basicSifTool.Contents().First();
+                    this._currentSuperElement = superElement.Value;
+                    int superElementReference = this._currentSuperElement.SuperElementReference;
+                    // The selected super element reference is passed on to csel73 so later calls of
+                    // SIFTool act on it.
+                    SIFToolLowerCase.csel73(ref superElementReference);
+                }
+                catch
+                {
+                    Directory.SetCurrentDirectory(this._mOriginalCurrentDirectory);
+                    throw;
+                }
             }
             else
             {
@@ -1181,7 +1189,7 @@ namespace GALDALOR.Sesam.Commons.SifTool
         ~GeneralResultFileReader()
         {
             // The finalizer restores the directory and closes the tool in the same way as Dispose,
-            // so both may run for one instance.
+            // for an instance that was not disposed.
             Directory.SetCurrentDirectory(this._mOriginalCurrentDirectory);
             if (this._basicSifTool != null)
             {
@@ -1201,6 +1209,8 @@ namespace GALDALOR.Sesam.Commons.SifTool
             {
                 this._basicSifTool.Close();
             }
+
+            GC.SuppressFinalize(this);
         }
 
         #endregion
