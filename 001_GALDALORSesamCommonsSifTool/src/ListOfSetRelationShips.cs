@@ -10,8 +10,8 @@ namespace GALDALOR.Sesam.Commons.SifTool {
     internal static class ListOfSetRelationShips {
 
         /// <summary>
-        /// Set names become the keys; a set with no TDSETNAM entry gets a generated name built from
-        /// its number.
+        /// Set names become the keys; a set with no TDSETNAM entry or a null name gets a generated
+        /// name built from its number.
         /// </summary>
         internal static SortedDictionary<String, TextSet> GetSetRelationShips(AdministrateDataRecord recordAdministrator, int superElementReference) {
             /* Select the superelement with reference 'ihref' */
@@ -29,11 +29,10 @@ namespace GALDALOR.Sesam.Commons.SifTool {
                     String setName=null;
                     List<String> setText=null;
                     NameText nat = null;
-                    // A TDSETNAM entry may still carry a null name, and a null key would make Add
-                    // throw.
+                    // A TDSETNAM entry may carry a null name; it then gets the generated name too.
                     if ((allSetNamesAndDescriptions!=null) && allSetNamesAndDescriptions.ContainsKey(de.Key)) {
                         allSetNamesAndDescriptions.TryGetValue(de.Key, out nat);
-                        setName=nat.Name;
+                        setName=nat.Name ?? ("Element Set No. = " + de.Key.ToString());
                         setText=nat.Text;
                     } else {
                         setName="Element Set No. = " + de.Key.ToString();
