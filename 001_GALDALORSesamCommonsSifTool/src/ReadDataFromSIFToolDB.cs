@@ -86,13 +86,13 @@ namespace GALDALOR.Sesam.Commons.SifTool
                     throw new ApplicationException(SIFMethods.Methods("ReadDataFromSIFToolDB.Read.GREC73", ISTAT));
                 }
             }
-            // If an end-of-records status is hit, the segments gathered so far are thrown away and
-            // an empty list is returned.
+            // If an end-of-records status is hit, the segments gathered so far are still merged and
+            // returned.
             if (moreRecords)
             {
                 return MergeDataIfPossible(listDouble);
             }
-            return new List<double[]>();
+            return MergeDataIfPossible(listDouble);
         }
 
         /// <summary>
