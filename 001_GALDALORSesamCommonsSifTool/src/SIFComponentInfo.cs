@@ -206,12 +206,10 @@ namespace GALDALOR.Sesam.Commons.SifTool
                 case 1:
                     description = "Normal force x-direction, yz-plane";
                     return "NXX";
-                // Case 2 returns the same label as case 5, so the label alone cannot tell the two
-                // codes apart. Use the description or the code itself when they must be
-                // distinguished.
+                // Each code returns its own label, so the label alone tells the codes apart.
                 case 2:
                     description = "Shear force y-direction, yz-plane";
-                    return "NYY";
+                    return "NXY";
                 case 3:
                     description = "Shear force z-direction, yz-plane";
                     return "NXZ";
