@@ -437,7 +437,7 @@ namespace GALDALOR.Sesam.Commons.SifTool {
                 // GET receives its reply in a fixed 72-byte buffer.
                 const int maxLength = 72;
                 byte[] fortranStr = new byte[maxLength];
-                UnsafeNativeMethods.VTPRMS(new System.Text.StringBuilder(CFUNC), new System.Text.StringBuilder(CKEY), fortranStr, CFUNC.Length, CKEY.Length, CVALUE.Length);
+                UnsafeNativeMethods.VTPRMS(new System.Text.StringBuilder(CFUNC), new System.Text.StringBuilder(CKEY), fortranStr, CFUNC.Length, CKEY.Length, fortranStr.Length);
                 CVALUE = CreateStatusOutput(fortranStr);
             }
         }
