@@ -82,6 +82,12 @@ namespace GALDALOR.Sesam.Commons.SifTool
                            strOut, statusOld, feTypeFormatted,
                            ref ISTAT);
 
+            if (ISTAT != 0)
+            {
+                ExceptionTrigger.Trigger_ArgumentException(
+                    ISTAT, "SIFToolInputOutput.ReadFEMandCreateLoadSIN.SIFTool.OPENSQ");
+            }
+
             int isscSF = (int)SIFToolLowerCase.SIFToolParameters.ImdParamISSC.SingleScalar;
 
             // Direct GREC73 (FEM) and PREC73 (second SIN)
