@@ -148,19 +148,19 @@ namespace GALDALOR.Sesam.Commons.SifTool
         }
 
         /// <summary>
-        /// The hash stays per reference, so two cards that Equals treats as equal usually hash
-        /// differently.
+        /// The hash depends only on the card type's order, so two cards that Equals treats as equal
+        /// hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return SifCardIndexInfo.GetSifCardOrder(this.Ident);
         }
 
         public override bool Equals(object obj)
         {
             bool are_indices_equal = false;
-            // Casts directly, so a non-SifCard_Index argument throws rather than returning false.
-            if (this.GetLexicoGraphicIndex((SifCard_Index)obj) == 0)
+            // A null or non-SifCard_Index argument returns false.
+            if (obj is SifCard_Index && this.GetLexicoGraphicIndex((SifCard_Index)obj) == 0)
             {
                 are_indices_equal = true;
             }
@@ -198,6 +198,11 @@ namespace GALDALOR.Sesam.Commons.SifTool
         /// </summary>
         private static int AnotherComparer(SifCard_Index p1, SifCard_Index p2)
         {
+            if (object.ReferenceEquals(p1, null) || object.ReferenceEquals(p2, null))
+            {
+                return object.ReferenceEquals(p1, p2) ? 0 : 1;
+            }
+
             int result = p1.CompareIndexValues(SifCardIndexInfo.GetSifCardOrder(p1.Ident),
                                                     SifCardIndexInfo.GetSifCardOrder(p2.Ident));
 
