@@ -137,7 +137,7 @@ namespace GALDALOR.Sesam.Commons.SifTool
             foreach (var listDouble in sifbnLoadContents)
             {
                 // Each yielded list is one key group with duplicates summed into the first entry.
-                yield return Merge(bnLoad, listDouble);
+                yield return Merge(bnLoad, listDouble.Select(a => (double[])a.Clone()).ToList());
             }
         }
 
@@ -167,7 +167,7 @@ namespace GALDALOR.Sesam.Commons.SifTool
             
             foreach (var listDouble in sifbeLoad1Contents)
             {
-                yield return Merge(beLoad1, listDouble);
+                yield return Merge(beLoad1, listDouble.Select(a => (double[])a.Clone()).ToList());
             }
         }
 
