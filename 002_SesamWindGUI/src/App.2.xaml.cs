@@ -60,6 +60,7 @@ namespace SesamWindGUI
                 if (!IsGuiMode(e.Args.Length))
                 {
                     AttachConsole(-1);
+                    int exitCode = 1;
 
                     if (e.Args.Length > 5)
                     {
@@ -124,6 +125,7 @@ namespace SesamWindGUI
                                     string outFileName = Path.Combine(_viewModel.ProjectFolderPath, summaryReportFileName);
                                     _viewModel.SaveReportToFile(outFileName);
                                 }
+                                exitCode = 0;
                             }
                             else
                             {
@@ -136,7 +138,7 @@ namespace SesamWindGUI
                         Console.WriteLine("Terminating...");
                     }
 
-                    Environment.Exit(1);
+                    Environment.Exit(exitCode);
                 }
                 
                 else
@@ -230,6 +232,8 @@ namespace SesamWindGUI
             catch (Exception ex)
             {
                 Log.ErrorFormat("----> Exception in:{0} => {1}", MethodBase.GetCurrentMethod(), ex);
+                if (!IsGuiMode(e.Args.Length) || !Windows.Cast<Window>().Any(w => w.IsVisible))
+                    Environment.Exit(1);
             }
         }
 
