@@ -2,6 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -68,6 +69,7 @@ namespace SesamWindGUI
                 {
                     //It is just ridiculous that i have to do this...
                     AttachConsole(-1);
+                    var exitCode = 1;
 
                     if (e.Args.Length > 5)
                     {
@@ -121,6 +123,7 @@ namespace SesamWindGUI
                                     RunFatigueAnalysis(e, viewModel);
                                     ProduceResultReport(e, viewModel);
                                 }
+                                exitCode = 0;
                             }
                             else
                             {
@@ -132,7 +135,7 @@ namespace SesamWindGUI
                         Console.WriteLine("Terminating...");
                     }
 
-                    Environment.Exit(1);
+                    Environment.Exit(exitCode);
                 }
                 else if (CmdArguments.Parse.ShallShowHelpText(e.Args))
                 {
@@ -200,6 +203,10 @@ namespace SesamWindGUI
             catch (Exception ex)
             {
                 Log.ErrorFormat("----> Exception in:{0} => {1}", MethodBase.GetCurrentMethod(), ex);
+                if (!CmdArguments.Parse.IsGuiMode(e.Args) || !Windows.Cast<Window>().Any(w => w.IsVisible))
+                {
+                    Environment.Exit(1);
+                }
             }
         }
 
