@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace SesamWindGUI
@@ -61,9 +62,9 @@ namespace SesamWindGUI
         /// </returns>
         public static bool IsInteger(string inputString)
         {
-            // A leading minus is optional. The first digit must be 1 to 9, so leading zeros do not
-            // match.
-            return Regex.IsMatch(inputString, @"^-?[1-9][\d]*$");
+            // A leading minus is optional. A lone zero is accepted; otherwise the first digit must
+            // be 1 to 9, so leading zeros do not match.
+            return Regex.IsMatch(inputString, @"^(?:0|-?[1-9][\d]*)$");
         }
 
         /// <summary>
@@ -128,11 +129,11 @@ namespace SesamWindGUI
         /// </returns>
         public static bool IsDegree(string inputString)
         {
-            if (IsPositiveNumber(inputString))
+            if (IsPositiveNumber(inputString) || Regex.IsMatch(inputString, @"^0(?:\.0*)?$"))
             {
                 // Conversion is reached only for strings that passed the regex checks above, so it
                 // sees digits with at most one point.
-                double inputDouble = Convert.ToDouble(inputString);
+                double inputDouble = Convert.ToDouble(inputString, CultureInfo.InvariantCulture);
 
                 return inputDouble >= 0 && inputDouble < 360;
             }
