@@ -110,7 +110,8 @@ namespace SesamWindGUI.View
                 {
                     IllegalCharactersInFileName.Content = "";
                 }
-                btnOK.IsEnabled = (IllegalCharactersInFileName.Content.ToString().Length + IllegalCharactersInPathName.Content.ToString().Length) == 0 ? true : false;
+                CheckTextBox2Input();
+                btnOK.IsEnabled = IsOkEnabled();
             }
             catch(Exception ex)
             {
@@ -124,7 +125,7 @@ namespace SesamWindGUI.View
             try
             {
                 CheckTextBox2Input();
-                btnOK.IsEnabled = (IllegalCharactersInFileName.Content.ToString().Length + IllegalCharactersInPathName.Content.ToString().Length) == 0 ? true : false;
+                btnOK.IsEnabled = IsOkEnabled();
             }
             catch (Exception ex)
             {
@@ -132,6 +133,17 @@ namespace SesamWindGUI.View
             }
             
         }
+        /// <summary>
+        /// OK is enabled when the name label is empty and the location label is empty or only warns
+        /// that the workspace exists; the caller then asks whether to overwrite or open it.
+        /// </summary>
+        private bool IsOkEnabled()
+        {
+            var pathMessage = IllegalCharactersInPathName.Content.ToString();
+            return IllegalCharactersInFileName.Content.ToString().Length == 0 &&
+                   (pathMessage.Length == 0 || pathMessage.StartsWith("Warning: File exists:"));
+        }
+
         private void CheckTextBox2Input()
         {
             try
