@@ -110,10 +110,8 @@ namespace SesamWindGUI.View
                 {
                     IllegalCharactersInFileName.Content = "";
                 }
-                // OK is enabled only when both message labels are empty. This means the "File
-                // exists" warning also blocks it.
-                btnOK.IsEnabled = IllegalCharactersInFileName.Content.ToString().Length +
-                                  IllegalCharactersInPathName.Content.ToString().Length == 0;
+                CheckTextBox2Input();
+                btnOK.IsEnabled = IsOkEnabled();
             }
             catch (Exception ex)
             {
@@ -128,13 +126,23 @@ namespace SesamWindGUI.View
                 // This refreshes the location message before OK is re-evaluated against both
                 // labels.
                 CheckTextBox2Input();
-                btnOK.IsEnabled = IllegalCharactersInFileName.Content.ToString().Length +
-                                  IllegalCharactersInPathName.Content.ToString().Length == 0;
+                btnOK.IsEnabled = IsOkEnabled();
             }
             catch (Exception ex)
             {
                 Log.ErrorFormat("Exception in:{0} => {1}", System.Reflection.MethodBase.GetCurrentMethod(), ex);
             }
+        }
+
+        /// <summary>
+        /// OK is enabled when the name label is empty and the location label is empty or only warns
+        /// that the workspace exists; the caller then asks whether to overwrite or open it.
+        /// </summary>
+        private bool IsOkEnabled()
+        {
+            var pathMessage = IllegalCharactersInPathName.Content.ToString();
+            return IllegalCharactersInFileName.Content.ToString().Length == 0 &&
+                   (pathMessage.Length == 0 || pathMessage.StartsWith("Warning: File exists:"));
         }
 
         private void CheckTextBox2Input()
