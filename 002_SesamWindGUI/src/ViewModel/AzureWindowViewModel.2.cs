@@ -51,6 +51,7 @@ namespace SesamWindGUI.ViewModel
         public ListCollectionView GroupedList { get; private set; }
 
         public bool CloseWindowOnExecute;
+        private bool _changesApplied;
 
         /// <summary>
         /// ViewModel for AzureWindow.
@@ -114,7 +115,7 @@ namespace SesamWindGUI.ViewModel
             }
             Accept(WorkspaceFiles);
             // Set only after Accept returns; the view reads this flag to decide whether to close.
-            CloseWindowOnExecute = true;
+            CloseWindowOnExecute = _changesApplied;
         }
 
         public ICommand ShowFileManagementCommand { get; private set; }
@@ -518,8 +519,8 @@ namespace SesamWindGUI.ViewModel
             {
                 // The list is rebuilt from scratch, so any marks not yet saved are lost.
                 FilesList.Clear();
-                // GetProjectsInCloud returns null after an error; MergeLists then catches the
-                // exception and returns only what it had merged so far.
+                // GetProjectsInCloud returns null after an error; MergeLists then treats it as an
+                // empty cloud list.
                 var filesInAzure = GetProjectsInCloud(Workspace);
                 var filesInWorkspace = GetProjectsInWorkspace(Workspace);
                 var listToUpdateByUser = MergeLists(filesInAzure, filesInWorkspace);
@@ -576,6 +577,7 @@ namespace SesamWindGUI.ViewModel
         /// </summary>
         public void SaveChanges()
         {
+            _changesApplied = false;
             try
             {
                 // With no internet connection nothing is applied and the pending marks remain.
@@ -592,6 +594,7 @@ namespace SesamWindGUI.ViewModel
                         {
                             ApplyChanges();
                             FileManagementHasChanged = false;
+                            _changesApplied = true;
                         }
                     }
                     else if (changes.Count == 0)
@@ -599,6 +602,7 @@ namespace SesamWindGUI.ViewModel
                         // With no pending marks there is nothing to send, so the changed flag is
                         // simply cleared.
                         FileManagementHasChanged = false;
+                        _changesApplied = true;
                     }
                 }
             }
@@ -617,9 +621,8 @@ namespace SesamWindGUI.ViewModel
             var changes = GetEditedProjects(FilesList);
             foreach (var file in changes)
             {
-                // Reads IsInWorkspace rather than WorkspaceStatus, so a file that only exists in
-                // the cloud and has any pending mark also counts as a deletion here.
-                if (file.IsInWorkspace == false)
+                // Only files marked for removal from the workspace count as a deletion here.
+                if (file.WorkspaceStatus == FileStatus.RemoveFromWorkspace)
                     return true;
             }
             return false;
@@ -631,7 +634,8 @@ namespace SesamWindGUI.ViewModel
             // changes shown for confirmation.
             AutomaticallyCheckFiles(requiredFiles);
             SaveChanges();
-            ActualStatus = "Files send.";
+            if (_changesApplied)
+                ActualStatus = "Files send.";
         }
 
         /// <summary>
@@ -803,6 +807,7 @@ namespace SesamWindGUI.ViewModel
         private IEnumerable<ProjectFile> MergeLists(List<ProjectFile> filesInAzure, IEnumerable<ProjectFile> filesInWorkspace)
         {
             List<ProjectFile> mergedList = new List<ProjectFile>();
+            filesInAzure = filesInAzure ?? new List<ProjectFile>();
             try
             {
                 foreach (var fileInWorkspace in filesInWorkspace)
