@@ -747,6 +747,7 @@ namespace SesamWindGUI.ViewModel
                 // Updated whether or not the read succeeded. It is the upper bound for
                 // LoadMemberToConvert.
                 _numberOfBeams = _listOfBeams.Count;
+                LoadMemberToConvert = _numberOfBeams > 0 ? LoadMemberToConvert : null;
             }
             catch (Exception ex)
             {
@@ -818,8 +819,16 @@ namespace SesamWindGUI.ViewModel
             IsConvertingToWind = true;
             foreach (var bladedFile in filesToConvert)
             {
-                var result = await ConvertOneNodeToWindOfThisBladeFileNumberInListAsync(bladedFile);
-                ActualStatus = result;
+                try
+                {
+                    var result = await ConvertOneNodeToWindOfThisBladeFileNumberInListAsync(bladedFile);
+                    ActualStatus = result;
+                }
+                catch (Exception ex)
+                {
+                    Log.ErrorFormat("Exception in:{0} => {1}", MethodInfo.GetCurrentMethod(), ex);
+                    ActualStatus = "Error converting " + bladedFile.BladedResultFile + ": " + ex.Message;
+                }
                 NumberOfWindFilesConverted++;
             }
             ActualStatus = "Finished converting to .wind -----------------------------------------";
@@ -839,10 +848,18 @@ namespace SesamWindGUI.ViewModel
                 // GenereateXmlFileName strips every dot from the stem, so the only ".xml" in the
                 // name is its suffix. For base dir C:\proj and C:\proj\loads\run 1.$25 the name
                 // becomes loadsrun_1.xml, then loadsrun_1_R1.SIN.
-                var sinFilePath = Path.Combine(ProjectFolderPath, GenereateXmlFileName(bladedFile, Path.GetDirectoryName(BladedProjectFile))).Replace(".xml", "_R1.SIN");                
-                ActualStatus = string.Format("Converting {0}", bladedFile);
-                var result = await ConvertAllBeamResultsToXmlAsync(bladedFile, sinFilePath);
-                ActualStatus = result;
+                try
+                {
+                    var sinFilePath = Path.Combine(ProjectFolderPath, GenereateXmlFileName(bladedFile, Path.GetDirectoryName(BladedProjectFile))).Replace(".xml", "_R1.SIN");                
+                    ActualStatus = string.Format("Converting {0}", bladedFile);
+                    var result = await ConvertAllBeamResultsToXmlAsync(bladedFile, sinFilePath);
+                    ActualStatus = result;
+                }
+                catch (Exception ex)
+                {
+                    Log.ErrorFormat("Exception in:{0} => {1}", MethodInfo.GetCurrentMethod(), ex);
+                    ActualStatus = "Error converting " + bladedFile + ": " + ex.Message;
+                }
                 NumberOfSinFilesConverted++;
             }
             ActualStatus = "Finished converting to .SIN -----------------------------------------";
@@ -991,6 +1008,8 @@ namespace SesamWindGUI.ViewModel
             {
                 Log.ErrorFormat("Exception in:{0} => {1}", MethodInfo.GetCurrentMethod(), ex);
                 Console.WriteLine(ex);
+                bladedFiles.Clear();
+                ListOfBladedFilesToBeConverted = new ObservableCollection<BladedFileListItem>();
             }
         }
 
