@@ -150,14 +150,27 @@ namespace SesamWindGUI.ViewModel
 
       // Runs on the thread pool so the window stays responsive. Selecting another file is disabled
       // while IsConverting is true.
-      await Task.Run(() =>
-                     {
-                       ConvertAll.ConvertFromFemToBladed(SesamFEMFile, bladedFile);
-                     });
+      try
+      {
+        await Task.Run(() =>
+                       {
+                         ConvertAll.ConvertFromFemToBladed(SesamFEMFile, bladedFile);
+                       });
 
-      IsConverting = false;
+        IsConverting = false;
 
-      ActualStatus = string.Format("Converted to: {0}", bladedFile);
+        ActualStatus = string.Format("Converted to: {0}", bladedFile);
+      }
+      catch (Exception ex)
+      {
+        Log.ErrorFormat("Exception in:{0} => {1}", MethodBase.GetCurrentMethod(), ex);
+        IsConverting = false;
+        ActualStatus = string.Format("Conversion failed: {0}", ex.Message);
+      }
+      finally
+      {
+        IsConverting = false;
+      }
     }
 
     public List<string> InputFileInfo
