@@ -147,18 +147,20 @@ namespace SesamWindGUI.ViewModel
         {
             if (completeFileName != null)
             {
+                completeFileName = Path.GetFileName(completeFileName);
                 var indexForStartOfNumber = completeFileName.IndexOf(TextAfterPrefixForStructureFiles);
                 var indexForEndOfNumber = completeFileName.IndexOf(".");
                 if (indexForStartOfNumber >= 0 && indexForEndOfNumber >= 0 &&
                     indexForEndOfNumber > indexForStartOfNumber + TextAfterPrefixForStructureFiles.Length)
                 {
                     // The number is the text between the first "_T" and the first ".", e.g.
-                    // "3408_T8_L1.FEM" gives 8. A non-numeric span such as "x_Tab.FEM" makes
-                    // Convert.ToInt32 throw to the caller.
-                    return Convert.ToInt32(
+                    // "3408_T8.FEM" gives 8. A non-numeric span such as "x_Tab.FEM" falls back to 1.
+                    int number;
+                    if (int.TryParse(
                         completeFileName.Substring(indexForStartOfNumber + TextAfterPrefixForStructureFiles.Length,
                                                    indexForEndOfNumber - indexForStartOfNumber -
-                                                   TextAfterPrefixForStructureFiles.Length));
+                                                   TextAfterPrefixForStructureFiles.Length), out number))
+                        return number;
                 }
             }
             // Returned for null, for names without "_T" or ".", and when nothing lies between
