@@ -31,7 +31,7 @@ namespace SesamWindGUI.ViewModel {
         /// missing. Files already present are never overwritten here.
         /// </summary>
         public void CheckThatInputFilesExists() {
-            if (CanRunUseDefaultWajacInpFileCommand() && !File.Exists(Path.Combine(ProjectFolderPath, WajacConstFileName))) {
+            if (CanRunUseDefaultWajacInpFileCommand() && !File.Exists(Path.Combine(ProjectFolderPath, SelectedWajacInpFile ?? WajacConstFileName))) {
                 UseDefaultWajacInpFile();
             }
 
@@ -481,7 +481,7 @@ namespace SesamWindGUI.ViewModel {
                 // A second call waits here until the first one has cleared the flag in its finally
                 // block.
                 while (ResultReadingInProgress) {
-                    Thread.SpinWait(100);
+                    await Task.Delay(100);
                 }
 
                 ResultReadingInProgress = true;

@@ -797,7 +797,7 @@ namespace SesamWindGUI.ViewModel
 
         public bool CanRunSaveReportCommand()
         {
-            return ResultsTable != null;
+            return ResultsTable != null && !ResultReadingInProgress;
         }
 
         private void ShowSaveReportDialog()
