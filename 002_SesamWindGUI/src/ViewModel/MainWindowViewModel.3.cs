@@ -252,16 +252,15 @@ namespace SesamWindGUI.ViewModel
                     
                     var windspeed = FileNameHelpers.GetMeanWindSpeedFromBHawCFileName(filename);
                     if (!windspeed.HasValue) continue;
-                    // The difference is cast to int before the 0.1 test, which truncates toward
-                    // zero, so any difference below 1 in magnitude counts as a match. A file speed
-                    // of 10.9 against a load case speed of 10 gives (int)0.9 = 0, which passes.
-                    if (!(Math.Abs((int)(windspeed - loadcase.WindSpeed)) < 0.1)) continue;
+                    // The file name holds the speed rounded to whole m/s (GetBHawcFileName), so the
+                    // load case speed is rounded the same way before the 0.1 test.
+                    if (!(Math.Abs(windspeed.Value - Math.Round(loadcase.WindSpeed, MidpointRounding.AwayFromZero)) < 0.1)) continue;
 
                     var waveDirection = FileNameHelpers.GetWaveDirectionFromBHawCFileName(filename);
                     if (!waveDirection.HasValue) continue;
                     // The load case direction is converted to the BHawC direction convention
-                    // before comparing. The same int truncation applies, so directions within 1
-                    // unit match.
+                    // before comparing. The difference is cast to int, truncating toward zero, so
+                    // directions within 1 unit match.
                     if (!(Math.Abs((int)(waveDirection - BHawCWaveLoadDataFile.FromSesamDirectionToBHawCDirection(loadcase.MainWaveDirection))) < 0.1)) continue;
 
                     var windDirection = FileNameHelpers.GetWindDirectionFromBHawCFileName(filename);
