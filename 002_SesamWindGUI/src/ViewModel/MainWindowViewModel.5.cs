@@ -118,7 +118,7 @@ namespace SesamWindGUI.ViewModel
         }
 
         public bool EMailNotification {
-            get { { IfModelIsNullMakeNewModelAndProjectSettings(); if (Model.ProjectSettings.ProjectAdditionalAnnotation == null) Model.ProjectSettings.EMailNotification = false; return Model.ProjectSettings.EMailNotification; } }
+            get { { IfModelIsNullMakeNewModelAndProjectSettings(); return Model.ProjectSettings.EMailNotification; } }
             set {
                 { IfModelIsNullMakeNewModelAndProjectSettings(); }
                 if (Model.ProjectSettings.EMailNotification == value)
@@ -130,7 +130,7 @@ namespace SesamWindGUI.ViewModel
 
         public string EMailAddress {
             get {
-                { IfModelIsNullMakeNewModelAndProjectSettings(); if (Model.ProjectSettings.ProjectAdditionalAnnotation == null) Model.ProjectSettings.EMailAddress = string.Empty; return Model.ProjectSettings.EMailAddress; }
+                { IfModelIsNullMakeNewModelAndProjectSettings(); if (Model.ProjectSettings.EMailAddress == null) Model.ProjectSettings.EMailAddress = string.Empty; return Model.ProjectSettings.EMailAddress; }
             }
             set {
                 { IfModelIsNullMakeNewModelAndProjectSettings(); }
@@ -183,6 +183,7 @@ namespace SesamWindGUI.ViewModel
                             // then clears the path, so a folder without a setup file is never
                             // accepted.
                             File.OpenRead(Path.Combine(value, SetupFileName)).Close();
+                            PropertyProjectFolderPath = value;
                             ProjectFile = Path.Combine(value, SetupFileName);
                             Log.DebugFormat("Directory.SetCurrentDirectory({0});", value);
                             // This changes the working directory of the whole process, not just
