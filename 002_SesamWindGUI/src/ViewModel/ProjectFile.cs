@@ -152,8 +152,8 @@ namespace SesamWindGUI.ViewModel
             }
             if (sizeInKb > 1)
             {
-                // Kilobytes are rounded to whole numbers, while MB and GB keep two decimals.
-                return Math.Round(sizeInKb) + " KB";
+                // Kilobytes keep two decimals, like MB and GB.
+                return Math.Round(sizeInKb, 2) + " KB";
             }
             return size + " bytes";
 
