@@ -2,11 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace GALDALOR.Sesam.Cloud.Core.Azure {
     public static class TypeLookup {
 
         private static Boolean _cacheNeedsRefresh = true;
+
+        private static Int32 _assemblyLoadCount;
         
         /// <summary>
         ///    Custom lock object used to coordinate all access to the static type lookup 
@@ -145,6 +148,7 @@ namespace GALDALOR.Sesam.Cloud.Core.Azure {
         private static void InitializeGlobalTypeLookupCache()
         {
             var types = default(IEnumerable<Type>);
+            var loadCount = Volatile.Read(ref _assemblyLoadCount);
             var assemblies = GetAssemblies();
             // Walks from the last loaded assembly backwards, so with duplicate full names the most
             // recently loaded assembly's type comes first in the lookup.
@@ -171,9 +175,9 @@ namespace GALDALOR.Sesam.Cloud.Core.Azure {
             // chain and re-enumerates it on every GetTypes call.
             _typeLookup = types.ToLookup(t => t.FullName);
             _allTypes = types;
-            // Cleared last, so a failure while building leaves the flag set and the next call
-            // retries.
-            _cacheNeedsRefresh = false;
+            // Cleared last, and only if no assembly loaded during the build, so a failure or a
+            // concurrent load leaves the flag set and the next call retries.
+            _cacheNeedsRefresh = loadCount != Volatile.Read(ref _assemblyLoadCount);
         }
 
         /// <summary>
@@ -241,6 +245,7 @@ namespace GALDALOR.Sesam.Cloud.Core.Azure {
         {
             // Runs on the loading thread without taking the lock; the flag is only a hint that the
             // next lookup must rebuild.
+            Interlocked.Increment(ref _assemblyLoadCount);
             _cacheNeedsRefresh = true;
         }
 

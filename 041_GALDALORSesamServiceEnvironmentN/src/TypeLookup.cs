@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace GALDALOR.Sesam.Service.Environment.NET
 {
@@ -10,6 +11,7 @@ namespace GALDALOR.Sesam.Service.Environment.NET
     public class TypeLookup : ITypeLookup
     {
         private static bool _cacheNeedsRefresh = true;
+        private static int _assemblyLoadCount;
         private static readonly object _cacheLock = new object();
 
         private static IEnumerable<System.Type> _allTypes;
@@ -92,6 +94,7 @@ namespace GALDALOR.Sesam.Service.Environment.NET
         private static void InitializeGlobalTypeLookupCache()
         {
             IEnumerable<System.Type> allTypes = null;
+            int loadCount = Volatile.Read(ref _assemblyLoadCount);
             Assembly[] allAssemblies = GetAssemblies();
 
             // Assemblies are walked from last to first, so Union keeps the later-loaded copy
@@ -121,7 +124,9 @@ namespace GALDALOR.Sesam.Service.Environment.NET
             _allTypes = allTypes;
             // ReSharper restore PossibleMultipleEnumeration
 
-            _cacheNeedsRefresh = false;
+            // Cleared only if no assembly loaded during the build, so a concurrent load leaves the
+            // flag set and the next call rebuilds.
+            _cacheNeedsRefresh = loadCount != Volatile.Read(ref _assemblyLoadCount);
         }
 
         private static Assembly[] GetAssemblies()
@@ -159,8 +164,9 @@ namespace GALDALOR.Sesam.Service.Environment.NET
 
         private static void _OnAssemblyLoad(object sender, AssemblyLoadEventArgs eventArgs)
         {
-            // This handler takes no lock; a rebuild already under way will clear the flag again,
-            // so a type loaded meanwhile may only show up after a later load or filter change.
+            // This handler takes no lock; the count tells a rebuild already under way that it must
+            // leave the flag set.
+            Interlocked.Increment(ref _assemblyLoadCount);
             _cacheNeedsRefresh = true;
         }
 
