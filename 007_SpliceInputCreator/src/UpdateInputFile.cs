@@ -90,6 +90,7 @@ namespace SpliceInputCreator
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                throw;
             }
         }
 
