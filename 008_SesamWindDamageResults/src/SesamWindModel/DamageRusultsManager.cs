@@ -28,9 +28,8 @@ namespace SesamWindModel
 
         /// <summary>
         /// safetyFactorIsInUse reflects only the last record processed, because it is reset before
-        /// each record. If a record has no joint-name entry, processing stops at that record and
-        /// any later records are skipped. If the read failed, rvfatdam is null and the foreach
-        /// throws.
+        /// each record. If a record has no joint-name entry, that record is skipped and processing
+        /// continues with the next one. If the read failed, rvfatdam is null and the foreach throws.
         /// </summary>
         public static void ReadResults(string folder, string fileName, double occurenceFactor, EnvironmentData environmentData, out bool safetyFactorIsInUse,
                                             ref SesamWindDamageResults.SesamWindDamageResults damageResultXml)
@@ -78,7 +77,7 @@ namespace SesamWindModel
                     }
                     else
                     {
-                        return;
+                        continue;
                     }
                 }
             }
