@@ -310,9 +310,11 @@ namespace FileHelper
             int tIndex = completeFileName.LastIndexOf(TextAfterPrefixForStructureFiles, StringComparison.Ordinal);
             int dotIndex = completeFileName.LastIndexOf(".", StringComparison.Ordinal);
             // The number is everything between the last "_T" and the last dot, e.g.
-            // "structure_T12.FEM" gives 12; a non-numeric part makes Convert.ToInt32 throw.
-            if (tIndex >= 0 && dotIndex >= 0 && dotIndex>(tIndex + TextAfterPrefixForStructureFiles.Length))
-                return Convert.ToInt32(completeFileName.Substring(tIndex + TextAfterPrefixForStructureFiles.Length, dotIndex - tIndex - TextAfterPrefixForStructureFiles.Length));
+            // "structure_T12.FEM" gives 12; a non-numeric part falls back to file number 1.
+            int number;
+            if (tIndex >= 0 && dotIndex >= 0 && dotIndex>(tIndex + TextAfterPrefixForStructureFiles.Length) &&
+                int.TryParse(completeFileName.Substring(tIndex + TextAfterPrefixForStructureFiles.Length, dotIndex - tIndex - TextAfterPrefixForStructureFiles.Length), out number))
+                return number;
             // Null, no "_T", or nothing between "_T" and the dot all fall back to file number 1.
             return 1;
         }
