@@ -517,10 +517,10 @@ namespace StructureWithResultsToSin
         {
             Log.DebugFormat("{0}", MethodInfo.GetCurrentMethod());
             int errorCode = 0;
-            // Both pointer table entries are 1.
+            // Entry 0 is 1 and entry 1 is the number of RDPOINTS records.
             int[] pntab = new int[2];
             pntab[0] = 1;
-            pntab[1] = 1;
+            pntab[1] = numberOfRdPoints;
 
             int encode = 2;
             SIFTool.PTAB73("RDPOINTS", pntab, ref encode, ref errorCode);
