@@ -74,7 +74,7 @@ namespace NewDataMerger
                     writer.WriteLine(GetFirstLineForTiloOpt1(discretization));
                     // The first line carries values 0 to 4, so continuation lines start at step 5
                     // and carry 7 values each: 5 to 11, 12 to 18, and so on.
-                    for (int i = 5; discretization.Time.End > discretization.Time.Start + (i * discretization.Time.Increment); i += 7)
+                    for (int i = 5; discretization.Time.End + (discretization.Time.Increment / 2.0) >= discretization.Time.Start + (i * discretization.Time.Increment); i += 7)
                     {
                         writer.WriteLine(GetOneTiloOpt1Line(discretization, i));
                     }
@@ -84,7 +84,7 @@ namespace NewDataMerger
                 else if (writeBottom && substrings[0].Contains("LCOM"))
                 {
                     writer.WriteLine(GetFirstLineForLcomOpt1(discretization));
-                    for (int i = 5; discretization.Index.End > discretization.Index.Start + (i * discretization.Index.Increment); i += 7)
+                    for (int i = 5; discretization.Index.End >= discretization.Index.Start + (i * discretization.Index.Increment); i += 7)
                     {
                         writer.WriteLine(GetOneLcomOpt1Line(discretization, i));
                     }
