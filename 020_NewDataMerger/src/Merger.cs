@@ -120,8 +120,8 @@ namespace NewDataMerger
         }
 
         /// <summary>
-        /// Errors are logged and swallowed here, so StartMerging still reports success if writing
-        /// the FEM file fails.
+        /// Errors are logged and passed on, so StartMerging reports failure if writing the FEM
+        /// file fails.
         /// </summary>
         void WriteLFile(Discretization waveDiscretization, Discretization combinedDiscretization)
         {
@@ -156,6 +156,7 @@ namespace NewDataMerger
             {
                 Log.ErrorFormat("{0}", MethodBase.GetCurrentMethod());
                 Console.WriteLine(e);
+                throw;
             }
         }
 
@@ -186,6 +187,7 @@ namespace NewDataMerger
             catch (Exception exception)
             {
                 Log.Error(exception.ToString());
+                throw;
             }
         }
 
@@ -241,6 +243,7 @@ namespace NewDataMerger
             catch (Exception exception)
             {
                 Log.Error(exception.ToString());
+                throw;
             }
         }
 
@@ -419,10 +422,18 @@ namespace NewDataMerger
                 if (NextBeload1CardShallBeinTerpolatedWithFirstCardOnHeap(newBeLoad1Card, beLoad1CardHeap, numberOfStepsInBetweenCards))
                 {
                     beLoad1CardHeap.Add(newBeLoad1Card);
-                    arraysToWrite.AddRange(InterpolateAllValuesInArrays(beLoad1CardHeap.First(), beLoad1CardHeap.Last(), GetNumberOfLoadCardsInInterpolation(originalTimeStep, targetTimeStep), BeLoad1InterpolationSpots));
-                    // The first array is the heap head, which was already written, so it is
-                    // dropped to avoid writing it twice.
-                    arraysToWrite.RemoveAt(0);
+                    List<double[]> interpolatedCards = InterpolateAllValuesInArrays(beLoad1CardHeap.First(), beLoad1CardHeap.Last(), GetNumberOfLoadCardsInInterpolation(originalTimeStep, targetTimeStep), BeLoad1InterpolationSpots);
+                    if (interpolatedCards != null)
+                    {
+                        arraysToWrite.AddRange(interpolatedCards);
+                        // The first array is the heap head, which was already written, so it is
+                        // dropped to avoid writing it twice.
+                        arraysToWrite.RemoveAt(0);
+                    }
+                    else
+                    {
+                        arraysToWrite.Add(newBeLoad1Card);
+                    }
                     // After the head is removed, the new card becomes the head and is used as the
                     // start of the next interpolation.
                     beLoad1CardHeap.RemoveAt(0);
@@ -615,7 +626,7 @@ namespace NewDataMerger
 
         /// <summary>
         /// The force and moment triples are each rotated about Z. If any card fails, the exception
-        /// is only logged and the list holds just the cards rotated before the failure.
+        /// is logged and passed on.
         /// </summary>
         public static List<BNLoad> RotateRecordRoundZ(double degree, List<BNLoad> windBnloadcards)
         {
@@ -647,6 +658,7 @@ namespace NewDataMerger
             catch (Exception exception)
             {
                 Log.DebugFormat("{0}(Rotation error: {1})", MethodBase.GetCurrentMethod(), exception);
+                throw;
             }
 
             return rotatedBnloadcards;
@@ -696,6 +708,7 @@ namespace NewDataMerger
             catch (Exception ex)
             {
                 Log.Error(ex.ToString());
+                throw;
             }
         }
 
@@ -711,6 +724,7 @@ namespace NewDataMerger
             catch (Exception ex)
             {
                 Log.Error(ex.ToString());
+                throw;
             }
         }
 
@@ -718,15 +732,17 @@ namespace NewDataMerger
         {
             try
             {
-                // Any failure while appending is silently ignored, so the file can end up without
-                // an IEND card.
+                // Any failure while appending is passed on, so a file without an IEND card is not
+                // reported as merged.
                 using (var writer = new StreamWriter(fileToAppendTo, true))
                 {
                     writer.WriteLine("IEND      0.00000000E+00  0.00000000E+00  0.00000000E+00  0.00000000E+00");
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Log.Error(ex.ToString());
+                throw;
             }
         }
 
@@ -812,9 +828,17 @@ namespace NewDataMerger
                 (newBnLoadCard[4] == previousCard[4] && // if the nodeId is the same and
                 newBnLoadCard[0] == (previousCard[0] + numberOfStepsInBetweenCards))) // if the new loadcasenumber follows the previous one
             {
-                cardsToWrite.AddRange(InterpolateAllValuesInArrays(previousCard, newBnLoadCard, GetNumberOfLoadCardsInInterpolation(originalTimeStep, targetTimeStep), BnLoadInterpolationSpots));
-                // The previous card was already written, so the start array is dropped.
-                cardsToWrite.RemoveAt(0);
+                List<double[]> interpolatedCards = InterpolateAllValuesInArrays(previousCard, newBnLoadCard, GetNumberOfLoadCardsInInterpolation(originalTimeStep, targetTimeStep), BnLoadInterpolationSpots);
+                if (interpolatedCards != null)
+                {
+                    cardsToWrite.AddRange(interpolatedCards);
+                    // The previous card was already written, so the start array is dropped.
+                    cardsToWrite.RemoveAt(0);
+                }
+                else
+                {
+                    cardsToWrite.Add(newBnLoadCard);
+                }
             }
             else
             {
