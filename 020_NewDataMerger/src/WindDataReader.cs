@@ -123,10 +123,10 @@ namespace NewDataMerger
                                 currentLoad = previousLoad;
                             }
 
-                            // Emits every step time in [current sample time, next sample time],
-                            // within the tolerance. For samples at 0 and 1 with increment 0.25,
+                            // Emits every step time in [current sample time, next sample time] up
+                            // to stopTime, within the tolerance. For samples at 0 and 1 with increment 0.25,
                             // this gives 0.25, 0.5, 0.75 and 1.0.
-                            while (currentLoad.TimeRecord.Time - Tolerance <= time && time <= previousLoad.TimeRecord.Time + Tolerance)
+                            while (currentLoad.TimeRecord.Time - Tolerance <= time && time <= previousLoad.TimeRecord.Time + Tolerance && time <= stopTime + Tolerance)
                             {
                                 loads.Add(new BNLoad(nodeId, type, InterpolateLoads(currentLoad, previousLoad, time)));
                                 time += increment;
