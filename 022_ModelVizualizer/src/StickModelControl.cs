@@ -23,6 +23,10 @@ namespace ModelVizualizer
                                         typeof(double),
                                         typeof(StickModelControl), new UIPropertyMetadata(0.00));
 
+        private double modelStructureMin = 0.00;
+        private double modelStructureMax = 100.00;
+        private double modelMudline = 10.00;
+
         public double StructureMin
         {
             get { return (double)this.GetValue(StructureMinProperty); }
@@ -30,6 +34,7 @@ namespace ModelVizualizer
             {
                 // The incoming height is cut to an int before scaling, so fractional heights are
                 // dropped.
+                modelStructureMin = value;
                 this.SetValueDp(StructureMinProperty, (double)GetZeroToHundretCoords((int)value, Min, Max));
             }
         }
@@ -45,7 +50,11 @@ namespace ModelVizualizer
         public double StructureMax
         {
             get { return (double)this.GetValue(StructureMaxProperty); }
-            set { this.SetValueDp(StructureMaxProperty, (double)GetZeroToHundretCoords((int)value, Min, Max)); }
+            set
+            {
+                modelStructureMax = value;
+                this.SetValueDp(StructureMaxProperty, (double)GetZeroToHundretCoords((int)value, Min, Max));
+            }
         }
         #endregion
 
@@ -57,9 +66,9 @@ namespace ModelVizualizer
         
         public int Min
         {
-            // This is the lower of the stored StructureMin and Mudline values, truncated to an
+            // This is the lower of the model-unit StructureMin and Mudline values, truncated to an
             // int. It is read every time a setter scales a height.
-            get { return (int) Math.Min((double)this.GetValue(StructureMinProperty), (double)this.GetValue(MudlineProperty)); }
+            get { return (int) Math.Min(modelStructureMin, modelMudline); }
         }
         #endregion
 
@@ -71,9 +80,9 @@ namespace ModelVizualizer
 
         public int Max
         {
-            // This is the higher of the stored StructureMax and Mudline values, truncated to an
+            // This is the higher of the model-unit StructureMax and Mudline values, truncated to an
             // int.
-            get { return (int)Math.Max((double)this.GetValue(StructureMaxProperty), (double)this.GetValue(MudlineProperty)); }
+            get { return (int)Math.Max(modelStructureMax, modelMudline); }
         }
         #endregion
 
@@ -103,10 +112,10 @@ namespace ModelVizualizer
             get { return (double)this.GetValue(WaterDepthProperty); }
             set 
             {
-                // The depth is measured up from the seabed, so the Mudline value stored at this
+                // The depth is measured up from the seabed, so the model-unit Mudline value at this
                 // moment is added before scaling. Setting Mudline later does not change the stored
                 // depth.
-                this.SetValueDp(WaterDepthProperty, (double)GetZeroToHundretCoords((int)value + (int)(double)this.GetValue(MudlineProperty), Min, Max)); 
+                this.SetValueDp(WaterDepthProperty, (double)GetZeroToHundretCoords((int)value + (int)modelMudline, Min, Max)); 
             }
         }
         #endregion
@@ -120,7 +129,11 @@ namespace ModelVizualizer
         public double Mudline
         {
             get { return (double)this.GetValue(MudlineProperty); }
-            set { this.SetValueDp(MudlineProperty, (double)GetZeroToHundretCoords((int)value, Min, Max)); }
+            set
+            {
+                modelMudline = value;
+                this.SetValueDp(MudlineProperty, (double)GetZeroToHundretCoords((int)value, Min, Max));
+            }
         }
         #endregion
 
