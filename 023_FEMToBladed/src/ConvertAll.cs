@@ -131,6 +131,7 @@ namespace FEMToBladed
         /// <returns>The bladed lines.</returns>
         public static List<string> ConvertFromFemToBladed(string femFile)
         {
+            SetUp();
             SuperElementProvider provider = new SuperElementProvider(femFile);
             var fileWithModelData = SuperElementModel.Load(provider);
             SuperElement model = fileWithModelData.TopLevelSuperElement;
@@ -139,8 +140,8 @@ namespace FEMToBladed
             {
                 environment = GetEnvironmentData(GetWajacInpFile(femFile));
             }
-            // _mgrw and _memgrw are passed even when no WAJAC.INP exists, and this overload never
-            // calls SetUp, so they may still hold values from an earlier conversion or be null.
+            // _mgrw and _memgrw are passed even when no WAJAC.INP exists; SetUp has cleared them,
+            // so in that case they are null.
             var lines = ConvertToBladed(model, environment, _mgrw, _memgrw);
             return lines;
         }
