@@ -238,9 +238,11 @@ namespace BladedReader
             {
                 return null;
             }
-            var reader = new StreamReader(xmlFile);
-            var model = (StructureWithResults.StructureWithResults)serializer.Deserialize(reader);
-            return model;
+            using (var reader = new StreamReader(xmlFile))
+            {
+                var model = (StructureWithResults.StructureWithResults)serializer.Deserialize(reader);
+                return model;
+            }
         }
 
         public static double GetOuterDiameter(double startDiameter, double endDiameter)
