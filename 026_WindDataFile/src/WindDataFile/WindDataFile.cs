@@ -311,10 +311,9 @@ namespace WindDataFile
             //..and change the current thread culture:
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US", false);
 
-            // Values of 1e8 and above are written as 0.00000E+00; values below that, including any
-            // negative value, are written as a mantissa with five decimals and a signed two-digit
-            // exponent, e.g. 1234.5 becomes 1.23450E+03 and -0.5 becomes -5.00000E-01.
-            String s = (d < 100000000 ? String.Format("{0:0.00000E+00}", d) : DoubleToString(0.0));
+            // Every value is written as a mantissa with five decimals and a signed exponent of at
+            // least two digits, e.g. 1234.5 becomes 1.23450E+03 and -0.5 becomes -5.00000E-01.
+            String s = String.Format("{0:0.00000E+00}", d);
             // Pads to at least ten characters so positive numbers line up; 1.23450E+03 is eleven
             // characters already and is left as it is.
             s = s.PadLeft(10);
