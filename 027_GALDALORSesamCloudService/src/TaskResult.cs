@@ -21,6 +21,7 @@ namespace GALDALOR.Sesam.Cloud.Service
             yield return typeof(PropertiesTaskResult);
             yield return typeof(XmlTaskResult);
             yield return typeof(BinaryTaskResult);
+            yield return typeof(ResultSet);
         }
 
         [DataMember]
