@@ -122,10 +122,15 @@ namespace GALDALOR.Sesam.Cloud.Client
 
         private void StartListeningForJobInSeparateThread(Guid jobId, int pollingInterval)
         {
-            // The task shares this client's single token source, so Close or CancelJob stops every
-            // polling task this instance has started. A task whose token is already cancelled
-            // never runs the polling loop.
-            _listeningTask = new Task(() => ListenForJobProgress(jobId, pollingInterval, this._tokenSource.Token), this._tokenSource.Token);
+            // The task shares this client's token source, so Close or CancelJob stops every polling
+            // task started so far; a source already cancelled is replaced, so a job submitted
+            // afterwards is polled again.
+            if (this._tokenSource.IsCancellationRequested)
+            {
+                this._tokenSource = new CancellationTokenSource();
+            }
+            var token = this._tokenSource.Token;
+            _listeningTask = new Task(() => ListenForJobProgress(jobId, pollingInterval, token), token);
             _listeningTask.Start();
         }
 
