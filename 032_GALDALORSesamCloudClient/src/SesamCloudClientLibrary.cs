@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using GALDALOR.Sesam.Cloud.Service;
 using GALDALOR.Sesam.Cloud.Service.Exceptions;
 using GALDALOR.Sesam.Cloud.Client.SesamCloudServiceReference;
@@ -265,7 +266,29 @@ namespace GALDALOR.Sesam.Cloud.Client
             // ReSharper restore RedundantNameQualifier
 
             // Register ssl certification callback to manually validate the server certificate 
-            ServicePointManager.ServerCertificateValidationCallback += ValidateCertificate;
+            lock (ServiceHosts)
+            {
+                ServiceHosts.Add(_service.Endpoint.Address.Uri.Host);
+                ServicePointManager.ServerCertificateValidationCallback -= ValidateServiceCertificate;
+                ServicePointManager.ServerCertificateValidationCallback += ValidateServiceCertificate;
+            }
+        }
+
+        private static readonly HashSet<string> ServiceHosts = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// Registered once for the process: the certificates of the service hosts go through
+        /// ValidateCertificate, every other connection keeps the default check.
+        /// </summary>
+        private static bool ValidateServiceCertificate(object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        {
+            var request = sender as HttpWebRequest;
+            bool isServiceHost;
+            lock (ServiceHosts)
+            {
+                isServiceHost = request != null && ServiceHosts.Contains(request.RequestUri.Host);
+            }
+            return isServiceHost ? ValidateCertificate(sender, cert, chain, sslPolicyErrors) : sslPolicyErrors == SslPolicyErrors.None;
         }
 
         /// <summary>
