@@ -55,12 +55,13 @@ namespace SestraInputCreator
 
         public static void RemoveAllBSellCards(string inFile, string outFile)
         {
+            SifReader sifReader = null;
             try
             {
-                SifReader sifReader = GetSifReader(inFile);
-                // OpenWrite does not truncate, so writing to an existing longer file leaves old
-                // bytes after the new content.
-                using (var sifWriter = new SifWriter(File.OpenWrite(outFile)))
+                sifReader = GetSifReader(inFile);
+                // Create truncates an existing file, so no old bytes remain after the new
+                // content.
+                using (var sifWriter = new SifWriter(File.Create(outFile)))
                 {
                     var sifCard = sifReader.ReadCard();
                     while (sifCard != null)
@@ -75,6 +76,11 @@ namespace SestraInputCreator
             {
                 Log.ErrorFormat("Exception in:{0} => {1}",
                     System.Reflection.MethodBase.GetCurrentMethod(), ex);
+                throw;
+            }
+            finally
+            {
+                if (sifReader != null) sifReader.Close();
             }
         }
 
@@ -85,10 +91,11 @@ namespace SestraInputCreator
         /// </summary>
         public static void AddBSellCards(string inFile, string outFile, int fromIndex, int toIndex)
         {
+            SifReader sifReader = null;
             try
             {
-                SifReader sifReader = GetSifReader(inFile);
-                using (var sifWriter = new SifWriter(File.OpenWrite(outFile)))
+                sifReader = GetSifReader(inFile);
+                using (var sifWriter = new SifWriter(File.Create(outFile)))
                 {
                     var sifCard = sifReader.ReadCard();
                     while (sifCard != null)
@@ -113,6 +120,11 @@ namespace SestraInputCreator
             {
                  Log.ErrorFormat("Exception in:{0} => {1}, fromIndex: {2}, toIndex: {3}",
                     System.Reflection.MethodBase.GetCurrentMethod(), ex, fromIndex, toIndex);
+                throw;
+            }
+            finally
+            {
+                if (sifReader != null) sifReader.Close();
             }
         }
     }
