@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using Logger;
@@ -33,13 +34,13 @@ namespace SesamToBHawCConverter
                     {
                         // Time starts at zero, so step i is written at (i - 1) * timestep, e.g.
                         // step 3 with timestep 0.5 gives 1.00.
-                        writer.Write("{0:#0.00#}", (i - 1) * timestep);
+                        writer.Write(string.Format(CultureInfo.InvariantCulture, "{0:#0.00#}", (i - 1) * timestep));
                         foreach (var axis in loadVectors[i])
                             writer.Write("\t{0}", MfileHelper.FitInSiemensColumnFormat(axis / 1000.0));
                         
                         // Steps beyond the supplied wave heights are padded with 0.0, so the list
                         // may be shorter than the series.
-                        writer.WriteLine("\t{0}", i <= listOfWaveHeights.Count ? listOfWaveHeights[i - 1] : 0.0);
+                        writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "\t{0}", i <= listOfWaveHeights.Count ? listOfWaveHeights[i - 1] : 0.0));
                     }
                 }
             }
