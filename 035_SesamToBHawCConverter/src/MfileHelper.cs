@@ -69,6 +69,7 @@ namespace SesamToBHawCConverter
                                 matrix.AddRange(entries);
                             }
 
+                            matrix = matrix.Take(matrixDimension.Item1 * matrixDimension.Item2).ToList();
                             List<double> transposedMatrix = TransposeK(matrix, matrixDimension); // because from sesam it is transposed
 
                             sparseMatrix.ListOfParts.Add(new SparseSymmetricMatrix.MatrixPart
@@ -167,6 +168,7 @@ namespace SesamToBHawCConverter
                             {
                                 tmp.AddRange(Nodes.ConvertCardToArray(reader.ReadLine(), 4));
                             }
+                            tmp = tmp.Take((int)nValues).ToList();
                             if (!vectors.ContainsKey(vector))
                             {
                                 vectors[vector] = new List<double>();
