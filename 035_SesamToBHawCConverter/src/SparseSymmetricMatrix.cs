@@ -71,8 +71,8 @@ namespace SesamToBHawCConverter
             catch (Exception e)
             {
                 Log.ErrorFormat("Exception in:{0} => {1}", MethodInfo.GetCurrentMethod(), e);
-                // Any indexing failure is logged and read as 0.
-                return 0;
+                // Any indexing failure is logged and passed on to the caller.
+                throw;
             }
         }
 
@@ -122,9 +122,10 @@ namespace SesamToBHawCConverter
             }
             catch (Exception e)
             {
-                // Failures are logged and swallowed, so callers may get a partly filled or null
+                // Failures are logged and passed on, so callers never get a partly filled or null
                 // matrix.
                 Log.ErrorFormat("Exception in:{0} => {1}", MethodInfo.GetCurrentMethod(), e);
+                throw;
             }
             return this;
         }

@@ -80,8 +80,9 @@ namespace SesamToBHawCConverter
             }
             catch (Exception e)
             {
-                // Errors are logged and the file is left with a partly written block.
+                // Errors are logged and passed on, so a partly written block fails the conversion.
                 Log.ErrorFormat("Exception in:{0} => {1}", MethodInfo.GetCurrentMethod(), e);
+                throw;
             }
         }
 
