@@ -44,8 +44,8 @@ namespace BladedLoadFileConverter
             }
             catch (Exception ex)
             {
-                // Errors are only logged, so the object can exist with a null HeaderFile. Later
-                // calls that read HeaderFile then throw.
+                // Errors are only logged, so the object can exist with a null HeaderFile. The
+                // checks then answer false, and ConvertLoads returns false.
                 Log.ErrorFormat("Exception in:{0} => {1}", MethodBase.GetCurrentMethod(), ex);
                 Console.WriteLine(ex.ToString());
             }
@@ -359,6 +359,8 @@ namespace BladedLoadFileConverter
 
         public bool CheckIfProjectFileContainsCorrectAmountOfBeams(String bladedProjectFile, HeaderFile headerFile) 
         {
+            // A header that could not be read leaves HeaderFile null; such a file does not match.
+            if (headerFile == null) return false;
             // The project is expected to list one ELSTNS pair per beam, which means half the
             // number of load positions.
             var elstns = ReadInputFile.GetListOfDoubleTuples(bladedProjectFile, "ELSTNS", 2);
@@ -377,6 +379,7 @@ namespace BladedLoadFileConverter
 
         public bool CheckIfResultFileHasCorrectLength(HeaderFile headerFile, String bladedResultFile)
         {
+            if (headerFile == null) return false;
             using (var binaryReader = new BinaryReader(File.OpenRead(bladedResultFile)))
                 return binaryReader.BaseStream.Length == (headerFile.LoadPositions * headerFile.NumOfVariables * headerFile.TimeSeries * headerFile.Recl);
         }

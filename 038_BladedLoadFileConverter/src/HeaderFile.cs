@@ -48,9 +48,10 @@ namespace BladedLoadFileConverter
             }
             catch (Exception ex)
             {
-                // Parse errors are only logged. Fields not set keep their defaults, for example
-                // Recl 0 or TimeInterval 0.
+                // Parse errors are logged and rethrown, so no object with default fields (for
+                // example Recl 0 or TimeInterval 0) is returned.
                 Log.ErrorFormat("Exception in:{0} => {1}", MethodBase.GetCurrentMethod(), ex);
+                throw;
             }
         }
 
