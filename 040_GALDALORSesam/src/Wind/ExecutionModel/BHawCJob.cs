@@ -112,6 +112,12 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
 		public int JobNumber { get; private set; }
 		public string JobId { get; private set; }
 
+		private Guid EventJobId()
+		{
+			Guid id;
+			return Guid.TryParse(JobId, out id) ? id : Guid.Empty;
+		}
+
 		public string Description
 		{
 			get { return TaskExecutionJob.Description; }
@@ -175,7 +181,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
 					EventType = TaskExecutionEventType.Progress, 
 					Progress = this.progress,
 					JobState = this.JobState, 
-					JobId = Guid.Parse(JobId)
+					JobId = EventJobId()
 				};
 				this.RaisePropertyChanged("Progress", e);
 			}
@@ -198,7 +204,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
 				{
 					EventType = TaskExecutionEventType.Message, 
 					Message = this.statusMessage,
-					JobId = Guid.Parse(JobId)
+					JobId = EventJobId()
 				};
 				this.RaisePropertyChanged("StatusMessage", e);
 			}
@@ -238,7 +244,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
 						JobState = jobState,
 						Time = DateTime.UtcNow, 
 						Progress = this.progress,
-						JobId = Guid.Parse(JobId)
+						JobId = EventJobId()
 					};
 				}
 
@@ -394,7 +400,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
 				// While events are held back, only the latest one is kept; once the job has
 				// reached a terminal state, only Finished events may replace it, so a late
 				// progress or message update cannot hide the final state.
-				if (IsCompleted() && (e == null || e.EventType != TaskExecutionEventType.Finished))
+				if (e == null || (IsCompleted() && e.EventType != TaskExecutionEventType.Finished))
 				{
 					return;
 				}
