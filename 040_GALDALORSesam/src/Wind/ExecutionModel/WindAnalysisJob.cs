@@ -178,7 +178,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
                     EventType = TaskExecutionEventType.TaskRunning,
                     Progress = progress,
                     JobState = JobState,
-                    JobId = Guid.Parse(JobId)
+                    JobId = JobGuid()
                 });
             }
         }
@@ -196,9 +196,15 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
                 {
                     EventType = TaskExecutionEventType.Message,
                     Message = statusMessage,
-                    JobId = Guid.Parse(JobId)
+                    JobId = JobGuid()
                 });
             }
+        }
+
+        private Guid JobGuid()
+        {
+            Guid id;
+            return Guid.TryParse(JobId, out id) ? id : Guid.Empty;
         }
 
         private TaskExecutionJobState jobState;
@@ -234,7 +240,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
                         JobState = jobState,
                         Time = DateTime.UtcNow,
                         Progress = progress,
-                        JobId = Guid.Parse(JobId)
+                        JobId = JobGuid()
                     };
                 }
                 RaisePropertyChanged("JobState", e);
@@ -310,7 +316,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
             {
                 // Once the job has ended, only state-change events are buffered. A late progress
                 // or message event cannot then replace the final state before the flush.
-                if (IsCompleted() && e.EventType != TaskExecutionEventType.TaskStarts)
+                if (e == null || (IsCompleted() && e.EventType != TaskExecutionEventType.TaskStarts))
                     return;
                 lock (TaskExecutionJob)
                 {            
