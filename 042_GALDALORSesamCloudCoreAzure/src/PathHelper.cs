@@ -42,8 +42,8 @@ namespace GALDALOR.Sesam.Cloud.Core.Azure
             else
             {
                 string parentDirPath = absPathFromFileFolder;
-                // This is a prefix test on strings, so "c:\ab" counts as lying under "c:\a".
-                while (!absPathToTrimmed.StartsWith(parentDirPath) && parentDirPath != "")
+                // The prefix must end at a separator, so "c:\ab" does not count as lying under "c:\a".
+                while (!(absPathToTrimmed.StartsWith(parentDirPath) && (absPathToTrimmed.Length == parentDirPath.Length || parentDirPath.EndsWith(@"\") || absPathToTrimmed[parentDirPath.Length] == '\\')) && parentDirPath != "")
                 {
                     parentDirPath = GetParentDirectoryPath(parentDirPath);
                     relativePath += @"..\";
