@@ -91,7 +91,7 @@ namespace SesamWind.Tests
         }
 
         // P13: cancelling a submitted job marks every combination Cancelled and the service ends the job
-        // Cancelled.
+        // Cancelled; a job submitted afterwards is followed to its end again.
         [Fact]
         public void CancelJobEndsTheSubmittedJobCancelled()
         {
@@ -105,6 +105,12 @@ namespace SesamWind.Tests
 
             Assert.All(jobs, j => Assert.Equal(TaskExecutionJobState.Cancelled, j.JobState));
             Assert.Equal(ExecutionState.Cancelled, client.GetJobStatus().JobState);
+
+            var next = Placeholders(loadcases);
+            client.SubmitJob(loadcases, next, Context());
+            for (int i = 0; i < 600 && next.Any(j => j.JobState != TaskExecutionJobState.Complete && j.JobState != TaskExecutionJobState.Faulted); i++)
+                Thread.Sleep(100);
+            Assert.All(next, j => Assert.Equal(TaskExecutionJobState.Faulted, j.JobState));
         }
 
         private static BlobHelper Container(SesamWindCloudClient client)

@@ -8,7 +8,8 @@ namespace SesamWind.Tests
 {
     public class ConversionTests
     {
-        // P14: a folder of wind data files becomes .wind files with the chosen columns and factors.
+        // P14: a folder of wind data files becomes .wind files with the chosen columns and factors;
+        // a value of 1e8 or more keeps its size.
         [Fact]
         public void WindDataFilesBecomeWindFilesAndShortLinesAreSkipped()
         {
@@ -18,19 +19,22 @@ namespace SesamWind.Tests
             {
                 "time fx fy",
                 "0.0 1 2 3 4 5 6 270 10",
-                "0.1 1.5 2 3 4 5 6 270 10"
+                "0.1 1.5 2 3 4 5 6 270 10",
+                "0.2 200000 2 3 4 5 6 270 10"
             });
 
             Assert.True(WindDataFile.WindDataFile.ConvertToWindDataFile(source, target, "*.dat", 1, 1, 8, 9,
                 false, 1000, 2, false, 1, 3, true, 0, 0, false, 1, 5, false, 1, 6, false, 1, 7, new[] { ' ', ',' }));
 
             var lines = File.ReadAllLines(Path.Combine(target, "a.wind"));
-            Assert.Equal(2, lines.Length);
+            Assert.Equal(3, lines.Length);
             Assert.Equal("0.0 1.00000E+03 2.00000E+00 0.00000E+00 4.00000E+00 5.00000E+00 6.00000E+00", lines[0]);
             Assert.StartsWith("0.1 1.50000E+03", lines[1]);
+            Assert.StartsWith("0.2 2.00000E+08", lines[2]);
         }
 
-        // P18: an M-file of a super-element becomes the BHawC super-element and wave-load files.
+        // P18: an M-file of a super-element becomes the BHawC super-element and wave-load files; the
+        // zeros that pad a record's last line are no values.
         [Fact]
         public void MFileBecomesSuperElementAndWaveLoadFiles()
         {
@@ -41,7 +45,7 @@ namespace SesamWind.Tests
                 "GNODE    1 1 2 0",
                 "AMDMASS  1 1 1 1",
                 "         2002 10 0 0",
-                "    20",
+                "    20 0 0 0",
                 "AMDSTIFF 1 1 1 1",
                 "         2002 300 -100 -100",
                 "    400",

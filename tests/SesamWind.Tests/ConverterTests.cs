@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Bladed2GeniEjs;
 using BladedLoadFileConverter;
 using BladedReader;
@@ -119,6 +120,23 @@ namespace SesamWind.Tests
             var bladedFile = new BladedFile(loadFile);
             Assert.False(bladedFile.CheckIfResultFileHasCorrectLength(bladedFile.HeaderFile, loadFile));
             Assert.False(bladedFile.CheckIfProjectFileContainsCorrectAmountOfBeams(project, bladedFile.HeaderFile));
+        }
+
+        // P15: a load file whose header cannot be read fails the checks and is not converted.
+        [Fact]
+        public void LoadFileWithUnreadableHeaderIsNotConverted()
+        {
+            var dir = TestFolder.Create();
+            var project = Path.Combine(dir, "test.prj");
+            File.WriteAllText(project, TwoMemberProject);
+            var loadFile = WriteBladedRun(dir, 3);
+            File.WriteAllText(Path.Combine(dir, "run1.%25"), Header.Replace("RECL 4", "RECL x"));
+
+            var bladedFile = new BladedFile(loadFile);
+            Assert.False(bladedFile.CheckIfResultFileHasCorrectLength(bladedFile.HeaderFile, loadFile));
+            var converting = Task.Run(() => bladedFile.ConvertLoads(new Tuple<int, int>(2, 1), Path.Combine(dir, "x.wind"), project, true));
+            Assert.True(converting.Wait(10000));
+            Assert.False(converting.Result);
         }
 
         private static string Card(string name, params double[] values)

@@ -93,6 +93,26 @@ namespace SesamWind.Tests
             Assert.Contains("BEAM-11", lines[3]);
         }
 
+        // An element without a TDFATDAM name is skipped; the elements after it are still read.
+        [Fact]
+        public void ElementWithoutNameIsSkippedAndTheNextOneRead()
+        {
+            string dir = TestFolder.Create();
+            string file = WriteFrameworkSin(dir, new[] { 1e-6, 2e-6 });
+            int imd = 1, istat = 0;
+            string status = "OLD";
+            SIFTool.OPEN73(ref imd, Path.Combine(dir, "R1"), string.Empty, ".SIN", ref status);
+            var rec = new double[] { 19, 1, 10, 0, 0, 0, 0, 1, 0, 1, 1, 0, 2, 1, 1e-6, 0, 2, 2e-6, 0 };
+            int nwg = rec.Length, nrec = rec.Length;
+            SIFTool.PRES73("RVFATDAM", ref nwg, rec, ref nrec, ref istat);
+            SIFTool.CLOS73(ref imd, ref istat);
+            DamageXml xml = new DamageXml();
+            bool safetyFactor = false;
+
+            Assert.True(Read(dir, file, 1, "LC1", 8, ref safetyFactor, ref xml));
+            Assert.Equal("BEAM-11", Assert.Single(xml.Beam).ElementName);
+        }
+
         // The occurrence weight per probability mode: simulated seconds, or a share of the accumulated years.
         [Theory]
         [InlineData("AbsoluteOccurrence", 4, 0, 2400)]

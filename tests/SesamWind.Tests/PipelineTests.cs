@@ -120,6 +120,21 @@ namespace SesamWind.Tests
             return File.ReadAllLines(Path.Combine(wd, file));
         }
 
+        // The run names each job by its combination folder (Name-UniqueId), which is no GUID; its
+        // progress and messages still reach the listeners.
+        [Fact]
+        public void JobNamedByItsFolderReportsProgress()
+        {
+            var job = new WindAnalysisJob(WindAnalysisJob.TaskDefinitions[0], "DLC12-" + Guid.NewGuid(), null);
+            var events = new List<string>();
+            job.PropertyChanged += (s, e) => events.Add(e.PropertyName);
+
+            job.Progress = 0.5;
+            job.StatusMessage = "Wajac";
+
+            Assert.Equal(new[] { "Progress", "StatusMessage" }, events);
+        }
+
         // P8: two combinations run in parallel; each folder ends with its Framework result (damage per node, more for
         // the higher sea), the merged load file holds the wind loads on the wind node at the finer wind step and the
         // gravity cards of the self weight, and the program reads the damage.

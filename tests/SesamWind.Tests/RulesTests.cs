@@ -130,6 +130,20 @@ namespace SesamWind.Tests
             Assert.False(File.Exists(Path.Combine(_dir, "w_withWave_new_L1.FEM")));
         }
 
+        // 020: a wave card that cannot be read fails the merge instead of leaving a cut-off file
+        // reported as merged.
+        [Fact]
+        public void MergerReportsAWaveCardItCannotRead()
+        {
+            WriteWaveAndWind(0.5);
+            Write("w_withWave_L1.FEM", "IDENT     1.00000000E+00", "BELOAD1   bad", Iend);
+            string message;
+            var merger = new Merger("w_withWave_L1", _dir, 9, Path.Combine(_dir, "wind.txt"), 0.25, 0, 0.5, false, 9.81);
+
+            Assert.False(merger.StartMerging(out message));
+            Assert.NotEqual("OK", message);
+        }
+
         // 024: one BGRAV card per load case goes in before IEND, which stays last.
         [Fact]
         public void GravityCardsAreAddedBeforeIend()
@@ -216,6 +230,17 @@ namespace SesamWind.Tests
                 "",
                 "END OF SPLICE INPUT FILE"
             }, File.ReadAllLines(splice).Skip(4));
+        }
+
+        // 007: when the new splice.inp cannot be written, the original stays as it was.
+        [Fact]
+        public void SpliceInputIsKeptWhenItsUpdateCannotBeWritten()
+        {
+            var splice = Write("Splice.inp", "SPLICE INPUT", "         5 NUMVEC    NUMBER OF LOAD VECTORS TO BE ANALYZED");
+            Directory.CreateDirectory(SpliceInputCreator.UpdateInputFile.GetIntermediateFileName(splice));
+
+            Assert.ThrowsAny<Exception>(() => SpliceInputCreator.UpdateInputFile.UpdateNumberOfLoadVectorsSpliceInp(splice, 2));
+            Assert.Equal(5, SpliceInputCreator.UpdateInputFile.GetNumberOfLoadVectors(splice));
         }
 
         // 043: the T11 super-element file has the interface node at the given point and one BSELL

@@ -40,6 +40,8 @@ namespace SesamWind.Tests
             File.WriteAllText(inFile, T21Fem);
 
             UpdateT21Fem.AddBSellCards(inFile, outFile, 3, 5);
+            // The input is released.
+            File.Open(inFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
 
             var cards = ReadAll(outFile);
             Assert.Equal(new[] { "IDENT", "DATE", "GNODE", "BSELL", "BSELL", "BSELL", "IEND" }, cards.Select(c => c.Ident));
@@ -56,6 +58,8 @@ namespace SesamWind.Tests
             string inFile = Path.Combine(dir, "P T21.FEM"), outFile = Path.Combine(dir, "out T21.FEM");
             File.WriteAllText(inFile, T21Fem);
             Assert.Equal(2, UpdateT21Fem.NumberOfBsellCards(UpdateT21Fem.GetSifReader(inFile)));
+            // An older, longer output file is replaced whole.
+            File.WriteAllText(outFile, T21Fem + T21Fem);
 
             UpdateT21Fem.RemoveAllBSellCards(inFile, outFile);
 
