@@ -1,7 +1,7 @@
 // Stand-in for the maker's task execution library (GALDALOR.BRIX.TaskExecution): the event types and job states.
-// The callers name the same meaning with different words (040 WindAnalysisJob: TaskRunning/TaskStarts/Message and
-// Completed/Failed/Cancelled; 040 BHawCJob: Progress/Finished/Message and SUCCEEDED/FAULTED/USER_ABORTED; the program
-// 002: Progress/StateChange/TaskStatusChanged and Complete/Faulted/Cancelled/Aborted; 009: Finished/Killed; 034 the
+// The callers name the same meaning with different words (GALDALOR.Sesam WindAnalysisJob: TaskRunning/TaskStarts/Message and
+// Completed/Failed/Cancelled; GALDALOR.Sesam BHawCJob: Progress/Finished/Message and SUCCEEDED/FAULTED/USER_ABORTED; the program
+// SesamWindGUI: Progress/StateChange/TaskStatusChanged and Complete/Faulted/Cancelled/Aborted; GALDALOR.Sesam.Wind.CloudClient: Finished/Killed; GALDALOR.Sesam.Wind.CloudExtensionMethods the
 // cloud states), so each word is a member here and the words of one meaning share one value.
 namespace GALDALOR.BRIX.TaskExecution
 {

@@ -1,6 +1,6 @@
 // Stand-in for the maker's Sesam commons library: namespaces of it that the code names in a using
-// directive but takes no type from (042 BlobHelper.cs: Io; 040 SesamExecutableTask.cs:
-// ExecutionModel; 023 ConvertAll.cs: IO.NET). A namespace exists for the compiler only while it
+// directive but takes no type from (GALDALOR.Sesam.Cloud.Core.Azure BlobHelper.cs: Io; GALDALOR.Sesam SesamExecutableTask.cs:
+// ExecutionModel; FEMToBladed ConvertAll.cs: IO.NET). A namespace exists for the compiler only while it
 // holds a type, so each holds one internal, unused class; drop it once the namespace gets a type.
 namespace GALDALOR.Sesam.Commons.Io
 {

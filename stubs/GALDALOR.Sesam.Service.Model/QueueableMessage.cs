@@ -1,5 +1,5 @@
 // Stand-in for the maker's Sesam Service model (GALDALOR.Sesam.Service.Model): the base of the messages that
-// 027's jobs and results are, and that 042's AzureQueue sends through a queue. Written from those callers.
+// GALDALOR.Sesam.Cloud.Service's jobs and results are, and that GALDALOR.Sesam.Cloud.Core.Azure's AzureQueue sends through a queue. Written from those callers.
 using System;
 using System.Runtime.Serialization;
 

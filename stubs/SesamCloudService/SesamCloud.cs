@@ -1,7 +1,7 @@
 // Stand-in for the Sesam cloud service, the server behind the ISesamCloud contract that the clients' service
-// reference (032) speaks, which runs the analyses on other machines. This one runs them on this machine: it hands
+// reference (GALDALOR.Sesam.Cloud.Client) speaks, which runs the analyses on other machines. This one runs them on this machine: it hands
 // out a shared access signature for one blob container of the storage it is given (Azurite on 127.0.0.1), and
-// runs each task of a submitted job with the project's own 040 WindAnalysisJob on the workspace files the client
+// runs each task of a submitted job with the project's own GALDALOR.Sesam WindAnalysisJob on the workspace files the client
 // uploaded under <service name>/<workspace>/, then uploads the task's Framework result SIN to
 // <service name>/<workspace>/<task id>/.
 using System;

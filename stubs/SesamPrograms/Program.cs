@@ -1,4 +1,4 @@
-// Stand-in for the Sesam programs the analysis (040) starts: Wajac, Sestra, Splice, gensod, Framework and Xtract.
+// Stand-in for the Sesam programs the analysis (GALDALOR.Sesam) starts: Wajac, Sestra, Splice, gensod, Framework and Xtract.
 // One console program, copied under each program's name; it does what the copy's name says. Each reads the input the
 // code writes into its working folder (WAJAC.INP, SESTRA.INP, splice.inp, gensod.inp, the Framework journal named by
 // /command=) and writes the files the next step parses, all computed from that input:

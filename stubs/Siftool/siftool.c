@@ -1,6 +1,6 @@
 /*
  * Stand-in for the native Sesam SIFTOOL library (Siftool_cdecl.DLL) that
- * GALDALOR.Sesam.Commons.SifTool (001) P/Invokes (UnsafeNativeMethods.cs): only the routines the
+ * GALDALOR.Sesam.Commons.SifTool P/Invokes (UnsafeNativeMethods.cs): only the routines the
  * jobs reach, written from those callers, with the status codes of SIFWarning.cs (positive) and
  * SIFError.cs (negative).
  *

@@ -1,4 +1,4 @@
-// Stand-in for the mail server the program's e-mail notice goes to (047 GMail.Send). No mail
+// Stand-in for the mail server the program's e-mail notice goes to (MailSender GMail.Send). No mail
 // server can be reached from these machines, so this small SMTP server listens on 127.0.0.1,
 // speaks the commands SmtpClient sends without TLS (EHLO, AUTH LOGIN, MAIL, RCPT, DATA, QUIT)
 // and stores each message it receives as a .eml file in a folder.

@@ -8,7 +8,7 @@ namespace SesamWind.Tests
 {
     public class AVMHelperTests
     {
-        // P8/GUI: the exe and version of an installed Sesam program come from the registry of
+        // The exe and version of an installed Sesam program come from the registry of
         // installed programs beside the assembly; a program that isn't listed gives "", "0.0.0"
         // and false. The test adds its own program to the registry and puts the file back after.
         [Fact]

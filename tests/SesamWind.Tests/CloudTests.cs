@@ -21,7 +21,7 @@ namespace SesamWind.Tests
     [Collection("Cloud")]
     public class CloudTests
     {
-        // P12: log in through the app.config endpoints, get the container's signature, and mirror a workspace
+        // Log in through the app.config endpoints, get the container's signature, and mirror a workspace
         // file under SesamWind/<workspace>/: upload, list (with its size), download and delete.
         [Fact]
         public void LogInAndWorkspaceFileUploadListDownloadDelete()
@@ -50,7 +50,7 @@ namespace SesamWind.Tests
             Assert.DoesNotContain(helper.ListCloudBlobs(), b => b.Name == blob);
         }
 
-        // P12: the signature opens only the user's own container; listing another one is refused.
+        // The signature opens only the user's own container; listing another one is refused.
         [Fact]
         public void SignatureGivesNothingInAnotherContainer()
         {
@@ -61,7 +61,7 @@ namespace SesamWind.Tests
             Assert.Equal(403, refused.RequestInformation.HttpStatusCode);
         }
 
-        // P13: two combinations submitted through the cloud client run on the service with the project's own
+        // Two combinations submitted through the cloud client run on the service with the project's own
         // job on the uploaded workspace; the poller reports each task's progress and message, each result SIN
         // lands in its combination's folder and the jobs end Complete.
         [Fact]
@@ -90,7 +90,7 @@ namespace SesamWind.Tests
             Assert.Equal(ExecutionState.Finished, client.GetJobStatus().JobState);
         }
 
-        // P13: cancelling a submitted job marks every combination Cancelled and the service ends the job
+        // Cancelling a submitted job marks every combination Cancelled and the service ends the job
         // Cancelled; a job submitted afterwards is followed to its end again.
         [Fact]
         public void CancelJobEndsTheSubmittedJobCancelled()

@@ -8,7 +8,7 @@ namespace SesamWind.Tests
 {
     public class ConversionTests
     {
-        // P14: a folder of wind data files becomes .wind files with the chosen columns and factors;
+        // A folder of wind data files becomes .wind files with the chosen columns and factors;
         // a value of 1e8 or more keeps its size.
         [Fact]
         public void WindDataFilesBecomeWindFilesAndShortLinesAreSkipped()
@@ -33,7 +33,7 @@ namespace SesamWind.Tests
             Assert.StartsWith("0.2 2.00000E+08", lines[2]);
         }
 
-        // P18: an M-file of a super-element becomes the BHawC super-element and wave-load files; the
+        // An M-file of a super-element becomes the BHawC super-element and wave-load files; the
         // zeros that pad a record's last line are no values.
         [Fact]
         public void MFileBecomesSuperElementAndWaveLoadFiles()

@@ -13,7 +13,7 @@ namespace SesamWind.Tests
 {
     /// <summary>
     /// The converter jobs through the library calls the converter windows make: Bladed project and
-    /// load files (P15), Sesam FEM to Bladed (P16), BHawC to wind (P17).
+    /// load files, Sesam FEM to Bladed, BHawC to wind.
     /// </summary>
     public class ConverterTests
     {
@@ -62,7 +62,7 @@ namespace SesamWind.Tests
             return value.ToString("0.00000E+00", CultureInfo.InvariantCulture);
         }
 
-        // P15: the project gives two beams, its nodes and support points; the GeniE script holds
+        // The project gives two beams, its nodes and support points; the GeniE script holds
         // the material, both beams and their local z; one member end becomes a .wind, turned into
         // global axes, its columns time Fx Fy Fz Mx My Mz.
         [Fact]
@@ -103,7 +103,7 @@ namespace SesamWind.Tests
             Assert.Equal(string.Join(" ", E(0.05), E(v(1, 7)), E(-v(1, 6)), E(v(1, 5)), E(v(1, 3)), E(-v(1, 2)), E(v(1, 1))), lines[1]);
         }
 
-        // P15: the window refuses a project with fewer than two members and a load file whose
+        // The window refuses a project with fewer than two members and a load file whose
         // length does not match its header.
         [Fact]
         public void OneMemberProjectAndShortLoadFileAreRefused()
@@ -122,7 +122,7 @@ namespace SesamWind.Tests
             Assert.False(bladedFile.CheckIfProjectFileContainsCorrectAmountOfBeams(project, bladedFile.HeaderFile));
         }
 
-        // P15: a load file whose header cannot be read fails the checks and is not converted.
+        // A load file whose header cannot be read fails the checks and is not converted.
         [Fact]
         public void LoadFileWithUnreadableHeaderIsNotConverted()
         {
@@ -166,8 +166,8 @@ namespace SesamWind.Tests
             return new[] { lines[start].Substring(keyword.Length + 1) }.Concat(lines.Skip(start + 1).Take(rows - 1)).ToList();
         }
 
-        // P16: the tower's FEM file becomes a Bladed project that holds its geometry and that the
-        // Bladed reader (030) reads back; without a WAJAC.INP beside it there is no sea.
+        // The tower's FEM file becomes a Bladed project that holds its geometry and that the
+        // Bladed reader (Bladed2GeniEjs) reads back; without a WAJAC.INP beside it there is no sea.
         [Fact]
         public void FemTowerBecomesBladedProject()
         {
@@ -200,7 +200,7 @@ namespace SesamWind.Tests
             Assert.Equal("S355", materials.Single()[0]);
         }
 
-        // P16: a WAJAC.INP beside the FEM file gives the sea depth, the density and the marine
+        // A WAJAC.INP beside the FEM file gives the sea depth, the density and the marine
         // growth (set 1 on both elements: 0.1 m at the mudline thinning to none 40 m above it).
         [Fact]
         public void FemTowerWithWajacInpGetsSeaAndMarineGrowth()
@@ -248,7 +248,7 @@ namespace SesamWind.Tests
             "0.1  16 11 12 13 14 15 12\n" +
             "0.2\t26\t21\t22\t23\t24\t25\t13\n";
 
-        // P17: the .sel names the load channels; each .dat row becomes time Fx Fy Fz Mx My Mz.
+        // The .sel names the load channels; each .dat row becomes time Fx Fy Fz Mx My Mz.
         [Fact]
         public void BHawCDatWithSelBecomesWind()
         {
@@ -267,7 +267,7 @@ namespace SesamWind.Tests
             Assert.Equal(string.Join(" ", new double[] { 0.1, 11, 12, 13, 14, 15, 16 }.Select(E)), lines[1]);
         }
 
-        // P17: with channel numbers given by hand no .sel is needed; without them a .dat that has
+        // With channel numbers given by hand no .sel is needed; without them a .dat that has
         // no .sel (or a .sel without the load channels) is reported, and no .wind is written.
         [Fact]
         public void BHawCManualChannelsAndMissingSel()
@@ -316,8 +316,8 @@ namespace SesamWind.Tests
             return rec.Take(nwg).ToArray();
         }
 
-        // P15: all members of a Bladed run go through 025 and 014 into a SIN; 001 reads back the
-        // geometry and the member forces of each time step (Fy and My negated, as 014 writes them).
+        // All members of a Bladed run go through BladedReader and StructureWithResultsToSin into a SIN; GALDALOR.Sesam.Commons.SifTool reads back the
+        // geometry and the member forces of each time step (Fy and My negated, as StructureWithResultsToSin writes them).
         [Fact]
         public void BladedRunBecomesASinWithTheMemberForces()
         {

@@ -51,7 +51,7 @@ namespace SesamWind.Tests
                 windSpeed, 180, 0, 2.5, 6, ref safetyFactor, ref xml);
         }
 
-        // P10: two combinations add their damage, weighted by occurrence, into one tree; the rows
+        // Two combinations add their damage, weighted by occurrence, into one tree; the rows
         // name the worst state of each hotspot and the report lists them.
         [Fact]
         public void DamageOfTwoCombinationsIsWeightedSummedAndReported()

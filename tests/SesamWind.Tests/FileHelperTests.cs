@@ -8,7 +8,7 @@ namespace SesamWind.Tests
 {
     public class FileHelperTests
     {
-        // P8: every file of a combination is named from the prefix before the last "_T" / "_L"
+        // Every file of a combination is named from the prefix before the last "_T" / "_L"
         // followed by digits and ".FEM"; anything else gives "".
         [Theory]
         [InlineData("Jacket_T1.FEM", "Jacket_", "")]
@@ -29,7 +29,7 @@ namespace SesamWind.Tests
             Assert.Equal("My_Tower_withWave_new_L2.FEM", Files.GetCombinationFileName("My_Tower_T2.FEM"));
         }
 
-        // P3/P8: a combination's folder is "<Name>-<UniqueId>" (the id alone without a name), and a
+        // A combination's folder is "<Name>-<UniqueId>" (the id alone without a name), and a
         // folder that already holds the id is reused after the load case is renamed.
         [Fact]
         public void CombinationFolderNameAndReuseAfterRename()
@@ -45,7 +45,7 @@ namespace SesamWind.Tests
             Assert.Equal(Path.Combine(ws, "DLC1-0a1b"), Files.GenerateFolderNameForLoadcaseOrTakeExistingIfExists(ws, combination));
         }
 
-        // P2: a workspace is claimed through its lock file; a lock held by another instance refuses
+        // A workspace is claimed through its lock file; a lock held by another instance refuses
         // the claim and the release, until it is taken over (as the batch mode does).
         [Fact]
         public void ClaimAndReleaseProject()

@@ -7,7 +7,7 @@ namespace SesamWind.Tests
 {
     public class MailTests
     {
-        // P21: the notice at the end of a run reaches the mail server the settings name, as they configure it.
+        // The notice at the end of a run reaches the mail server the settings name, as they configure it.
         [Fact]
         public void NoticeIsSentToTheReceiverAndAnEmptyReceiverGivesTheError()
         {

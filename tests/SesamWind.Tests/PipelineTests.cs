@@ -15,7 +15,7 @@ using Xunit;
 
 namespace SesamWind.Tests
 {
-    // The analysis run (P8, P9) as the program queues it: WindAnalysisJob / BHawCJob on the task execution stand-in,
+    // The analysis run as the program queues it: WindAnalysisJob / BHawCJob on the task execution stand-in,
     // the Sesam program stand-ins found through the registry of installed programs. Each test makes a tiny workspace:
     // a monopile of five nodes (z = -20..20 m, 1 t each), a wind file, 2 s of sea at 0.5 s steps.
     [Collection("Siftool")]
@@ -135,7 +135,7 @@ namespace SesamWind.Tests
             Assert.Equal(new[] { "Progress", "StatusMessage" }, events);
         }
 
-        // P8: two combinations run in parallel; each folder ends with its Framework result (damage per node, more for
+        // Two combinations run in parallel; each folder ends with its Framework result (damage per node, more for
         // the higher sea), the merged load file holds the wind loads on the wind node at the finer wind step and the
         // gravity cards of the self weight, and the program reads the damage.
         [Fact]
@@ -173,7 +173,7 @@ namespace SesamWind.Tests
             Assert.True(damage[1] > damage[0]);
         }
 
-        // P8 pile-soil: Sestra reduces to the pile heads, gensod makes the soil springs, Splice the pile head
+        // Pile-soil: Sestra reduces to the pile heads, gensod makes the soil springs, Splice the pile head
         // displacements, Sestra retracks, Framework reads the retracked results (number 21).
         [Fact]
         public void PileSoilPathRunsReductionGensodSpliceAndRetracking()
@@ -194,7 +194,7 @@ namespace SesamWind.Tests
             Assert.True(File.Exists(Path.Combine(wd, "Jacket_withWave_new_F21.SIN")));
         }
 
-        // P8 with a result input file: a StructureWithResults XML is converted to SIN in the combination folder and
+        // With a result input file: a StructureWithResults XML is converted to SIN in the combination folder and
         // Framework alone computes the damage of its beams from the beam end forces (no Sestra file: Framework
         // first waits its 9 s for one).
         [Fact]
@@ -243,7 +243,7 @@ namespace SesamWind.Tests
             Assert.Equal(1e-3, damage["BEAM-2"] / damage["BEAM-1"], 6);
         }
 
-        // P8: a Sestra listing with an error fails the job with that message, and Framework does not run.
+        // A Sestra listing with an error fails the job with that message, and Framework does not run.
         [Fact]
         public void ErrorInSestraListingFailsTheJob()
         {
@@ -261,7 +261,7 @@ namespace SesamWind.Tests
             Assert.False(GALDALOR.Sesam.Wind.Helpers.FileHelper.FrameworkResultFileExits(lc));
         }
 
-        // P8: Cancel while Wajac runs stops the job in the Cancelled state, with no result.
+        // Cancel while Wajac runs stops the job in the Cancelled state, with no result.
         [Fact]
         public void CancelStopsARunningJob()
         {
@@ -285,7 +285,7 @@ namespace SesamWind.Tests
             return new BHawCJob(BHawCJob.TaskDefinitions[0], lc.UniqueId, lc);
         }
 
-        // P9: the wave height run and the super-element run write the BHawC wave-load file (one row per time step:
+        // The wave height run and the super-element run write the BHawC wave-load file (one row per time step:
         // time, six interface loads, wave elevation) into _SuperElementFiles.
         [Fact]
         public void BHawCJobWritesWaveLoadFileIntoSuperElementFiles()
@@ -306,7 +306,7 @@ namespace SesamWind.Tests
             Assert.Contains(elevation, v => Math.Abs(v) > 0.01);
         }
 
-        // P9: the calm-sea gravity case writes SuperElementData.dat (mass, stiffness, gravity load of the 5 t), and the
+        // The calm-sea gravity case writes SuperElementData.dat (mass, stiffness, gravity load of the 5 t), and the
         // eigenvalue case runs Sestra's eigenvalue analysis.
         [Fact]
         public void CalmSeaGravityAndEigenvalueCases()
@@ -325,7 +325,7 @@ namespace SesamWind.Tests
             Assert.Equal(2, Lines(lc.WorkingDirectory, "SESTRA.LIS").Count(l => l.StartsWith("EIGENVALUE")));
         }
 
-        // P7: the "use default" helpers write each template, with the placeholders the run fills.
+        // The "use default" helpers write each template, with the placeholders the run fills.
         [Fact]
         public void UseDefaultHelpersWriteEachTemplate()
         {

@@ -7,10 +7,10 @@ using Xunit;
 
 namespace SesamWind.Tests
 {
-    // The program's own code (002) that touches no WPF type; its windows and view models can't load under Mono.
+    // The program's own code (SesamWindGUI) that touches no WPF type; its windows and view models can't load under Mono.
     public class ProgramTests
     {
-        // P4: a grid edit is written back to the model with the wave direction clamped to 0..360 and the wind
+        // A grid edit is written back to the model with the wave direction clamped to 0..360 and the wind
         // direction to -360..360 (UpdateModelWithWaveWindCombinationPartFromGrid).
         [Fact]
         public void GridDirectionsAreClampedToTheirRanges()
@@ -26,7 +26,7 @@ namespace SesamWind.Tests
             });
         }
 
-        // P11: the files copied to the clipboard are the setup, the structure, the input templates present and the
+        // The files copied to the clipboard are the setup, the structure, the input templates present and the
         // wind files of the selected combinations (each once, existing ones only); the soil files only with splice.
         [Fact]
         public void WorkspaceFilesToClipboard()

@@ -85,7 +85,7 @@ namespace SesamWind.Tests
             return File.ReadAllLines(Path.Combine(_dir, "w_withWave_new_L1.FEM"));
         }
 
-        // 020: same wave and merge step -> the wave cards are copied and the wind loads on the
+        // NewDataMerger: same wave and merge step -> the wave cards are copied and the wind loads on the
         // node follow as load cases 1..n, then IEND.
         [Fact]
         public void MergerCopiesWaveCardsAndAddsWindLoadsWhenStepsMatch()
@@ -97,7 +97,7 @@ namespace SesamWind.Tests
             Assert.Equal(expected, Merge(0.5));
         }
 
-        // 020: a finer merge step -> wave cards are renumbered and interpolated between the wave
+        // NewDataMerger: a finer merge step -> wave cards are renumbered and interpolated between the wave
         // steps, wind loads are sampled at the new step, and the new S file carries the new step
         // and case count.
         [Fact]
@@ -117,7 +117,7 @@ namespace SesamWind.Tests
             Assert.Contains("LCOM   1.0       0.0       2.0       1.0       1.0       3.0", sFile);
         }
 
-        // 020: a wave run shorter than the simulation length is refused with its message.
+        // NewDataMerger: a wave run shorter than the simulation length is refused with its message.
         [Fact]
         public void MergerRefusesWaveFileShorterThanSimulationLength()
         {
@@ -130,7 +130,7 @@ namespace SesamWind.Tests
             Assert.False(File.Exists(Path.Combine(_dir, "w_withWave_new_L1.FEM")));
         }
 
-        // 020: a wave card that cannot be read fails the merge instead of leaving a cut-off file
+        // NewDataMerger: a wave card that cannot be read fails the merge instead of leaving a cut-off file
         // reported as merged.
         [Fact]
         public void MergerReportsAWaveCardItCannotRead()
@@ -144,7 +144,7 @@ namespace SesamWind.Tests
             Assert.NotEqual("OK", message);
         }
 
-        // 024: one BGRAV card per load case goes in before IEND, which stays last.
+        // GravityCard: one BGRAV card per load case goes in before IEND, which stays last.
         [Fact]
         public void GravityCardsAreAddedBeforeIend()
         {
@@ -163,7 +163,7 @@ namespace SesamWind.Tests
             }, File.ReadAllLines(file));
         }
 
-        // 031: the boundary cards go in before IEND; the new transformation takes the next number
+        // ModifyInputFiles: the boundary cards go in before IEND; the new transformation takes the next number
         // after the highest GUNIVEC/BNTRCOS, and a gravity below 0.001 writes no BGRAV.
         [Fact]
         public void BoundaryCardsAreAddedToTheModelFile()
@@ -196,7 +196,7 @@ namespace SesamWind.Tests
             Assert.DoesNotContain(lines, l => l.StartsWith("BGRAV"));
         }
 
-        // 007: splice.inp gets the new prefix, the new number of load vectors and a load section
+        // SpliceInputCreator: splice.inp gets the new prefix, the new number of load vectors and a load section
         // written afresh for that number, ending with the end marker.
         [Fact]
         public void SpliceInputGetsPrefixAndLoadVectors()
@@ -232,7 +232,7 @@ namespace SesamWind.Tests
             }, File.ReadAllLines(splice).Skip(4));
         }
 
-        // 007: when the new splice.inp cannot be written, the original stays as it was.
+        // SpliceInputCreator: when the new splice.inp cannot be written, the original stays as it was.
         [Fact]
         public void SpliceInputIsKeptWhenItsUpdateCannotBeWritten()
         {
@@ -243,7 +243,7 @@ namespace SesamWind.Tests
             Assert.Equal(5, SpliceInputCreator.UpdateInputFile.GetNumberOfLoadVectors(splice));
         }
 
-        // 043: the T11 super-element file has the interface node at the given point and one BSELL
+        // SuperElementFile: the T11 super-element file has the interface node at the given point and one BSELL
         // pair per load case, with IEND last.
         [Fact]
         public void SuperElementFileIsWritten()
@@ -266,7 +266,7 @@ namespace SesamWind.Tests
             }, lines.Skip(23));
         }
 
-        // 013: the node nearest a point (first one on a tie), and the internal number of an
+        // FEMFileHelper: the node nearest a point (first one on a tie), and the internal number of an
         // external node (0 when unknown).
         [Fact]
         public void NodesAreFoundByPointAndByExternalNumber()

@@ -33,8 +33,8 @@ namespace SesamWind.Tests
             return new ResultType { Fx = f, Fy = f + 1, Fz = f + 2, Mx = f + 3, My = f + 4, Mz = f + 5 };
         }
 
-        // P19: a beam model with two time steps goes through the XML file and 014 into a SIN, and
-        // 001 reads the nodes, beams and forces back.
+        // A beam model with two time steps goes through the XML file and StructureWithResultsToSin into a SIN, and
+        // GALDALOR.Sesam.Commons.SifTool reads the nodes, beams and forces back.
         [Fact]
         public void StructureWithResultsXmlBecomesASinThat001ReadsBack()
         {

@@ -6,7 +6,7 @@ namespace SesamWind.Tests
 {
     public class StartTests
     {
-        // P1: the start checks the licence; the stand-in licence server refuses, and the
+        // The start checks the licence; the stand-in licence server refuses, and the
         // program gets false with the handler's message.
         [Fact]
         public void HasAnalysisIsRefusedWithTheHandlersMessage()
@@ -16,7 +16,7 @@ namespace SesamWind.Tests
             Assert.Contains("No licence server answered", message);
         }
 
-        // P2: the command-line modes App reads.
+        // The command-line modes App reads.
         [Fact]
         public void GuiModeTakesUpToTwoArgumentsAndBatchModeThreeOrMore()
         {

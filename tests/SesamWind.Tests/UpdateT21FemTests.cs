@@ -30,7 +30,7 @@ namespace SesamWind.Tests
             return cards;
         }
 
-        // P8 (pile reduction): the BSELL cards of the T21 file are replaced by one card per node
+        // Pile reduction: the BSELL cards of the T21 file are replaced by one card per node
         // index of the range, IEND stays last, and every other card passes through unchanged.
         [Fact]
         public void AddBSellCardsWritesOneCardPerIndexBeforeIend()

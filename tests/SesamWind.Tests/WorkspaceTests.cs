@@ -7,7 +7,7 @@ namespace SesamWind.Tests
 {
     public class WorkspaceTests
     {
-        // P4 (file part): a workspace saved by the model file access reads back as it was.
+        // A workspace saved by the model file access reads back as it was.
         [Fact]
         public void SetupFileWithTwoCombinationsReadsBack()
         {

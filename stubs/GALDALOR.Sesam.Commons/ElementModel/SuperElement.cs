@@ -1,5 +1,5 @@
 // Stand-in for the maker's Sesam element-model library (GALDALOR.Sesam.Commons.ElementModel): the
-// parts of a super-element the Bladed project writer (017) reads - nodes, beams with their
+// parts of a super-element the Bladed project writer (BladedProjectFile) reads - nodes, beams with their
 // section, material and local z axis, boundary nodes, node masses, springs to ground and
 // hydrodynamic concepts. SuperElementModel (IO.NET) fills it from a FEM file.
 using System.Collections.Generic;
