@@ -1,4 +1,4 @@
-// The program names these namespaces of the library in using directives (MainWindowViewModel.3.cs)
+// The program names these namespaces of the library in using directives (MainWindowViewModel.Commands.cs)
 // but uses nothing from them; a namespace exists in an assembly only through a type in it.
 namespace BHawCToWind.EigenFrequency
 {
