@@ -35,7 +35,7 @@ namespace GALDALOR.Sesam.Commons.SifTool
             int unu = 5;
             // Receives the IDENT record values. The superelement id is read from index 2 of this
             // array.
-            double[] numAndSuperElemIdAndNSetAndIaux1AndIAux2 = new double[unu];
+            double[] identRecord = new double[unu];
             int err = 0;
 
             // GNRC73 locates the record. GRES73 is only called when that succeeds, because it
@@ -47,7 +47,7 @@ namespace GALDALOR.Sesam.Commons.SifTool
             }
             else
             {
-                SIFTool.GRES73(ident, ref nmset, ind, ref idse, numAndSuperElemIdAndNSetAndIaux1AndIAux2, ref unu, ref err);
+                SIFTool.GRES73(ident, ref nmset, ind, ref idse, identRecord, ref unu, ref err);
                 if (err != 0)
                 {
                     ExceptionTrigger.Trigger_ArgumentException(err, "SIFToolStaticHelpers.SuperElementId::GRES73");
@@ -55,7 +55,7 @@ namespace GALDALOR.Sesam.Commons.SifTool
             }
             // If the exception trigger returns instead of throwing, this returns the unfilled zero
             // value.
-            return (int)numAndSuperElemIdAndNSetAndIaux1AndIAux2[2];
+            return (int)identRecord[2];
         }
 
         /// <summary>
