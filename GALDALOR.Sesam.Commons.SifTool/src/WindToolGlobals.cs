@@ -60,13 +60,13 @@ namespace GALDALOR.Sesam.Commons.SifTool
 
                 int nout = _output;
                 int unitNumMessage = _output;
-                int nfem = _FEMFileUnitNumber;
+                int ncd = _ncd;
                 int[] iscrat;
                 int naddit;
                 int[] iunit;
                 CreateInitConstants(out iscrat, out naddit, out iunit);
                 int istatus = 0;
-                SIFTool.SIFTOL(ref nout, ref unitNumMessage, ref nfem, iscrat, ref naddit, iunit, ref istatus);
+                SIFTool.SIFTOL(ref nout, ref unitNumMessage, ref ncd, iscrat, ref naddit, iunit, ref istatus);
                 if (istatus != 0)
                 {// Exception..                
                     throw new ApplicationException("InitializeSIFTool.SIFTol: SIFTool initialization failed.");
