@@ -24,7 +24,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
             ExpectedReturnCode = IsFrameworkOlderOrSameAsVersion371(Application) ? 1 : 0;
         }
 
-        // Issue #158: Runs fails: Framework returns exit code for abnormal termination
+        // Runs fail where Framework returns an exit code for abnormal termination.
         public static Boolean IsFrameworkOlderOrSameAsVersion371(String application)
         {
             try
@@ -64,7 +64,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
             }
         }
 
-        // issue 718: set framework step jobstatus
+        // Sets the job status of the Framework step.
         private static void SetJobstatus(SesamWindLoadcase lc)
         {
             // The status text is informational, so any error setting it is ignored. A null
@@ -146,7 +146,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
         }
 
 
-        // Issue #158: Runs fails: Framework returns exit code for abnormal termination
+        // Runs fail where Framework returns an exit code for abnormal termination.
         // This code is here to wait for Sestra to unlock its output file (.SIN/.SS) before accssing it in Framework.
         private static void CheckIfSestraOutputFileIsReadyToAccessForReadAndWaitIfNot(SesamWindLoadcase lc)
         {
@@ -180,7 +180,7 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
             // name is written to the working directory, and that path is the one returned.
             lc.FrameworkJournalFile = "Framework_const.jnl";
 
-            FileHelper.CopyTemplateFrameworkJnlToProjectFolderIfNotAlreadyExists(lc);    // issue #754 Jnl files needs to be unique
+            FileHelper.CopyTemplateFrameworkJnlToProjectFolderIfNotAlreadyExists(lc);    // Jnl files need to be unique
             FrameworkTask.CreateFrameworkInput(lc); 
 
             Log.DebugFormat("{0} returning: {1}", MethodBase.GetCurrentMethod(), Path.Combine(lc.ProjectDirectory, lc.FrameworkJournalFile));
