@@ -366,8 +366,8 @@ namespace GALDALOR.Sesam.Commons.SifTool
         {
             get
             {
-                // The value at index 2 is read here and truncated to an integer.
-                return (int)this.Data[2];
+                // NCIR sits at index 6, read into NloBy by the constructor (0 on a shorter card).
+                return this.NloBy;
             }
         }
 
@@ -378,8 +378,8 @@ namespace GALDALOR.Sesam.Commons.SifTool
         {
             get
             {
-                // This reads the same index 2 as NCircle.
-                return (int)this.Data[2];
+                // NRAD sits at index 7, read into NloBz by the constructor (0 on a shorter card).
+                return this.NloBz;
             }
         }
     }
