@@ -216,7 +216,10 @@ namespace GALDALOR.Sesam.Commons.SifTool {
                 // The buffer holds numTyp fixed-width fields. For example, numTyp 3 and width 20
                 // give 60 characters, of which the first 59 are read.
                 System.Text.StringBuilder strOut = new System.Text.StringBuilder(numTyp * attrTypeStringLength);
-                int num = UnsafeNativeMethods.GetResultCaseAttributes(ref iRes, ref iRun, ref iLoad, ref iCompl, ref lComb, ref calculationType, calcTypeStringLength, ref numTyp, idRef, refDat, ref mTyp, strOut, attrTypeStringLength);
+                // The native side fills the calculation type into a buffer of the given length.
+                System.Text.StringBuilder calcTypeOut = new System.Text.StringBuilder(calcTypeStringLength);
+                int num = UnsafeNativeMethods.GetResultCaseAttributes(ref iRes, ref iRun, ref iLoad, ref iCompl, ref lComb, calcTypeOut, calcTypeStringLength, ref numTyp, idRef, refDat, ref mTyp, strOut, attrTypeStringLength);
+                calculationType = calcTypeOut.ToString();
                 // The native side separates names with ';'. When numTyp is 0 the length is -1,
                 // ToString throws, and the method returns -1.
                 attributeType = strOut.ToString(0, (numTyp * attrTypeStringLength) - 1).Split(new char[] { ';' });

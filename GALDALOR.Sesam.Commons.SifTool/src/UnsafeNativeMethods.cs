@@ -212,7 +212,7 @@ namespace GALDALOR.Sesam.Commons.SifTool
         /// returned there.
         /// </summary>
         [DllImport("Siftool_cdecl.DLL", CallingConvention = CallingConvention.Cdecl, EntryPoint = "GETRESULTCASEATTRIBUTES")]
-        extern internal static int GetResultCaseAttributes(ref int iRes, ref int iRun, ref int iLoad, ref int iCompl, ref bool lComb, ref string calculationType, int calcTypeStringLength, ref int numTyp, int[] idRef, double[] refDat, ref int mTyp, [MarshalAs(UnmanagedType.LPStr)] StringBuilder attributeType, int attrTypeStringLength);
+        extern internal static int GetResultCaseAttributes(ref int iRes, ref int iRun, ref int iLoad, ref int iCompl, ref bool lComb, [MarshalAs(UnmanagedType.LPStr)] StringBuilder calculationType, int calcTypeStringLength, ref int numTyp, int[] idRef, double[] refDat, ref int mTyp, [MarshalAs(UnmanagedType.LPStr)] StringBuilder attributeType, int attrTypeStringLength);
 
         [DllImport("Siftool_cdecl.DLL", CallingConvention = CallingConvention.Cdecl, EntryPoint = "GETELEMENTSIZE")]
         extern internal static void GetElementSize(ref int elementId, ref int elType, ref int neNod);
