@@ -14,8 +14,7 @@ namespace SesamWindGUI.ViewModel
         public string FilePathInCloud { get; set; }
 
         /// <summary>
-        /// True only when CloudStatus is exactly InCloud. Setting false stores AddedToCloud, not a
-        /// removal status.
+        /// True only when CloudStatus is exactly InCloud. Setting false stores NotInCloud.
         /// </summary>
         public Boolean IsInCloud
         {
@@ -25,7 +24,7 @@ namespace SesamWindGUI.ViewModel
             }
             set
             {
-                CloudStatus = (value ? FileStatus.InCloud : FileStatus.AddedToCloud);
+                CloudStatus = (value ? FileStatus.InCloud : FileStatus.NotInCloud);
             }
         }
 
