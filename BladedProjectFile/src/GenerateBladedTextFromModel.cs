@@ -177,8 +177,8 @@ namespace BladedProjectFile
                 else
                 {
                     // Growth rows come one per pipe-section beam. Their heights are taken relative
-                    // to the mudline.
-                    var towmgt = GetMarineGrowth(superElement, environmentData.Environment.MudlinieZPositon,mgrw, memgrw);
+                    // to the mudline, which is 0 without environment data, as for SEABEDHEIGHT.
+                    var towmgt = GetMarineGrowth(superElement, environmentData != null && environmentData.Environment != null ? environmentData.Environment.MudlinieZPositon : 0, mgrw, memgrw);
                     AddNewCardToList(result, "TOWMGT", towmgt);
                 }
                     
