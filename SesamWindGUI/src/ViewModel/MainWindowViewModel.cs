@@ -462,8 +462,8 @@ namespace SesamWindGUI.ViewModel
                 return false;
             }
             // The model file is only checked on disk when no selected combination supplies a
-            // direct result file.
-            if (WaveWindCombinationsDoesNotContainDirectResultFiles() && !File.Exists(Path.Combine(ProjectFolderPath, StructureFile)))
+            // direct result file; an unset model counts as not found.
+            if (WaveWindCombinationsDoesNotContainDirectResultFiles() && !File.Exists(Path.Combine(ProjectFolderPath, StructureFile ?? string.Empty)))
             {
                 StartProcessingButtonToolTipText = "Structural Model file '" + StructureFile + "' not found.";
                 return false;
