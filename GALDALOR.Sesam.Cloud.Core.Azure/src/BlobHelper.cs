@@ -520,8 +520,8 @@ namespace GALDALOR.Sesam.Cloud.Core.Azure
           Directory.CreateDirectory(directoryName);
         }
 
-        // OpenOrCreate does not truncate an existing file.
-        blob.DownloadToFile(targetFilePath, FileMode.OpenOrCreate);
+        // Create truncates an existing file, so no bytes of a longer old copy remain.
+        blob.DownloadToFile(targetFilePath, FileMode.Create);
       }
     }
 
