@@ -153,14 +153,15 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
                     var input = new SestraInputCreator.InputFile(
                         lc.ProjectDirectory, lc.WorkingDirectory, "SESTRA.INP");
 
-                    input.CreateInputFile(
+                    if (!input.CreateInputFile(
                         structureFilePrefix,
                         loadFilePrefix,
                         sestraInpFormat,
                         lc.DoDynamicAnalysis,
                         lc.WindMergeData.TimeIncrement,
                         lc.DoDynamicanalysisModelSuperPosition,
-                        lc.NumberOfEigenvaluesUsedForModalSuperPosition);
+                        lc.NumberOfEigenvaluesUsedForModalSuperPosition))
+                        throw new System.ApplicationException("SESTRA.INP could not be written.");
 
                 }
 
@@ -171,9 +172,9 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
                     var femFileBasename = loadFilePrefix + "L" + lc.WindMergeData.FemFileNumber.ToString();
                     var sfile = DiscretizationReader.
                         Read(System.IO.Path.Combine(lc.WorkingDirectory, new Regex("_L").Replace(femFileBasename, "_S")));
-                    // Gravity cards always go to the L1 file, whatever FemFileNumber is, while the
-                    // node range comes from the S-file that number selects.
-                    var femFile = Path.Combine(lc.WorkingDirectory, loadFilePrefix + "L1.FEM");
+                    // Gravity cards go to the L file that FemFileNumber selects, the pair of the
+                    // S-file that gives the load case range.
+                    var femFile = Path.Combine(lc.WorkingDirectory, femFileBasename + ".FEM");
                     var sFileSuffix = Path.Combine(lc.WorkingDirectory, new Regex("_L").Replace(loadFilePrefix, "_S"));
                     Log.DebugFormat("Add BGRAV to {0} with Index.End: {1}, from S-File: {2}",
                         femFile, sfile.Index.End, sFileSuffix);
