@@ -74,8 +74,8 @@ namespace SestraInputCreator
         private static object _thisLock = new object();
 
         /// <summary>
-        /// Returns true even when the type is unknown or a writer failed, because every writer logs
-        /// and swallows its own exceptions. Time integration takes priority over modal
+        /// Returns true even when the type is unknown; a writer that fails to write logs and passes
+        /// the error on, and false is returned. Time integration takes priority over modal
         /// superposition when both flags are set.
         /// </summary>
         public bool CreateInputFile(string modelFilePrefix, string waveLoadsOutputFilePrefix, string type, bool doDynamicAnalysis, double timeStep, bool doDynamicAnalysisModalSuperposition, int numberOfEigenvalues)
@@ -182,11 +182,12 @@ namespace SestraInputCreator
             catch (Exception ex)
             {
                 Log.ErrorFormat("{0} | {1}", MethodBase.GetCurrentMethod(), ex);
+                throw;
             }
         }
 
         /// <summary>
-        /// Always overwrites the target. Write errors are logged and not thrown.
+        /// Always overwrites the target. Write errors are logged and passed on.
         /// </summary>
         public void WriteContentToFileInWorkspaceFolder(string content)
         {
@@ -202,6 +203,7 @@ namespace SestraInputCreator
             catch (Exception ex)
             {
                 Log.ErrorFormat("{0} | {1}", MethodBase.GetCurrentMethod(), ex);
+                throw;
             }
         }
 
@@ -222,6 +224,7 @@ namespace SestraInputCreator
             catch (Exception ex)
             {
                 Log.ErrorFormat("{0} | {1}", MethodBase.GetCurrentMethod(), ex);
+                throw;
             }
         }
 
@@ -242,6 +245,7 @@ namespace SestraInputCreator
             catch (Exception ex)
             {
                 Log.ErrorFormat("{0} | {1}", MethodBase.GetCurrentMethod(), ex);
+                throw;
             }
         }
 
@@ -263,6 +267,7 @@ namespace SestraInputCreator
             catch (Exception ex)
             {
                 Log.ErrorFormat("{0} | {1}", MethodBase.GetCurrentMethod(), ex);
+                throw;
             }
         }
 
@@ -287,6 +292,7 @@ namespace SestraInputCreator
             catch (Exception ex)
             {
                 Log.ErrorFormat("{0} | {1}", MethodBase.GetCurrentMethod(), ex);
+                throw;
             }
         }
 
@@ -310,6 +316,7 @@ namespace SestraInputCreator
             catch (Exception ex)
             {
                 Log.ErrorFormat("{0} | {1}", MethodBase.GetCurrentMethod(), ex);
+                throw;
             }
         }
 
@@ -334,6 +341,7 @@ namespace SestraInputCreator
             catch (Exception ex)
             {
                 Log.ErrorFormat("{0} | {1}", MethodBase.GetCurrentMethod(), ex);
+                throw;
             }
         }
 

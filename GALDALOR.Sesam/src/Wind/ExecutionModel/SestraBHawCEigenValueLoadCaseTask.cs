@@ -124,13 +124,14 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
 
                     InputFile sestraInputFile = new InputFile(lc.ProjectDirectory, lc.WorkingDirectory, "SESTRA.INP");
 
-                    sestraInputFile.CreateInputFile(structureFilePrefix,
+                    if (!sestraInputFile.CreateInputFile(structureFilePrefix,
                                                     loadFilePrefix,
                                                     "BHawCEigenvalue",
                                                     lc.DoDynamicAnalysis,
                                                     lc.WindMergeData.TimeIncrement,
                                                     lc.DoDynamicanalysisModelSuperPosition,
-                                                    lc.NumberOfEigenvaluesUsedForModalSuperPosition);
+                                                    lc.NumberOfEigenvaluesUsedForModalSuperPosition))
+                        throw new System.ApplicationException("SESTRA.INP could not be written.");
                 }
             }
             catch (Exception e)

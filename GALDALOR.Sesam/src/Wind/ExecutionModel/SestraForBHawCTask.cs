@@ -236,7 +236,8 @@ namespace GALDALOR.Sesam.Wind.ExecutionModel
 
                     ///  Create Input filed for sestra with dynamic analysis options and options for creating output compatible with BHAWC input
                     var sestraInputFile = new SestraInputCreator.InputFile(lc.ProjectDirectory, lc.WorkingDirectory, @"SESTRA.INP");
-                    sestraInputFile.CreateInputFile(structureFilePrefix, loadFilePrefix, "BHawC", lc.DoDynamicAnalysis, lc.WindMergeData.TimeIncrement, lc.DoDynamicanalysisModelSuperPosition, lc.NumberOfEigenvaluesUsedForModalSuperPosition);
+                    if (!sestraInputFile.CreateInputFile(structureFilePrefix, loadFilePrefix, "BHawC", lc.DoDynamicAnalysis, lc.WindMergeData.TimeIncrement, lc.DoDynamicanalysisModelSuperPosition, lc.NumberOfEigenvaluesUsedForModalSuperPosition))
+                        throw new System.ApplicationException("SESTRA.INP could not be written.");
                 }
 
                 // Runs whether or not an input file was created, so the S11 copy always reflects
