@@ -124,12 +124,12 @@ namespace GALDALOR.Sesam.Cloud.Service
         }
 
         /// <summary>
-        /// Throws if Name, the type id or the XML element is null, for example for a property that
-        /// was set but never serialized.
+        /// Throws if Name or the type id is null. A property that was set but never serialized has
+        /// no XML element yet, which adds nothing to the hash.
         /// </summary>
         public override int GetHashCode()
         {
-            return Name.GetHashCode() ^ _typeId.GetHashCode() ^ _serializedData.GetHashCode();
+            return Name.GetHashCode() ^ _typeId.GetHashCode() ^ (_serializedData != null ? _serializedData.GetHashCode() : 0);
         }
 
         #endregion support for update propagation
