@@ -44,6 +44,12 @@ namespace SesamWind.Tests
             string copy = Path.Combine(ws, "copy", "Jacket_T1.FEM");
             Assert.True(helper.DownloadFileToDirectory(copy, blob));
             Assert.Equal(File.ReadAllText(local), File.ReadAllText(copy));
+            // Downloaded over a longer old copy, the file holds the blob alone.
+            string all = Path.Combine(ws, "all");
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(all, blob)));
+            File.WriteAllText(Path.Combine(all, blob), new string('x', 200));
+            helper.DownloadFiles(all, new[] { listed.Uri });
+            Assert.Equal(File.ReadAllText(local), File.ReadAllText(Path.Combine(all, blob)));
 
             helper.DeleteFile(blob);
             Assert.False(helper.DoBlobExists(blob));

@@ -243,7 +243,8 @@ namespace SesamWind.Tests
             Assert.Equal(1e-3, damage["BEAM-2"] / damage["BEAM-1"], 6);
         }
 
-        // A Sestra listing with an error fails the job with that message, and Framework does not run.
+        // A Sestra listing with an error fails the job with that message, and Framework does not run; so does a
+        // SESTRA.INP that cannot be written.
         [Fact]
         public void ErrorInSestraListingFailsTheJob()
         {
@@ -259,6 +260,12 @@ namespace SesamWind.Tests
             Assert.Contains("Error reported in SESTRA.LIS", final.ErrorInfo.Message);
             Assert.Contains(Lines(lc.WorkingDirectory, "SESTRA.LIS"), l => l.Contains("*** ERROR: load case 1 loads node 99"));
             Assert.False(GALDALOR.Sesam.Wind.Helpers.FileHelper.FrameworkResultFileExits(lc));
+
+            File.Delete(Path.Combine(lc.WorkingDirectory, "SESTRA.INP"));
+            Directory.CreateDirectory(Path.Combine(lc.WorkingDirectory, "SESTRA.INP"));
+            final = Run(lc);
+            Assert.Equal(TaskExecutionJobState.Failed, final.JobState);
+            Assert.Contains("SESTRA.INP could not be written", final.ErrorInfo.Message);
         }
 
         // Cancel while Wajac runs stops the job in the Cancelled state, with no result.
